@@ -1,0 +1,11 @@
+using Sirenix.OdinInspector;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+/// <summary>
+/// Creatable from the asset menu; holds no fields.
+/// </summary>
+[CreateAssetMenu(menuName = "Difficulty")]
+public class DifficultySO : SerializedScriptableObject
+{
+}

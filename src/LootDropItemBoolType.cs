@@ -1,0 +1,7 @@
+using UnityEngine;
+
+// Defined to make loot drop table generic
+[System.Serializable]
+public class LootDropItemBoolType : GenericLootDropItem<bool>
+{
+}

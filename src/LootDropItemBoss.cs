@@ -1,0 +1,8 @@
+using System;
+using UnityEngine;
+
+// Defined to make loot drop table generic
+[System.Serializable]
+public class LootDropItemBoss : GenericLootDropItem<Boss>
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Entry carrying a RuneEffect value for the rune effect table.
+/// </summary>
+public class LootDropItemRuneEffectType : GenericLootDropItem<RuneEffect>
+{
+}
