@@ -125,7 +125,7 @@ public class Bomb : Weapon
 		}
 		if(shakeCamera)
 		Singleton<CameraController>.Instance.NormalShakeCamera();
-		Singleton<SoundController>.Instance.PlaySFX(Singleton<GameController>.Instance.config.sounds.explosion, volumePlayed: 0.9f);
+		Singleton<SoundController>.Instance.PlaySFX(Singleton<GameController>.Instance.config.sounds.explosion);
 		// The zone is deactivated, not destroyed, so the controller can hand it out again.
 		bombEffectZoneGO.SetActive(false);
 		Destroy(droppedBomb.gameObject);

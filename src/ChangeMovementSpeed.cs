@@ -92,6 +92,19 @@ public class ChangeMovementSpeed : TimedEffect
             target.particleEffectSystem.ActivateMovementParticle(movementManipulationType);
         }
     }
+
+    private void Spread()
+    {
+        // As with the DOT and HOT, only characters carrying no movement effect receive a copy.
+        target.healthSystem.spreadDamagePerceptionSensor.currentValidTargets.ForEach(detectedCharacterGO =>
+        {
+            Character targetCharacter = detectedCharacterGO.GetComponent<Character>();
+            if (targetCharacter.movementSystem.currentMovementEffects.Count == 0)
+            {
+                CreateChangeMovementSpeedEffect(targetCharacter, speedChangeK, duration);
+            }
+        });
+    }
     protected override void EndEffect()
     {
         if (target != null)

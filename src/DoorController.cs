@@ -28,7 +28,7 @@ public class DoorController : Singleton<DoorController> {
             foreach (GameObject door in roomCell.GetComponent<RoomCell>().cellDoors) {
                 // Non-normal doors open only once alreadyUnlocked; others keep their current
                 // state, as Passable is never set false here.
-                if (door.GetComponent<Door>().doorType == DoorTypes.NORMAL || door.GetComponent<Door>().alreadyUnlocked) {
+                if (door.GetComponent<Door>().doorType == DoorType.NORMAL || door.GetComponent<Door>().alreadyUnlocked) {
                     door.GetComponent<Door>().Passable = true;
                 }
             }

@@ -89,7 +89,7 @@ public class Forge : MonoBehaviour
 
         if (newItem.itemType != ItemType.MeleeWeapon && newItem.itemType != ItemType.RangedWeapon && newItem.itemType != ItemType.SpecialWeapon && newItem.itemType != ItemType.None)
         {
-            PlayerController.Instance.playerCharacter.inventorySystem.AddItem(newItem, quantity: -1, spawnMessage: true, itemSource: ItemSource.Pickup);
+            PlayerController.Instance.playerCharacter.inventorySystem.AddItem(newItem, slotID: -1, triggerPickupEvent: true, itemSource: ItemSource.Pickup);
         }
         else
         {

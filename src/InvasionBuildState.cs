@@ -19,7 +19,7 @@ public class InvasionBuildState:State
         notification = Singleton<NotificationController>.Instance.ShowNotification(NotificationType.Info, "Prepare defense...", 0, 0);
 
         Singleton<BuildController>.Instance.UnlockBuildSlots();
-        Singleton<SoundController>.Instance.PlayBackgroundMusic(Singleton<GameController>.Instance.config.sounds.invasionBuildModeBackgroundMusic, loop: false, volumeMultiplier: 1f);
+        Singleton<SoundController>.Instance.PlayBackgroundMusic(Singleton<GameController>.Instance.config.sounds.invasionBuildModeBackgroundMusic, fadeIn: false, fadeInDuration: 1f);
         // Reads waves[0], so the wave list must be non-empty when this state is entered.
         if (invasionFSM.waves[0].startAfterTime)
         {

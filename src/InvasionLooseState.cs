@@ -15,7 +15,7 @@ public class InvasionLooseState : State
 
         // Save games are deleted before the end screen is shown, so a lost run cannot be resumed.
         Singleton<SaveLoadController>.Instance.DeleteSaveGames();
-        Singleton<SoundController>.Instance.PlayBackgroundMusic(Singleton<GameController>.Instance.config.sounds.gameoverMusic, loop: false, volumeMultiplier: 1f);
+        Singleton<SoundController>.Instance.PlayBackgroundMusic(Singleton<GameController>.Instance.config.sounds.gameoverMusic, fadeIn: false, fadeInDuration: 1f);
         Singleton<PauseController>.Instance.ShowRunEndScreen("GAME OVER", false);
     }
 

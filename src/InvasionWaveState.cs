@@ -26,7 +26,7 @@ public class InvasionWaveState : State
         // Incremented on every entry, so it counts waves started in this run.
         invasionFSM.currentWave += 1;
         invasionFSM.UpdateWaveUI();
-        Singleton<SoundController>.Instance.PlayBackgroundMusic(Singleton<GameController>.Instance.config.sounds.invasionWaveModeBackgroundMusic, loop: false, volumeMultiplier: 1f);
+        Singleton<SoundController>.Instance.PlayBackgroundMusic(Singleton<GameController>.Instance.config.sounds.invasionWaveModeBackgroundMusic, fadeIn: false, fadeInDuration: 1f);
         notification = Singleton<NotificationController>.Instance.ShowNotification(NotificationType.Alert, "Clear the wave!", 2f, 0f);
 
         //Events

@@ -63,7 +63,7 @@ public class ItemSlot : MonoBehaviour, ISelectHandler, ISubmitHandler
                 if (weaponRuneTryComponent != null && Singleton<InventoryController>.Instance.currentInventorySystem.EquippedMeleeWeapon != null)
                 {
                     //Insert Item sends parents
-                    Singleton<InventoryController>.Instance.currentInventorySystem.EquippedMeleeWeapon.AddRune(weaponRuneTryComponent.gameObject, createClone: true);
+                    Singleton<InventoryController>.Instance.currentInventorySystem.EquippedMeleeWeapon.AddRune(weaponRuneTryComponent.gameObject, addingRuneThroughParentWeapon: true);
                     parentItem = Singleton<InventoryController>.Instance.currentInventorySystem.EquippedMeleeWeapon;
                 }
                 break;
@@ -71,7 +71,7 @@ public class ItemSlot : MonoBehaviour, ISelectHandler, ISubmitHandler
                 if (weaponRuneTryComponent != null && Singleton<InventoryController>.Instance.currentInventorySystem.EquippedRangedWeapon != null)
                 {
                     //Insert Item sends parents
-                    Singleton<InventoryController>.Instance.currentInventorySystem.EquippedRangedWeapon.AddRune(weaponRuneTryComponent.gameObject, createClone: true);
+                    Singleton<InventoryController>.Instance.currentInventorySystem.EquippedRangedWeapon.AddRune(weaponRuneTryComponent.gameObject, addingRuneThroughParentWeapon: true);
                     parentItem = Singleton<InventoryController>.Instance.currentInventorySystem.EquippedRangedWeapon;
                 }
                 break;
@@ -79,7 +79,7 @@ public class ItemSlot : MonoBehaviour, ISelectHandler, ISubmitHandler
                 if (weaponRuneTryComponent != null && Singleton<InventoryController>.Instance.currentInventorySystem.EquippedSpecialWeapon != null)
                 {
                     //Insert Item sends parents
-                    Singleton<InventoryController>.Instance.currentInventorySystem.EquippedSpecialWeapon.AddRune(weaponRuneTryComponent.gameObject, createClone: true);
+                    Singleton<InventoryController>.Instance.currentInventorySystem.EquippedSpecialWeapon.AddRune(weaponRuneTryComponent.gameObject, addingRuneThroughParentWeapon: true);
                     parentItem = Singleton<InventoryController>.Instance.currentInventorySystem.EquippedSpecialWeapon;
                 }
                 break;

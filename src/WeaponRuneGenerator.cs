@@ -135,7 +135,7 @@ class WeaponRuneGenerator : ItemGenerator
         weaponRune.runeEffectPower = (float)Math.Round((decimal)Random.Range(minRuneEffectPower, maxRuneEffectPower), 2);
 
         // Healthy and Toxic Runes
-        if(weaponRune.effectType == WeaponRune.EffectType.BuffAndDebuff)
+        if(weaponRune.effectType == RuneEffect.DamageOverTime || weaponRune.effectType == RuneEffect.HealOverTime)
         {
             // Buff and debuff runes get a whole-number duration clamped to between 1 and 5.
             weaponRune.runeEffectDuration = Mathf.RoundToInt(Mathf.Clamp(Random.Range((int)minRuneEffectDuration, (int)maxRuneEffectDuration + 1), 1f, 5f));

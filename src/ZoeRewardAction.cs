@@ -30,7 +30,7 @@ public class ZoeRewardAction : ActionTask
                 // Instantiate will fail.
                 string[] allCompanionNames = { "Chewy", "Fairy", "Judy", "Max" };
 
-                GameObject rewardCompanion = Instantiate(Resources.Load<GameObject>("Companions/" + allCompanionNames[Random.Range(0, allCompanionNames.Length)]));
+                GameObject rewardCompanion = GameObject.Instantiate(Resources.Load<GameObject>("Companions/" + allCompanionNames[Random.Range(0, allCompanionNames.Length)]));
 
                 // The new companion appears on the player's position.
                 rewardCompanion.transform.position = playerCharacter.transform.position;

@@ -1,0 +1,35 @@
+using System;
+using System.IO;
+
+/// <summary>
+/// The start: dotnet run --project host [--data DIR]. Reads commands from standard input, one a line.
+/// </summary>
+public static class Program
+{
+    public static int Main(string[] args)
+    {
+        string data = Path.Combine(Directory.GetCurrentDirectory(), "saves");
+        for (int i = 0; i + 1 < args.Length; i += 2)
+        {
+            switch (args[i])
+            {
+                case "--data":
+                    data = args[i + 1];
+                    break;
+                default:
+                    Console.Error.WriteLine("unknown option " + args[i]);
+                    return 2;
+            }
+        }
+
+        var game = new HeadlessGame(Console.Out, data);
+        game.Start();
+        string line;
+        while (!game.HasQuit && (line = Console.ReadLine()) != null)
+        {
+            game.Execute(line);
+        }
+        game.Quit();
+        return 0;
+    }
+}

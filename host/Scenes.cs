@@ -1,0 +1,76 @@
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+/// <summary>
+/// The scenes of the build, made in code: for each scene, its root objects with the controllers it
+/// holds and the UI objects the code looks up by name or reads from inspector fields. The persistent
+/// controllers of the boot scene are made with the first scene.
+/// </summary>
+public static class Scenes
+{
+    public static void Build(string scene)
+    {
+        if (Object.FindObjectOfType<GameController>() == null)
+        {
+            Boot();
+        }
+        MainCamera();
+        Make("EventSystem").AddComponent<EventSystem>();
+        switch (scene)
+        {
+            case "MainMenu":
+                MainMenu();
+                break;
+        }
+    }
+
+    /// <summary>
+    /// The persistent controllers, which keep themselves across scene loads. They wake in this order (the
+    /// project's script execution order): a singleton must wake before another one's Awake reaches it.
+    /// </summary>
+    static void Boot()
+    {
+        Make("PlayerProfileController").AddComponent<PlayerProfileController>();
+        Make("GameController").AddComponent<GameController>().config = Resources.Load<ConfigSO>("NormalConfig");
+        Make("SaveLoadController").AddComponent<SaveLoadController>();
+        Make("SceneController").AddComponent<SceneController>();
+        Make("OptionsController").AddComponent<OptionsController>();
+        GameObject sound = Make("SoundController");
+        Make("BackgroundMusicSource", sound).AddComponent<AudioSource>();
+        Make("SFXSource", sound).AddComponent<AudioSource>();
+        sound.AddComponent<SoundController>();
+        Make("PerkController").AddComponent<PerkController>();
+        Make("IXLANOServerController").AddComponent<IXLANOServerController>();
+    }
+
+    static void MainCamera()
+    {
+        GameObject camera = Make("Main Camera");
+        camera.tag = "MainCamera";
+        camera.AddComponent<Camera>();
+    }
+
+    static void MainMenu()
+    {
+        GameObject canvas = Make("MainMenuCanvas");
+        TextMeshProUGUI version = Text("VersionText", canvas);
+        Text("NameInput", canvas);
+        GameObject loading = Make("LoadingScreen", canvas);
+        Text("LoadingText", loading);
+        loading.SetActive(false);
+        Make("MainMenuController").AddComponent<MainMenuController>().versionText = version;
+    }
+
+    static GameObject Make(string name, GameObject parent = null)
+    {
+        var go = new GameObject(name);
+        if (parent != null) go.transform.SetParent(parent.transform, false);
+        return go;
+    }
+
+    static TextMeshProUGUI Text(string name, GameObject parent)
+    {
+        return Make(name, parent).AddComponent<TextMeshProUGUI>();
+    }
+}

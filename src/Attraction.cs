@@ -1,0 +1,5 @@
+public enum Attraction
+{
+    Attract,
+    Repel
+}

@@ -1,0 +1,13 @@
+public enum BiomeType
+{
+    Basement,
+    Castle,
+    Cave,
+    Desert,
+    Grass,
+    House,
+    Jungle,
+    Pyramid,
+    Vulcano,
+    Winter
+}

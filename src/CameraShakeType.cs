@@ -1,0 +1,5 @@
+public enum CameraShakeType
+{
+    MiniShake,
+    NormalShake
+}

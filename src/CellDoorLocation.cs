@@ -1,0 +1,7 @@
+public enum CellDoorLocation
+{
+    Up,
+    Right,
+    Down,
+    Left
+}

@@ -1,0 +1,12 @@
+public enum DamageType
+{
+    None,
+    Normal,
+    Fire,
+    Ice,
+    Lightning,
+    Poison,
+    Acid,
+    Necrotic,
+    Chaotic
+}

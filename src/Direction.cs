@@ -1,0 +1,11 @@
+public enum Direction
+{
+    U,
+    UR,
+    R,
+    DR,
+    D,
+    DL,
+    L,
+    UL
+}

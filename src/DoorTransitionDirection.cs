@@ -1,0 +1,7 @@
+public enum DoorTransitionDirection
+{
+    Up,
+    Right,
+    Down,
+    Left
+}

@@ -1,0 +1,7 @@
+public enum EnemyBuffType
+{
+    DamageBuff,
+    MaxHealthBuff,
+    RegenHealthBuff,
+    MovementSpeedBuff
+}

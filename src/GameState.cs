@@ -1,0 +1,12 @@
+public enum GameState
+{
+    Menu,
+    MainMenu,
+    MainScreen,
+    Normal,
+    Tutorial,
+    Dungeon,
+    Invasion,
+    Boss,
+    Credits
+}

@@ -1,0 +1,9 @@
+// Only held in HealthSystem.currentHealthStatus, which nothing reads.
+public enum HealthStatus
+{
+    Burning,
+    Frozen,
+    Poisoned,
+    Slowed,
+    Stunned
+}

@@ -1,0 +1,8 @@
+public enum InvasionRoomRole
+{
+    StartingRoom,
+    NeutralRoom,
+    EnemySpawnRoom,
+    StructureRoom,
+    ExitRoom
+}

@@ -1,0 +1,8 @@
+public enum InvasionState
+{
+    Start,
+    Build,
+    Wave,
+    Win,
+    Loose
+}

@@ -1,0 +1,9 @@
+public enum ItemQuality
+{
+    Poor,
+    Common,
+    Rare,
+    Epic,
+    Unique,
+    Foxlike
+}

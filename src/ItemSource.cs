@@ -1,0 +1,5 @@
+public enum ItemSource
+{
+    Pickup,
+    Merchant
+}

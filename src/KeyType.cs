@@ -1,0 +1,5 @@
+public enum KeyType
+{
+    Gold,
+    Silver
+}

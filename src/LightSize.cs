@@ -1,0 +1,5 @@
+public enum LightSize
+{
+    Big,
+    Small
+}

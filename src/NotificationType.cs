@@ -1,0 +1,6 @@
+public enum NotificationType
+{
+    Info,
+    Alert,
+    Achivement
+}

@@ -1,0 +1,8 @@
+public enum ParentEquipmentType
+{
+    None,
+    MeleeWeapon,
+    RangedWeapon,
+    SpecialWeapon,
+    Armor
+}

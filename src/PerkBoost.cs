@@ -1,0 +1,12 @@
+public enum PerkBoost
+{
+    Damage,
+    MeleeAttackDamage,
+    RangedAttackDamage,
+    SpecialAttackDamage,
+    MaxHealth,
+    MaxStamina,
+    Gold,
+    Score,
+    Companion
+}

@@ -1,0 +1,7 @@
+public enum PerkPenalty
+{
+    NoStartingMeleeWeapon,
+    NoStartingRangedWeapon,
+    NoStartingSpecialWeapon,
+    FogOfWar
+}

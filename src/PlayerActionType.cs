@@ -1,0 +1,7 @@
+public enum PlayerActionType
+{
+    Dash,
+    MeleeAttack,
+    RangedAttack,
+    SpecialAttack
+}

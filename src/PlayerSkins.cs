@@ -1,0 +1,7 @@
+public enum PlayerSkins
+{
+    Santa,
+    Racoon,
+    PotHater,
+    Bunny
+}

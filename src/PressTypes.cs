@@ -1,0 +1,6 @@
+public enum PressTypes
+{
+    Down,
+    Up,
+    Check
+}

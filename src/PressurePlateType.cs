@@ -1,0 +1,8 @@
+public enum PressurePlateType
+{
+    Armor,
+    Companion,
+    Relic,
+    Rune,
+    Weapon
+}

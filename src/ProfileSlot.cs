@@ -1,0 +1,6 @@
+public enum ProfileSlot
+{
+    A,
+    B,
+    C
+}

@@ -1,0 +1,6 @@
+public enum ProjectileDirection
+{
+    LastMovementDirection,
+    LastTargetPosition,
+    PreasignedVector
+}

@@ -1,0 +1,10 @@
+public enum RelicType
+{
+    MaxHealthIncrease,
+    HealthRegenerationBoost,
+    MaxStaminaIncrease,
+    StaminaRegenerationBoost,
+    GoldBoost,
+    ScoreBoost,
+    CompanionBoost
+}

@@ -1,0 +1,5 @@
+public enum RestorationType
+{
+    Health,
+    Stamina
+}

@@ -1,0 +1,19 @@
+public enum RoomCellTemplate
+{
+    Cell_1x1,
+    Cell_UN,
+    Cell_CN,
+    Cell_BN,
+    Cell_LW,
+    Cell_CW,
+    Cell_RW,
+    Cell_UL,
+    Cell_UC,
+    Cell_UR,
+    Cell_CL,
+    Cell_CC,
+    Cell_CR,
+    Cell_BL,
+    Cell_BC,
+    Cell_BR
+}

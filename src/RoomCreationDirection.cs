@@ -1,0 +1,7 @@
+public enum RoomCreationDirection
+{
+    UpRight,
+    UpLeft,
+    DownRight,
+    DownLeft
+}

@@ -1,0 +1,16 @@
+public enum RoomRole
+{
+    NormalRoom,
+    StartingRoom,
+    BossRoom,
+    SecretRoom,
+    SuperSecretRoom,
+    TreasureRoom,
+    PuzzleRoom,
+    ForgeRoom,
+    ShrineRoom,
+    ShopRoom,
+    ChallengeRoom,
+    LibraryRoom,
+    ArmoryRoom
+}

@@ -1,0 +1,5 @@
+public enum RuneType
+{
+    Weapon,
+    Armor
+}

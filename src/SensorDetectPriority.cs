@@ -1,0 +1,6 @@
+public enum SensorDetectPriority
+{
+    FirstTouched,
+    FirstSeen,
+    FirstHeard
+}

@@ -1,0 +1,5 @@
+public enum SpawnTarget
+{
+    Player,
+    Companion
+}

@@ -1,0 +1,6 @@
+public enum TrailType
+{
+    TimeBased,
+    MovementBased,
+    TimeAndMovementBased
+}

@@ -1,0 +1,5 @@
+public enum UnlockableType
+{
+    Achievement,
+    Item
+}

@@ -1,0 +1,75 @@
+// Stand-in for UnityEngine.EventSystems.EventSystem (Unity UI): keeps which UI object is selected and
+// sends OnSelect to the newly selected object's handlers. `current` is the most recently enabled one.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.EventSystems
+{
+    public class EventSystem : MonoBehaviour
+    {
+        static readonly List<EventSystem> s_enabled = new List<EventSystem>();
+
+        GameObject m_CurrentSelected;
+        bool m_SelectionGuard;
+
+        /// <summary>The enabled EventSystem, or null when the scene has none (as in Unity).</summary>
+        public static EventSystem current
+        {
+            get
+            {
+                s_enabled.RemoveAll(s => s == null);
+                return s_enabled.Count > 0 ? s_enabled[s_enabled.Count - 1] : null;
+            }
+        }
+
+        public GameObject currentSelectedGameObject
+        {
+            get { return m_CurrentSelected; }
+        }
+
+        void OnEnable()
+        {
+            s_enabled.Remove(this);
+            s_enabled.Add(this);
+        }
+
+        void OnDisable()
+        {
+            s_enabled.Remove(this);
+        }
+
+        public void SetSelectedGameObject(GameObject selected)
+        {
+            if (m_SelectionGuard)
+            {
+                Debug.LogError("Attempting to select " + selected + " while already selecting an object.");
+                return;
+            }
+            if (selected == m_CurrentSelected) return;
+            m_SelectionGuard = true;
+            try
+            {
+                m_CurrentSelected = selected;
+                if (selected == null || !selected.activeInHierarchy) return;
+                var eventData = new BaseEventData(this);
+                foreach (ISelectHandler handler in selected.GetComponents<ISelectHandler>())
+                {
+                    if (handler is Behaviour b && !b.enabled) continue;
+                    try
+                    {
+                        handler.OnSelect(eventData);
+                    }
+                    catch (Exception e)
+                    {
+                        // As Unity's event dispatch does, a failing handler is logged and the others still run.
+                        Debug.LogException(e);
+                    }
+                }
+            }
+            finally
+            {
+                m_SelectionGuard = false;
+            }
+        }
+    }
+}

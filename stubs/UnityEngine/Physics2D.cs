@@ -1,0 +1,351 @@
+// Stand-in for Unity's 2D physics (Unity engine): rigidbodies move by their velocity each fixed step;
+// overlapping colliders raise OnTriggerEnter2D/Stay2D/Exit2D and OnCollisionEnter2D/Exit2D as Unity does
+// (at least one of the pair has a Rigidbody2D); box overlaps and raycasts answer the queries. Shapes are
+// axis-aligned boxes; there is no collision response (no solver).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine.Headless;
+
+namespace UnityEngine
+{
+    public enum ForceMode2D
+    {
+        Force,
+        Impulse
+    }
+
+    public enum RigidbodyType2D
+    {
+        Dynamic,
+        Kinematic,
+        Static
+    }
+
+    public sealed class Rigidbody2D : Component
+    {
+        [SerializeField] RigidbodyType2D m_BodyType;
+        [SerializeField] float m_Mass = 1f;
+        [SerializeField] float m_LinearDrag;
+        [SerializeField] float m_AngularDrag = 0.05f;
+        [SerializeField] float m_GravityScale = 1f;
+        Vector2 m_velocity;
+        Vector2? m_movePosition;
+
+        public Vector2 velocity
+        {
+            get { return m_velocity; }
+            set { m_velocity = value; }
+        }
+
+        public RigidbodyType2D bodyType
+        {
+            get { return m_BodyType; }
+        }
+
+        public float mass
+        {
+            get { return m_Mass; }
+            set { m_Mass = value; }
+        }
+
+        public float drag
+        {
+            get { return m_LinearDrag; }
+            set { m_LinearDrag = value; }
+        }
+
+        public float angularDrag
+        {
+            get { return m_AngularDrag; }
+            set { m_AngularDrag = value; }
+        }
+
+        public float gravityScale
+        {
+            get { return m_GravityScale; }
+            set { m_GravityScale = value; }
+        }
+
+        public void AddForce(Vector2 force)
+        {
+            AddForce(force, ForceMode2D.Force);
+        }
+
+        public void AddForce(Vector2 force, ForceMode2D mode)
+        {
+            if (m_BodyType != RigidbodyType2D.Dynamic) return;
+            float mass = m_Mass > 0f ? m_Mass : 1f;
+            m_velocity += force * ((mode == ForceMode2D.Impulse ? 1f : Time.fixedDeltaTime) / mass);
+        }
+
+        public void MovePosition(Vector2 position)
+        {
+            m_movePosition = position;
+        }
+
+        internal void Simulate(float dt)
+        {
+            if (m_BodyType == RigidbodyType2D.Static) return;
+            if (m_movePosition.HasValue)
+            {
+                transform.position = new Vector3(m_movePosition.Value.x, m_movePosition.Value.y, transform.position.z);
+                m_movePosition = null;
+                return;
+            }
+            if (m_BodyType == RigidbodyType2D.Dynamic && m_LinearDrag > 0f) m_velocity = m_velocity * (1f / (1f + m_LinearDrag * dt));
+            transform.position += (Vector3)(m_velocity * dt);
+        }
+    }
+
+    public class Collider2D : Behaviour
+    {
+        [SerializeField] bool m_IsTrigger;
+        [SerializeField] Vector2 m_Offset;
+        [SerializeField] bool m_UsedByEffector;
+
+        public bool isTrigger
+        {
+            get { return m_IsTrigger; }
+            set { m_IsTrigger = value; }
+        }
+
+        public Vector2 offset
+        {
+            get { return m_Offset; }
+            set { m_Offset = value; }
+        }
+
+        public bool usedByEffector
+        {
+            get { return m_UsedByEffector; }
+            set { m_UsedByEffector = value; }
+        }
+
+        public Bounds bounds
+        {
+            get
+            {
+                Vector3 scale = transform.lossyScale;
+                Vector2 size = Size;
+                var center = transform.position + new Vector3(m_Offset.x * scale.x, m_Offset.y * scale.y, 0f);
+                return new Bounds(center, new Vector3(Mathf.Abs(size.x * scale.x), Mathf.Abs(size.y * scale.y), 0f));
+            }
+        }
+
+        internal virtual Vector2 Size
+        {
+            get { return Vector2.zero; }
+        }
+
+        internal Rigidbody2D attachedRigidbody
+        {
+            get
+            {
+                for (Transform t = transform; t != null; t = t.parent)
+                {
+                    Rigidbody2D rb = t.gameObject.GetComponent<Rigidbody2D>();
+                    if (rb != null) return rb;
+                }
+                return null;
+            }
+        }
+    }
+
+    public sealed class BoxCollider2D : Collider2D
+    {
+        [SerializeField] Vector2 m_Size = new Vector2(1f, 1f);
+
+        public Vector2 size
+        {
+            get { return m_Size; }
+            set { m_Size = value; }
+        }
+
+        internal override Vector2 Size
+        {
+            get { return m_Size; }
+        }
+    }
+
+    public struct ContactPoint2D
+    {
+        public Vector2 point { get; internal set; }
+    }
+
+    public class Collision2D
+    {
+        public GameObject gameObject { get; internal set; }
+
+        public ContactPoint2D[] contacts { get; internal set; }
+    }
+
+    public struct RaycastHit2D
+    {
+        public Collider2D collider { get; internal set; }
+    }
+
+    public sealed class AreaEffector2D : Behaviour
+    {
+        [SerializeField] float m_ForceAngle;
+        [SerializeField] float m_ForceMagnitude;
+        [SerializeField] float m_ForceVariation;
+
+        public float forceAngle
+        {
+            get { return m_ForceAngle; }
+            set { m_ForceAngle = value; }
+        }
+
+        public float forceMagnitude
+        {
+            get { return m_ForceMagnitude; }
+            set { m_ForceMagnitude = value; }
+        }
+
+        public float forceVariation
+        {
+            get { return m_ForceVariation; }
+            set { m_ForceVariation = value; }
+        }
+    }
+
+    public sealed class PointEffector2D : Behaviour
+    {
+    }
+
+    public class Collider : Component
+    {
+    }
+
+    public class Physics2D
+    {
+        static readonly Dictionary<(Collider2D, Collider2D), bool> s_contacts = new Dictionary<(Collider2D, Collider2D), bool>();
+
+        internal static void Reset()
+        {
+            s_contacts.Clear();
+        }
+
+        static List<Collider2D> Colliders()
+        {
+            return Engine.SceneObjects(false).SelectMany(go => go.GetComponents<Collider2D>()).Where(c => c.enabled).ToList();
+        }
+
+        static bool Overlaps(Bounds a, Bounds b)
+        {
+            return a.min.x < b.max.x && b.min.x < a.max.x && a.min.y < b.max.y && b.min.y < a.max.y;
+        }
+
+        internal static void Step(float dt)
+        {
+            foreach (Rigidbody2D rb in Engine.SceneObjects(false).SelectMany(go => go.GetComponents<Rigidbody2D>()).ToList())
+            {
+                rb.Simulate(dt);
+            }
+
+            List<Collider2D> colliders = Colliders();
+            var current = new Dictionary<(Collider2D, Collider2D), bool>();
+            for (int i = 0; i < colliders.Count; i++)
+            {
+                for (int j = i + 1; j < colliders.Count; j++)
+                {
+                    Collider2D a = colliders[i], b = colliders[j];
+                    Rigidbody2D ra = a.attachedRigidbody, rb = b.attachedRigidbody;
+                    if ((ra == null && rb == null) || ra == rb) continue;
+                    bool trigger = a.isTrigger || b.isTrigger;
+                    if (!trigger && ra?.bodyType != RigidbodyType2D.Dynamic && rb?.bodyType != RigidbodyType2D.Dynamic) continue;
+                    if (!Overlaps(a.bounds, b.bounds)) continue;
+                    current[(a, b)] = trigger;
+                }
+            }
+
+            foreach (var pair in s_contacts.Keys.Where(k => !current.ContainsKey(k)).ToList())
+            {
+                Send(pair.Item1, pair.Item2, s_contacts[pair], "Exit");
+            }
+            foreach (var pair in current)
+            {
+                Send(pair.Key.Item1, pair.Key.Item2, pair.Value, s_contacts.ContainsKey(pair.Key) ? "Stay" : "Enter");
+            }
+            s_contacts.Clear();
+            foreach (var pair in current) s_contacts[pair.Key] = pair.Value;
+        }
+
+        static void Send(Collider2D a, Collider2D b, bool trigger, string phase)
+        {
+            if (a == null || b == null) return;
+            if (trigger)
+            {
+                Deliver(a, "OnTrigger" + phase + "2D", b);
+                Deliver(b, "OnTrigger" + phase + "2D", a);
+            }
+            else if (phase != "Stay")
+            {
+                Vector3 point = (a.bounds.center + b.bounds.center) / 2f;
+                var contact = new ContactPoint2D { point = point };
+                Deliver(a, "OnCollision" + phase + "2D", new Collision2D { gameObject = b.gameObject, contacts = new[] { contact } });
+                Deliver(b, "OnCollision" + phase + "2D", new Collision2D { gameObject = a.gameObject, contacts = new[] { contact } });
+            }
+        }
+
+        // To the collider's object and to the object of its rigidbody, as Unity sends them.
+        static void Deliver(Collider2D to, string message, object arg)
+        {
+            var targets = new List<GameObject> { to.gameObject };
+            Rigidbody2D rb = to.attachedRigidbody;
+            if (rb != null && rb.gameObject != to.gameObject) targets.Add(rb.gameObject);
+            foreach (GameObject go in targets)
+            {
+                foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
+                {
+                    if (to != null && !mb.m_destroyed) Messages.Send(mb, message, arg);
+                }
+            }
+        }
+
+        public static Collider2D[] OverlapBoxAll(Vector2 point, Vector2 size, float angle)
+        {
+            var box = new Bounds(point, new Vector3(size.x, size.y, 0f));
+            return Colliders().Where(c => Overlaps(c.bounds, box)).ToArray();
+        }
+
+        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance)
+        {
+            return RaycastAll(origin, direction, distance).FirstOrDefault();
+        }
+
+        public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance)
+        {
+            Vector2 dir = direction.normalized;
+            var hits = new List<(float, Collider2D)>();
+            foreach (Collider2D c in Colliders())
+            {
+                float? t = Intersect(origin, dir, distance, c.bounds);
+                if (t.HasValue) hits.Add((t.Value, c));
+            }
+            return hits.OrderBy(h => h.Item1).Select(h => new RaycastHit2D { collider = h.Item2 }).ToArray();
+        }
+
+        // The distance along the ray at which it enters the box (0 from inside), or null if it misses.
+        static float? Intersect(Vector2 origin, Vector2 dir, float distance, Bounds box)
+        {
+            float tMin = 0f, tMax = distance;
+            float[] o = { origin.x, origin.y }, d = { dir.x, dir.y };
+            float[] min = { box.min.x, box.min.y }, max = { box.max.x, box.max.y };
+            for (int axis = 0; axis < 2; axis++)
+            {
+                if (Math.Abs(d[axis]) < 1e-8f)
+                {
+                    if (o[axis] < min[axis] || o[axis] > max[axis]) return null;
+                    continue;
+                }
+                float t1 = (min[axis] - o[axis]) / d[axis], t2 = (max[axis] - o[axis]) / d[axis];
+                tMin = Math.Max(tMin, Math.Min(t1, t2));
+                tMax = Math.Min(tMax, Math.Max(t1, t2));
+                if (tMin > tMax) return null;
+            }
+            return tMin;
+        }
+    }
+}
