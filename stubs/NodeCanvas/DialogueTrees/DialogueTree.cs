@@ -155,7 +155,7 @@ namespace NodeCanvas.DialogueTrees
 
         protected override void OnGraphUpdate()
         {
-            if (Current is TaskActionNode node && node.action != null && node.action.isRunning)
+            if (Current is TaskActionNode node && node.action != null)
             {
                 if (node.action.Execute(agent, blackboard) != Status.Running) Enter(NextOf(m_current, null));
             }

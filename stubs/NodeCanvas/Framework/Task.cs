@@ -125,10 +125,10 @@ namespace NodeCanvas.Framework
             get { return m_status == Status.Running; }
         }
 
-        /// <summary>Seconds of game time since the action started.</summary>
+        /// <summary>Seconds of game time since the action started (also in OnStop); 0 when it is not running.</summary>
         public float elapsedTime
         {
-            get { return isRunning ? Time.time - m_startTime : 0f; }
+            get { return m_status == Status.Resting ? 0f : Time.time - m_startTime; }
         }
 
         protected virtual void OnExecute()
@@ -183,10 +183,13 @@ namespace NodeCanvas.Framework
         /// <summary>Stops a running action that is no longer ticked (OnStop), or drops a result not yet handed back.</summary>
         internal void Interrupt()
         {
-            bool wasRunning = m_status == Status.Running;
+            if (m_status == Status.Running)
+            {
+                m_status = Status.Failure;
+                OnStop();
+            }
             m_status = Status.Resting;
             m_paused = false;
-            if (wasRunning) OnStop();
         }
 
         internal void Pause()
