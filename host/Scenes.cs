@@ -7,7 +7,7 @@ using UnityEngine.EventSystems;
 /// holds and the UI objects the code looks up by name or reads from inspector fields. The persistent
 /// controllers of the boot scene are made with the first scene.
 /// </summary>
-public static class Scenes
+public static partial class Scenes
 {
     public static void Build(string scene)
     {
@@ -62,14 +62,14 @@ public static class Scenes
         Make("MainMenuController").AddComponent<MainMenuController>().versionText = version;
     }
 
-    static GameObject Make(string name, GameObject parent = null)
+    internal static GameObject Make(string name, GameObject parent = null)
     {
         var go = new GameObject(name);
         if (parent != null) go.transform.SetParent(parent.transform, false);
         return go;
     }
 
-    static TextMeshProUGUI Text(string name, GameObject parent)
+    internal static TextMeshProUGUI Text(string name, GameObject parent)
     {
         return Make(name, parent).AddComponent<TextMeshProUGUI>();
     }
