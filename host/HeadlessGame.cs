@@ -88,6 +88,7 @@ public class HeadlessGame
         {
             output.WriteLine("error: " + e.Message);
         }
+        if (Engine.QuitRequested) Engine.Frame();
         return !HasQuit;
     }
 

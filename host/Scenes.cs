@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -37,9 +38,9 @@ public static partial class Scenes
         Make("SceneController").AddComponent<SceneController>();
         Make("OptionsController").AddComponent<OptionsController>();
         GameObject sound = Make("SoundController");
-        Make("BackgroundMusicSource", sound).AddComponent<AudioSource>();
-        Make("SFXSource", sound).AddComponent<AudioSource>();
-        sound.AddComponent<SoundController>();
+        Make("BackgroundMusicSource", sound).AddComponent<AudioSource>().loop = true;
+        AudioSource sfx = Make("SFXSource", sound).AddComponent<AudioSource>();
+        sound.AddComponent<SoundController>().SFXSources = new List<AudioSource> { sfx };
         Make("PerkController").AddComponent<PerkController>();
         Make("IXLANOServerController").AddComponent<IXLANOServerController>();
     }

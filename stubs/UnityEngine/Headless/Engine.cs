@@ -57,7 +57,8 @@ namespace UnityEngine.Headless
         }
 
         public static bool HasQuit { get; private set; }
-        internal static bool QuitRequested;
+        /// <summary>Application.Quit was called; the game ends at the end of the frame.</summary>
+        public static bool QuitRequested { get; internal set; }
 
         // ---- start-up and reset ----
 
