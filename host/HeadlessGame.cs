@@ -34,6 +34,7 @@ public class HeadlessGame
     public void Start()
     {
         Engine.Reset();
+        ResetSingletons();
         Engine.Log = output;
         Engine.SetPersistentDataPath(dataPath);
         Engine.SceneNames.Clear();
@@ -43,6 +44,22 @@ public class HeadlessGame
         SceneManager.sceneLoaded += (scene, mode) => output.WriteLine("scene " + scene.name);
         SceneManager.LoadScene(FirstScene);
         Engine.Frame();
+    }
+
+    // As a new process would: every singleton type forgets its instance and its quitting and loading flags.
+    static void ResetSingletons()
+    {
+        foreach (Type type in typeof(GameController).Assembly.GetTypes())
+        {
+            for (Type t = type.BaseType; t != null; t = t.BaseType)
+            {
+                if (!t.IsGenericType || (t.GetGenericTypeDefinition() != typeof(Singleton<>) && t.GetGenericTypeDefinition() != typeof(SingletonOdin<>))) continue;
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                {
+                    f.SetValue(null, f.FieldType == typeof(bool) ? false : null);
+                }
+            }
+        }
     }
 
     /// <summary>Carries out one command line; returns false once the game has ended.</summary>

@@ -23,6 +23,9 @@ public static partial class Scenes
             case "MainMenu":
                 MainMenu();
                 break;
+            case "Foen":
+                Foen();
+                break;
         }
     }
 

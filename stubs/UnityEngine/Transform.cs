@@ -149,7 +149,7 @@ namespace UnityEngine
         public Transform Find(string path)
         {
             Transform current = this;
-            foreach (string part in path.Split('/'))
+            foreach (string part in path.TrimEnd('/').Split('/'))
             {
                 Transform next = null;
                 foreach (Transform child in current.m_children)

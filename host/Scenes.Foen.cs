@@ -1,0 +1,161 @@
+using System.Collections.Generic;
+using TMPro;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.U2D;
+using UnityEngine.UI;
+
+/// <summary>
+/// The hub (GameState.Normal): its UI, its controllers (singletons wake before the hero's Awake
+/// reaches them), the hero from the player prefab, and the info panels beside the hero's spawn.
+/// </summary>
+static partial class Scenes
+{
+    static void Foen()
+    {
+        GameObject canvas = FoenCanvas();
+        Make("AstarPath").AddComponent<AstarPath>();
+        Make("CutsceneController").AddComponent<CutsceneController>();
+        var canvasController = Make("CanvasController").AddComponent<CanvasController>();
+        canvasController.UIHealthPotion = At(canvas, "HUDPanel/PotionHUD/UIHealthPotion");
+        canvasController.UIStaminaPotion = At(canvas, "HUDPanel/PotionHUD/UIStaminaPotion");
+        canvasController.UIEnergyPotion = At(canvas, "HUDPanel/PotionHUD/UIEnergyPotion");
+        Make("PauseController").AddComponent<PauseController>();
+        Make("PlayerController").AddComponent<PlayerController>();
+        Make("PlayerHealthController").AddComponent<PlayerHealthController>();
+        Make("PlayerStaminaController").AddComponent<PlayerStaminaController>();
+        Make("PlayerInteractionController").AddComponent<PlayerInteractionController>();
+        Make("InventoryController").AddComponent<InventoryController>();
+        Make("UnlockableController").AddComponent<UnlockableController>();
+        Make("BuildController").AddComponent<BuildController>().shopItemsDB = Resources.Load<ShopDatabaseGO>("DBs/Blueprints");
+        Object.Instantiate(Resources.Load<GameObject>("Player")).name = "Hero";
+
+        GameObject cameraParent = Make("_CameraParent");
+        Camera.main.transform.SetParent(cameraParent.transform, false);
+        Camera.main.gameObject.AddComponent<Animator>();
+        Camera.main.gameObject.AddComponent<PixelPerfectCamera>();
+        var cameraController = cameraParent.AddComponent<AreaCameraController>();
+        cameraController.minCameraPos = new Vector3(-50f, -50f);
+        cameraController.maxCameraPos = new Vector3(50f, 50f);
+
+        var achievements = Board<UnlockableSystem>("AchievementsBoard", 2f);
+        achievements.unlockableType = UnlockableType.Achievement;
+        achievements.unlockableName = "Achievements";
+        Board<StatsSystem>("StatsBoard", -2f);
+        Object.Instantiate(Resources.Load<GameObject>("Foen/FoenEvents")).name = "FoenEvents";
+    }
+
+    static GameObject FoenCanvas()
+    {
+        GameObject canvas = Make("_Canvas");
+        canvas.AddComponent<Canvas>();
+        foreach (string panel in new[] { "MinimapFrame", "NumberPanel/ScorePanel", "NumberPanel/GoldPanel", "NumberPanel/BossCoinPanel",
+            "NumberPanel/PortalLifePanel", "NumberPanel/WavePanel", "NumberPanel/TimerPanel", "BossHealthPanel", "BuildControlInfoPanel",
+            "PotionHUD/UIHealthPotion", "PotionHUD/UIStaminaPotion", "PotionHUD/UIEnergyPotion", "BuildPanel/BuildingInfoPanel" })
+        {
+            At(canvas, "HUDPanel/" + panel);
+        }
+        Text("HealthInText", At(canvas, "HUDPanel/NumberPanel/HealthPanel"));
+        At(canvas, "HUDPanel/NumberPanel/HealthPanel/HealthSlider").AddComponent<Slider>();
+        Text("StaminaInText", At(canvas, "HUDPanel/NumberPanel/StaminaPanel"));
+        At(canvas, "HUDPanel/NumberPanel/StaminaPanel/StaminaSlider").AddComponent<Slider>();
+        Text("BuildingInfoPanelText", At(canvas, "HUDPanel/BuildPanel/BuildingInfoPanel"));
+        At(canvas, "HUDPanel/BuildPanel/ScrollView").AddComponent<ScrollRect>();
+        At(canvas, "HUDPanel/BuildPanel/ScrollView/Buildings");
+        At(canvas, "LevelInfoScreen");
+        At(canvas, "ShopPanel");
+        At(canvas, "FadeScreenPanel").AddComponent<Animator>();
+        Text("LoadingText", At(canvas, "LoadingScreen"));
+        At(canvas, "LoadingScreen").SetActive(false);
+
+        GameObject pause = At(canvas, "PauseMenu");
+        Text("MessageText", pause);
+        GameObject buttons = At(pause, "Buttons");
+        foreach (string button in new[] { "RestartButton", "QuitButton", "OptionsButton" })
+        {
+            At(buttons, button);
+        }
+        At(pause, "ConfirmationButtonsRestart").SetActive(false);
+        At(pause, "ConfirmationButtonsQuit").SetActive(false);
+        buttons.AddComponent<ButtonSelector>().buttonToSetAsFirstSelected = At(buttons, "ResumeButton");
+        pause.SetActive(false);
+
+        GameObject runEnd = At(canvas, "RunEndMenu");
+        Text("MessageText", runEnd);
+        foreach (string path in new[] { "Buttons/FinishButton", "Buttons/RestartButton", "Buttons/QuitButton", "EarnedItemsPanel", "DailyRunPanel" })
+        {
+            At(runEnd, "Panel/" + path);
+        }
+        At(runEnd, "Panel/ExperienceSlider").AddComponent<Slider>();
+        Text("ExperienceText", At(runEnd, "Panel/ExperienceSlider"));
+        foreach (string row in new[] { "TimeRow", "TotalKillsRow", "GoldCollectedRow", "ItemsCollectedRow", "ScoreRow" })
+        {
+            Text("Value", At(runEnd, "Panel/StatsPanel/" + row));
+        }
+        runEnd.SetActive(false);
+
+        GameObject preview = At(canvas, "ItemPreview");
+        foreach (string text in new[] { "ItemName/ItemNameText", "ItemDescription/ItemDescriptionText", "ItemPriceWrapper/ItemPrice/ItemPriceText" })
+        {
+            At(preview, "ItemInfoPanel/" + text).AddComponent<TextMeshProUGUI>();
+        }
+        At(preview, "ItemInfoPanel/ItemDescription/ItemRunes");
+        preview.AddComponent<ItemPreviewController>();
+
+        GameObject inventory = At(canvas, "InventoryPanel");
+        inventory.AddComponent<Animator>();
+        At(inventory, "InventoryUI/Content/Info/ItemName/ItemNameText").AddComponent<TextMeshProUGUI>();
+        At(inventory, "InventoryUI/Content/Info/ItemDescription/ItemDescriptionText").AddComponent<TextMeshProUGUI>();
+        GameObject slot = At(inventory, "InventoryUI/Content/ItemSlots/ItemSlot");
+        slot.AddComponent<Image>();
+        slot.AddComponent<Button>();
+        var itemSlot = slot.AddComponent<ItemSlot>();
+        itemSlot.slotId = 1;
+        itemSlot.allowedItemTypes = new List<ItemType>();
+        inventory.SetActive(false);
+
+        GameObject unlockables = At(canvas, "UnlockablePanel");
+        Text("UnlockableNameText", At(unlockables, "UnlockableName"));
+        Text("InfoText", At(unlockables, "UnlockableUI/ControlInfo/CloseElement"));
+        At(unlockables, "UnlockableUI/Content/Unlockables/UnlockableSlots").AddComponent<RectTransform>();
+        At(unlockables, "UnlockableUI/Content/Scrollbar").AddComponent<Scrollbar>();
+        Text("UnlockableNameText", At(unlockables, "UnlockableUI/Content/Info/UnlockableName"));
+        Text("UnlockableDescriptionText", At(unlockables, "UnlockableUI/Content/Info/UnlockableDescription"));
+        At(unlockables, "UnlockableUI/Content/Info/UnlockableDescription/Scrollbar").AddComponent<Scrollbar>();
+        Text("UnlockablePriceText", At(unlockables, "UnlockableUI/Content/Info/UnlockablePrice"));
+        At(unlockables, "UnlockableUI/Content/Info/UnlockablePrice/UnlockableSlider").AddComponent<Slider>();
+        At(unlockables, "UnlockableUI/Content/Info/UnlockableImage/UnlockableIcon").AddComponent<Image>();
+
+        GameObject stats = At(canvas, "StatsPanel");
+        var statsPanel = stats.AddComponent<StatsPanel>();
+        // One text a counter, named after the panel's field that shows it.
+        foreach (var field in typeof(StatsPanel).GetFields())
+        {
+            field.SetValue(statsPanel, Text(field.Name, stats));
+        }
+        stats.SetActive(false);
+        return canvas;
+    }
+
+    /// <summary>Something the hero interacts with, x units beside its spawn point.</summary>
+    static T Board<T>(string name, float x) where T : InteractItem
+    {
+        GameObject board = Make(name);
+        board.transform.position = new Vector3(x, 0f);
+        board.AddComponent<BoxCollider2D>().isTrigger = true;
+        T item = board.AddComponent<T>();
+        item.OnInteract = new UnityEvent();
+        return item;
+    }
+
+    /// <summary>The object at path below root, made (with the objects above it) if it is missing.</summary>
+    static GameObject At(GameObject root, string path)
+    {
+        foreach (string name in path.Split('/'))
+        {
+            Transform child = root.transform.Find(name);
+            root = child != null ? child.gameObject : Make(name, root);
+        }
+        return root;
+    }
+}

@@ -1,0 +1,131 @@
+using System;
+using System.Globalization;
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.Headless;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class HubTests
+{
+    static readonly string[] EnterHub = { "call MainMenuController ChangeSceneAsync Foen", "wait 5" };
+
+    // A profile made in an earlier session: a profile gets its achievements when it is loaded.
+    static GameRun WithProfile()
+    {
+        var run = new GameRun();
+        run.Run("type MainMenuCanvas/NameInput Ada", "call MainMenuController CreatePlayerProfile MainMenuCanvas/NameInput", "wait 1");
+        run.Restart();
+        return run;
+    }
+
+    static GameRun InHub()
+    {
+        GameRun run = WithProfile();
+        run.Run(EnterHub);
+        return run;
+    }
+
+    static Character Hero
+    {
+        get { return PlayerController.Instance.playerCharacter; }
+    }
+
+    [Fact]
+    public void HoldingRightWalksTheHeroAndDashingSpendsStamina()
+    {
+        using GameRun run = InHub();
+        run.Run("hold Horizontal 1", "wait 20");
+
+        Assert.Equal(Hero.movementSystem.MoveSpeed, Hero.movementSystem.myRigidbody2D.velocity.x, 0.01);
+        Assert.Equal(1f, Hero.animationSystem.myAnimator.GetFloat("MoveX"));
+
+        float x = Hero.transform.position.x;
+        run.Run("press Dash", "wait 29");
+
+        Assert.Equal(Hero.movementSystem.DashSpeed * 0.5f, Hero.transform.position.x - x, 0.1);
+        Assert.Equal(28f, Hero.staminaSystem.CurrentStamina);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void WithTooLittleStaminaTheHeroDoesNotDash()
+    {
+        using GameRun run = InHub();
+        Hero.staminaSystem.CurrentStamina = 1f;
+        run.Run("hold Horizontal 1", "press Dash", "wait 15");
+
+        Assert.Equal(1f, Hero.staminaSystem.CurrentStamina);
+        Assert.Equal(Hero.movementSystem.MoveSpeed, Hero.movementSystem.myRigidbody2D.velocity.x, 0.01);
+    }
+
+    [Fact]
+    public void PauseFreezesTheHubAndItsButtonsResumeRestartOrQuit()
+    {
+        using GameRun run = InHub();
+        GameObject menu = HeadlessGame.Find("_Canvas/PauseMenu");
+        run.Run("press Pause");
+
+        Assert.True(menu.activeSelf);
+        Assert.Equal(0f, Time.timeScale);
+
+        run.Run("call PauseController ResumeGame");
+
+        Assert.False(menu.activeSelf);
+        Assert.Equal(1f, Time.timeScale);
+
+        run.Run("call PauseController RestartGame", "wait 5");
+        Assert.Equal(2, run.Output.Split("scene Foen").Length - 1);
+        run.Run("call PauseController QuitToMainMenu", "wait 5");
+        Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void PauseIsIgnoredDuringACutscene()
+    {
+        using GameRun run = InHub();
+        CutsceneController.Instance.IsPlayingCutscene = true;
+        run.Run("press Pause");
+
+        Assert.False(HeadlessGame.Find("_Canvas/PauseMenu").activeSelf);
+        Assert.Equal(1f, Time.timeScale);
+    }
+
+    [Fact]
+    public void TheHubBoardsOpenTheirPanelsFromTheProfile()
+    {
+        using GameRun run = InHub();
+        PlayerProfileController.Instance.currentPlayerProfile.deaths = 3;
+        GameObject achievements = HeadlessGame.Find("_Canvas/UnlockablePanel");
+        run.Run("hold Horizontal 1", "wait 40", "release Horizontal", "press Interact");
+
+        Assert.True(achievements.activeSelf);
+        Assert.Equal(new[] { "Saviour", "Blacksmith", "Ducky", "Champion" }, achievements.GetComponentsInChildren<UnlockableSlot>().Select(s => s.name.text));
+
+        run.Run("press RangedAttack", "hold Horizontal -1", "wait 80", "release Horizontal", "press Interact");
+
+        Assert.False(achievements.activeSelf);
+        Assert.Equal("3", HeadlessGame.Find("_Canvas/StatsPanel/deaths").GetComponent<TMP_Text>().text);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void SeasonalDecorationsShowOnlyWithinTheirDates()
+    {
+        using GameRun run = WithProfile();
+        EnableOnDate[] decorations = Resources.Load<GameObject>("Foen/FoenEvents").GetComponentsInChildren<EnableOnDate>(true);
+        (decorations[0].from, decorations[0].to) = (Day(0), Day(1));
+        (decorations[1].from, decorations[1].to) = (Day(30), Day(40));
+        run.Run(EnterHub);
+
+        Assert.True(HeadlessGame.Find("FoenEvents/" + decorations[0].name).activeSelf);
+        Assert.False(HeadlessGame.Find("FoenEvents/" + decorations[1].name).activeSelf);
+    }
+
+    static string Day(int fromToday)
+    {
+        return DateTime.Today.AddDays(fromToday).ToString("MM/dd", CultureInfo.InvariantCulture);
+    }
+}
