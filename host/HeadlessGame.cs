@@ -40,7 +40,14 @@ public class HeadlessGame
         Engine.SceneNames.Clear();
         Engine.SceneNames.AddRange(Resources.Load<ConfigSO>("NormalConfig").gameStateBySceneName.Keys);
         Engine.SceneBuilder = Scenes.Build;
-        Engine.TextChanged += (text, value) => output.WriteLine("text " + Engine.PathOf(text.transform) + ": " + value);
+        Engine.TextChanged += PrintText;
+        Engine.Shown += shown =>
+        {
+            foreach (TMP_Text text in shown.GetComponentsInChildren<TMP_Text>())
+            {
+                if (!string.IsNullOrEmpty(text.text)) PrintText(text, text.text);
+            }
+        };
         SceneManager.sceneLoaded += (scene, mode) => output.WriteLine("scene " + scene.name);
         SceneManager.LoadScene(FirstScene);
         Engine.Frame();
@@ -60,6 +67,11 @@ public class HeadlessGame
                 }
             }
         }
+    }
+
+    void PrintText(Component text, string value)
+    {
+        output.WriteLine("text " + Engine.PathOf(text.transform) + ": " + value);
     }
 
     /// <summary>Carries out one command line; returns false once the game has ended.</summary>

@@ -43,6 +43,7 @@ static partial class Scenes
         achievements.unlockableName = "Achievements";
         Board<StatsSystem>("StatsBoard", -2f);
         Object.Instantiate(Resources.Load<GameObject>("Foen/FoenEvents")).name = "FoenEvents";
+        Intro(canvas);
     }
 
     static GameObject FoenCanvas()
@@ -135,6 +136,23 @@ static partial class Scenes
         }
         stats.SetActive(false);
         return canvas;
+    }
+
+    /// <summary>
+    /// The first-launch intro: its pages show one at a time over a black background. It is made last, so
+    /// its Start marks the cutscene after the boards' Start has cleared the flag.
+    /// </summary>
+    static void Intro(GameObject canvas)
+    {
+        GameObject intro = At(canvas, "Intro");
+        At(intro, "BG").AddComponent<Image>().color = new Color(0f, 0f, 0f, 1f);
+        for (int page = 1; page <= 3; page++)
+        {
+            TextMeshProUGUI text = Text("Page" + page, At(intro, "Texts"));
+            text.text = "Intro page " + page;
+            text.gameObject.SetActive(false);
+        }
+        intro.AddComponent<IntroController>();
     }
 
     /// <summary>Something the hero interacts with, x units beside its spawn point.</summary>

@@ -9,20 +9,22 @@ using Xunit;
 
 public class HubTests
 {
-    static readonly string[] EnterHub = { "call MainMenuController ChangeSceneAsync Foen", "wait 5" };
+    static readonly string[] EnterHub = { "call MainMenuController ChangeSceneAsync Foen", "wait 10" };
 
-    // A profile made in an earlier session: a profile gets its achievements when it is loaded.
-    static GameRun WithProfile()
+    // A profile made in an earlier session (a profile gets its achievements when it is loaded), which has
+    // seen the intro unless asked.
+    static GameRun WithProfile(bool introPlayed = true)
     {
         var run = new GameRun();
         run.Run("type MainMenuCanvas/NameInput Ada", "call MainMenuController CreatePlayerProfile MainMenuCanvas/NameInput", "wait 1");
+        PlayerProfileController.Instance.currentPlayerProfile.introPlayed = introPlayed;
         run.Restart();
         return run;
     }
 
-    static GameRun InHub()
+    static GameRun InHub(bool introPlayed = true)
     {
-        GameRun run = WithProfile();
+        GameRun run = WithProfile(introPlayed);
         run.Run(EnterHub);
         return run;
     }
@@ -108,6 +110,27 @@ public class HubTests
 
         Assert.False(achievements.activeSelf);
         Assert.Equal("3", HeadlessGame.Find("_Canvas/StatsPanel/deaths").GetComponent<TMP_Text>().text);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void TheFirstLaunchIntroShowsItsPagesUntilDashSkipsThemAndIsPlayedOnce()
+    {
+        using GameRun run = InHub(introPlayed: false);
+        GameObject texts = HeadlessGame.Find("_Canvas/Intro/Texts");
+        Assert.True(texts.transform.Find("Page1").gameObject.activeSelf);
+        Assert.True(CutsceneController.Instance.IsPlayingCutscene);
+
+        run.Run("press Dash", "wait 1");
+        Assert.True(texts.transform.Find("Page2").gameObject.activeSelf);
+        run.Run("press Dash", "wait 1", "press Dash", "wait 90");
+
+        Assert.False(HeadlessGame.Find("_Canvas/Intro").activeSelf);
+        Assert.False(CutsceneController.Instance.IsPlayingCutscene);
+        run.Restart();
+        Assert.True(PlayerProfileController.Instance.currentPlayerProfile.introPlayed);
+        run.Run(EnterHub);
+        Assert.False(HeadlessGame.Find("_Canvas/Intro/Texts/Page1").activeSelf);
         Assert.Empty(Engine.Exceptions);
     }
 

@@ -36,6 +36,9 @@ namespace UnityEngine.Headless
         /// <summary>Raised when a text on screen changes: the text component and its new value.</summary>
         public static event Action<Component, string> TextChanged;
 
+        /// <summary>Raised when an object in a scene becomes active in the hierarchy, and so appears on screen.</summary>
+        public static event Action<GameObject> Shown;
+
         /// <summary>Raised after the Update messages, for libraries that tween or tick each frame.</summary>
         public static event Action AfterUpdate;
 
@@ -83,6 +86,7 @@ namespace UnityEngine.Headless
             HasQuit = QuitRequested = false;
             AfterUpdate = null;
             TextChanged = null;
+            Shown = null;
             Time.Reset();
             InputState.Reset();
             Scheduler.Reset();
@@ -190,6 +194,10 @@ namespace UnityEngine.Headless
                     Wake(c);
                 }
             }
+            foreach (GameObject go in built.Where(go => go.transform.parent == null && !go.m_destroyed && go.activeInHierarchy))
+            {
+                Shown?.Invoke(go);
+            }
         }
 
         internal static void BeginAssets()
@@ -241,6 +249,7 @@ namespace UnityEngine.Headless
         internal static void ActiveChanged(GameObject go, bool nowActive)
         {
             if (go.m_isAsset || s_buildDepth > 0) return;
+            if (nowActive) Shown?.Invoke(go);
             foreach (GameObject child in Subtree(go, nowActive))
             {
                 foreach (Component c in child.m_components.ToList())
@@ -480,7 +489,10 @@ namespace UnityEngine.Headless
 
         internal static void NotifyTextChanged(Component text, string value)
         {
-            if (text.m_gameObject != null && !text.m_gameObject.m_isAsset) TextChanged?.Invoke(text, value);
+            if (text.m_gameObject != null && !text.m_gameObject.m_isAsset && s_buildDepth == 0 && text.m_gameObject.activeInHierarchy)
+            {
+                TextChanged?.Invoke(text, value);
+            }
         }
 
         /// <summary>The path of an object in its scene, as Transform.Find and GameObject.Find take it.</summary>
