@@ -43,12 +43,14 @@ public class OptionsTests
     }
 
     [Fact]
-    public void TheMainMenuPlaysItsMusicAndSoundEffectsUseTheEffectSource()
+    public void EachScenePlaysItsMusicAndSoundEffectsUseTheEffectSource()
     {
         using var run = new GameRun();
         SoundController sound = SoundController.Instance;
         Assert.Same(GameController.Instance.config.sounds.mainMenuBackgroundMusic, sound.backgroundMusicSource.clip);
         Assert.True(sound.backgroundMusicSource.isPlaying);
+        run.Run("call MainMenuController ChangeSceneAsync Foen", "wait 10");
+        Assert.Same(GameController.Instance.config.sounds.foenBackgroundMusic, sound.backgroundMusicSource.clip);
 
         AudioClip explosion = GameController.Instance.config.sounds.explosion;
         AudioSource playing = sound.PlaySFX(explosion, loop: true, loopSeconds: -1);
