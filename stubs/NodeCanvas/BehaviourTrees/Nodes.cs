@@ -78,13 +78,15 @@ namespace NodeCanvas.BehaviourTrees
         }
     }
 
-    /// <summary>Runs its children in order until one fails (Failure) or all succeed (Success). A dynamic sequence
-    /// runs the earlier children again each tick and interrupts the running one when an earlier one fails.</summary>
+    /// <summary>Runs its children in order until one ends with StopOn, which it returns, or all end otherwise. A dynamic
+    /// one runs the earlier children again each tick and interrupts the running one when an earlier one runs or stops it.</summary>
     [Serializable]
-    public class Sequence : BTComposite
+    public abstract class OrderedComposite : BTComposite
     {
         public bool dynamic;
         int m_lastRunning;
+
+        internal abstract Status StopOn { get; }
 
         protected override Status OnExecute(Component agent, IBlackboard blackboard)
         {
@@ -97,16 +99,16 @@ namespace NodeCanvas.BehaviourTrees
                     m_lastRunning = i;
                     return Status.Running;
                 }
-                if (status == Status.Failure)
+                if (status == StopOn)
                 {
                     if (dynamic && i < m_lastRunning)
                     {
                         for (int j = i + 1; j <= m_lastRunning; j++) children[j].Reset();
                     }
-                    return Status.Failure;
+                    return StopOn;
                 }
             }
-            return Status.Success;
+            return StopOn == Status.Success ? Status.Failure : Status.Success;
         }
 
         protected override void OnReset()
@@ -115,40 +117,23 @@ namespace NodeCanvas.BehaviourTrees
         }
     }
 
-    /// <summary>Runs its children in order until one succeeds (Success) or all fail (Failure). A dynamic selector
-    /// runs the earlier children again each tick and interrupts the running one when an earlier one succeeds or runs.</summary>
+    /// <summary>Runs its children in order until one fails (Failure) or all succeed (Success).</summary>
     [Serializable]
-    public class Selector : BTComposite
+    public class Sequence : OrderedComposite
     {
-        public bool dynamic;
-        int m_lastRunning;
-
-        protected override Status OnExecute(Component agent, IBlackboard blackboard)
+        internal override Status StopOn
         {
-            for (int i = dynamic ? 0 : m_lastRunning; i < children.Count; i++)
-            {
-                Status status = children[i].Execute(agent, blackboard);
-                if (status == Status.Running)
-                {
-                    if (dynamic && i < m_lastRunning) children[m_lastRunning].Reset();
-                    m_lastRunning = i;
-                    return Status.Running;
-                }
-                if (status == Status.Success)
-                {
-                    if (dynamic && i < m_lastRunning)
-                    {
-                        for (int j = i + 1; j <= m_lastRunning; j++) children[j].Reset();
-                    }
-                    return Status.Success;
-                }
-            }
-            return Status.Failure;
+            get { return Status.Failure; }
         }
+    }
 
-        protected override void OnReset()
+    /// <summary>Runs its children in order until one succeeds (Success) or all fail (Failure).</summary>
+    [Serializable]
+    public class Selector : OrderedComposite
+    {
+        internal override Status StopOn
         {
-            m_lastRunning = 0;
+            get { return Status.Success; }
         }
     }
 
