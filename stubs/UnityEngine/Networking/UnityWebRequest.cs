@@ -65,11 +65,6 @@ namespace UnityEngine.Networking
             get { return m_operation != null && Volatile.Read(ref m_operation.m_done); }
         }
 
-        public long responseCode
-        {
-            get { return Done ? m_responseCode : 0; }
-        }
-
         public string error
         {
             get { return Done ? m_error : null; }
