@@ -104,12 +104,12 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Object
         {
-            return (T)Engine.FindObjects(typeof(T), false).FirstOrDefault();
+            return (T)Engine.FindObjects(typeof(T)).FirstOrDefault();
         }
 
         public static T[] FindObjectsOfType<T>() where T : Object
         {
-            return Engine.FindObjects(typeof(T), false).Cast<T>().ToArray();
+            return Engine.FindObjects(typeof(T)).Cast<T>().ToArray();
         }
 
         public static Object Instantiate(Object original)

@@ -46,7 +46,7 @@ namespace UnityEngine
         public Quaternion rotation
         {
             get { return m_parent == null ? m_LocalRotation : m_parent.rotation * m_LocalRotation; }
-            set { m_LocalRotation = m_parent == null ? value : Inverse(m_parent.rotation) * value; }
+            set { m_LocalRotation = m_parent == null ? value : Quaternion.Inverse(m_parent.rotation) * value; }
         }
 
         public Vector3 eulerAngles
@@ -90,7 +90,7 @@ namespace UnityEngine
 
         public Vector3 InverseTransformPoint(Vector3 point)
         {
-            Vector3 local = Inverse(rotation) * (point - position);
+            Vector3 local = Quaternion.Inverse(rotation) * (point - position);
             Vector3 scale = lossyScale;
             return new Vector3(Divide(local.x, scale.x), Divide(local.y, scale.y), Divide(local.z, scale.z));
         }
@@ -169,11 +169,6 @@ namespace UnityEngine
         static float Divide(float a, float b)
         {
             return b == 0f ? 0f : a / b;
-        }
-
-        static Quaternion Inverse(Quaternion q)
-        {
-            return new Quaternion(-q.x, -q.y, -q.z, q.w);
         }
     }
 

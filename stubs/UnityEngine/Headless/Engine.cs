@@ -129,9 +129,9 @@ namespace UnityEngine.Headless
             return SceneObjects(true).Where(go => go.transform.parent == null);
         }
 
-        internal static IEnumerable<Object> FindObjects(Type type, bool includeInactive)
+        internal static IEnumerable<Object> FindObjects(Type type)
         {
-            foreach (GameObject go in SceneObjects(includeInactive))
+            foreach (GameObject go in SceneObjects(false))
             {
                 if (type.IsInstanceOfType(go)) yield return go;
                 foreach (Component c in go.GetComponents(type))
