@@ -2,7 +2,7 @@ using System;
 using System.IO;
 
 /// <summary>
-/// The start: dotnet run --project host [--data DIR]. Reads commands from standard input, one a line.
+/// The start: dotnet run --project host [--data DIR] [--seed N]. Reads commands from standard input, one a line.
 /// </summary>
 public static class Program
 {
@@ -15,6 +15,9 @@ public static class Program
             {
                 case "--data":
                     data = args[i + 1];
+                    break;
+                case "--seed":
+                    Scenes.DungeonSeed = int.Parse(args[i + 1]);
                     break;
                 default:
                     Console.Error.WriteLine("unknown option " + args[i]);

@@ -26,6 +26,9 @@ public static partial class Scenes
             case "Foen":
                 Foen();
                 break;
+            case "Dungeon":
+                Dungeon();
+                break;
         }
     }
 

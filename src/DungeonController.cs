@@ -158,6 +158,15 @@ public class DungeonController : Singleton<DungeonController>
     /// </summary>
     private void InitDungeonData()
     {
+        // As in InvasionController: the seed in use is recorded in usedSeed, so a floor can be made
+        // again by enabling useSeed with that value.
+        if (!useSeed)
+        {
+            seed = UnityEngine.Random.seed;
+        }
+        UnityEngine.Random.seed = seed;
+        usedSeed = seed;
+
         dungeonGridSize = dungeonSO.maxDungeonGridSize;
         // Example: min 8 and max 12 give 8 to 11 rooms in total, including the starting room.
         numberOfRoomsToGenerate = UnityEngine.Random.Range(dungeonSO.minNumberOfRoomsToGenerate, dungeonSO.maxNumberOfRoomsToGenerate);

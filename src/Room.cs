@@ -232,7 +232,7 @@ public class Room : MonoBehaviour
     /// <summary>
     /// Used for single-prefab rooms. The cell is placed at roomStartingPosition and takes its grid
     /// coordinate from the first occupied position, so positionsOccupiedByTheRoom must contain at
-    /// least one entry. Camera boundaries are not set on this path.
+    /// least one entry.
     /// </summary>
     void PositionAndInitRoomCell(GameObject roomCell)
     {
@@ -241,6 +241,7 @@ public class Room : MonoBehaviour
         roomCells.Add(roomCell);
 
         SetRoomsCenterInWorldPosition();
+        SetCameraBoundaries();
         CreateRoomMinimapIcons();
         DecorateRoom();
         AdjustBiomeTiles();

@@ -8,7 +8,6 @@ namespace UnityEngine
     public static class Random
     {
         private static uint s0, s1, s2, s3;
-        private static int currentSeed;
 
         static Random()
         {
@@ -17,17 +16,17 @@ namespace UnityEngine
 
         public static void InitState(int seed)
         {
-            currentSeed = seed;
             s0 = (uint)seed;
             s1 = s0 * 1812433253u + 1u;
             s2 = s1 * 1812433253u + 1u;
             s3 = s2 * 1812433253u + 1u;
         }
 
-        // The last seed given to InitState (or set here).
+        // Reads the generator's first state word (the seed itself right after InitState), so it moves on
+        // as numbers are drawn; setting it seeds the generator.
         public static int seed
         {
-            get { return currentSeed; }
+            get { return (int)s0; }
             set { InitState(value); }
         }
 

@@ -1,0 +1,75 @@
+using System.Collections.Generic;
+using TMPro;
+using UnityEngine;
+using UnityEngine.U2D;
+using UnityEngine.UI;
+
+/// <summary>
+/// A dungeon floor (GameState.Dungeon): the HUD, the controllers the floor's rooms reach for, then the
+/// DungeonController, which builds the floor on waking, and after it those that read the floor: the
+/// pathfinding grid, the hero spawned in the starting room, its location, the camera and the minimap.
+/// </summary>
+static partial class Scenes
+{
+    /// <summary>The seed of the next floors (the DungeonController's inspector seed), or null for a new one each floor.</summary>
+    public static int? DungeonSeed;
+
+    static void Dungeon()
+    {
+        GameObject canvas = FoenCanvas();
+        foreach (string key in new[] { "GoldenKey", "SilverKey" })
+        {
+            Text(key + "Text", At(canvas, "HUDPanel/NumberPanel/" + key + "Panel"));
+        }
+        // The item slots of the HUD, which the inventory loaded on entering a floor fills.
+        foreach (string slot in new[] { "MeleeWeapon/Melee", "RangedWeapon/Ranged", "SpecialWeapon/Special", "Armor/Armor" })
+        {
+            string hud = "HUDPanel/" + slot.Split('/')[0] + "HUD/";
+            At(canvas, hud + slot.Split('/')[0] + "Image").AddComponent<Image>();
+            At(canvas, hud + slot.Split('/')[1] + "CooldownSlider").AddComponent<Slider>();
+            At(canvas, hud + slot.Split('/')[1] + "DurabilitySlider").AddComponent<Slider>();
+        }
+        Make("HUDController").AddComponent<HUDController>();
+        At(canvas, "NotificationPanel");
+        Make("CutsceneController").AddComponent<CutsceneController>();
+        var canvasController = Make("CanvasController").AddComponent<CanvasController>();
+        canvasController.UIHealthPotion = At(canvas, "HUDPanel/PotionHUD/UIHealthPotion");
+        canvasController.UIStaminaPotion = At(canvas, "HUDPanel/PotionHUD/UIStaminaPotion");
+        canvasController.UIEnergyPotion = At(canvas, "HUDPanel/PotionHUD/UIEnergyPotion");
+        Make("PauseController").AddComponent<PauseController>();
+        Make("BiomeController").AddComponent<BiomeController>().allBiomeSO = new List<BiomeSO>(Resources.LoadAll<BiomeSO>("Biomes"));
+        GameObject goals = Make("RoomGoalController");
+        goals.AddComponent<RoomGoalController>().killAllEnemiesRoomGoal = goals.AddComponent<KillAllEnemiesRoomGoal>();
+        Make("DoorController").AddComponent<DoorController>();
+        var keys = Make("PlayerKeyController").AddComponent<PlayerKeyController>();
+        keys.keyPrefab = Resources.Load<GameObject>("Keys/GoldenKey");
+        keys.keyHolderMonsterPrefab = Resources.Load<GameObject>("Keys/KeyHolder");
+        GameObject fog = Make("FogOfWarController");
+        Make("BigLightedArea", fog).SetActive(false);
+        Make("SmallLightedArea", fog).SetActive(false);
+        fog.AddComponent<FogOfWarController>();
+        Make("TrapController").AddComponent<TrapController>();
+
+        var dungeon = Make("DungeonController").AddComponent<DungeonController>();
+        dungeon.useSeed = DungeonSeed.HasValue;
+        dungeon.seed = DungeonSeed.GetValueOrDefault();
+        dungeon.generatedRooms = new List<GameObject>();
+        dungeon.generatedSuperSecretRooms = new List<GameObject>();
+        Make("AstarPath").AddComponent<AstarPath>();
+        // Walls, obstacles and breakables block the grid.
+        Make("NavMeshController").AddComponent<NavMeshController>().obstacleLayers = new LayerMask { value = (1 << 10) | (1 << 12) | (1 << 19) };
+        Make("PlayerController").AddComponent<PlayerController>().playerPrefab = Resources.Load<GameObject>("Player");
+        Make("PlayerHealthController").AddComponent<PlayerHealthController>();
+        Make("PlayerStaminaController").AddComponent<PlayerStaminaController>();
+        Make("PlayerInteractionController").AddComponent<PlayerInteractionController>();
+        Make("InventoryController").AddComponent<InventoryController>();
+        Make("PlayerLocationController").AddComponent<PlayerLocationController>();
+
+        GameObject cameraParent = Make("_CameraParent");
+        Camera.main.transform.SetParent(cameraParent.transform, false);
+        Camera.main.gameObject.AddComponent<Animator>();
+        Camera.main.gameObject.AddComponent<PixelPerfectCamera>();
+        cameraParent.AddComponent<DungeonCameraController>();
+        Make("MinimapController").AddComponent<MinimapController>().minimapCamera = Make("MinimapCamera");
+    }
+}

@@ -1,0 +1,90 @@
+using System.Collections.Generic;
+using System.Linq;
+using Pathfinding;
+using UnityEngine;
+using UnityEngine.Headless;
+using Xunit;
+
+public class DungeonTests
+{
+    // A profile made in an earlier session, then a floor entered from the main menu.
+    internal static GameRun InDungeon(int? seed = null)
+    {
+        var run = new GameRun();
+        run.Run("type MainMenuCanvas/NameInput Ada", "call MainMenuController CreatePlayerProfile MainMenuCanvas/NameInput", "wait 1");
+        run.Restart();
+        Scenes.DungeonSeed = seed;
+        try
+        {
+            run.Run("call MainMenuController ChangeSceneAsync Dungeon", "wait 10");
+        }
+        finally
+        {
+            Scenes.DungeonSeed = null;
+        }
+        return run;
+    }
+
+    internal static List<Room> Rooms
+    {
+        get { return DungeonController.Instance.generatedRooms.Select(room => room.GetComponent<Room>()).ToList(); }
+    }
+
+    [Fact]
+    public void EnteringTheDungeonBuildsAFloorAroundTheHero()
+    {
+        using GameRun run = InDungeon();
+        DungeonSO dungeonSO = DungeonController.Instance.dungeonSO;
+        List<Room> rooms = Rooms;
+
+        Assert.Same(Resources.Load<DungeonSO>("Dungeons/DungeonEasy"), dungeonSO);
+        Assert.InRange(rooms.Count, dungeonSO.minNumberOfRoomsToGenerate, dungeonSO.maxNumberOfRoomsToGenerate - 1);
+        Assert.Equal(RoomRole.StartingRoom, rooms[0].roomRole);
+        Assert.Single(rooms, room => room.roomRole == RoomRole.BossRoom);
+        Assert.Single(rooms, room => room.roomRole == RoomRole.SecretRoom);
+        Assert.Single(rooms, room => room.roomRole == RoomRole.TreasureRoom);
+        Assert.Single(rooms, room => room.roomLocked);
+        Assert.Contains(rooms, room => room.roomContainsKey);
+        Assert.Equal(rooms.Sum(room => room.positionsOccupiedByTheRoom.Count), DungeonController.Instance.takenDungeonGridPositions.Count);
+        Assert.Equal(rooms.Sum(room => room.positionsOccupiedByTheRoom.Count), rooms.Sum(room => room.roomCells.Count));
+
+        // Every room but the hidden secret one is reached from the start through the doors.
+        var reached = new HashSet<Room> { rooms[0] };
+        var open = new Queue<Room>(reached);
+        while (open.Count > 0)
+        {
+            foreach (Door door in open.Dequeue().roomCells.SelectMany(cell => cell.GetComponent<RoomCell>().cellDoors).Select(door => door.GetComponent<Door>()))
+            {
+                if (reached.Add(door.targetRoom)) open.Enqueue(door.targetRoom);
+            }
+        }
+        Assert.Equal(rooms.Where(room => room.roomRole != RoomRole.SecretRoom), rooms.Where(reached.Contains));
+
+        Assert.Equal(rooms[0].roomsCenterInWorldPosition, PlayerController.Instance.playerGO.transform.position);
+        Assert.Same(rooms[0], PlayerLocationController.Instance.CurrentRoom);
+        Assert.Equal((Vector2)rooms[0].roomsCenterInWorldPosition, (Vector2)Object.FindObjectOfType<DungeonCameraController>().cameraParent.transform.position);
+        GridGraph graph = NavMeshController.Instance.gridGraph;
+        Assert.Equal(4 * (NavMeshController.Instance.navMeshMaxPos - NavMeshController.Instance.navMeshMinPos), new Vector2(graph.width, graph.depth));
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void TheSameSeedGivesTheSameFloor()
+    {
+        string Floor()
+        {
+            return string.Join(" ", Rooms.Select(room => room.name + ":" + room.roomRole + (room.roomLocked ? ":locked" : "")));
+        }
+
+        string first;
+        using (GameRun run = InDungeon(7))
+        {
+            first = Floor();
+            Assert.Equal(7, DungeonController.Instance.usedSeed);
+        }
+        using GameRun again = InDungeon(7);
+
+        Assert.Equal(first, Floor());
+        Assert.Empty(Engine.Exceptions);
+    }
+}
