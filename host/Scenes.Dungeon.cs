@@ -70,6 +70,10 @@ static partial class Scenes
         Camera.main.gameObject.AddComponent<Animator>();
         Camera.main.gameObject.AddComponent<PixelPerfectCamera>();
         cameraParent.AddComponent<DungeonCameraController>();
+        var levelInfo = Make("LevelInfoController").AddComponent<LevelInfoController>();
+        levelInfo.roadToGoalSO = Resources.Load<RoadToGoalSO>("RoadToGoal/RoadToGoal");
+        levelInfo.levelName = Text("LevelName", At(canvas, "LevelInfoScreen"));
+        levelInfo.roadToGoal = At(canvas, "LevelInfoScreen/RoadToGoal");
         Make("MinimapController").AddComponent<MinimapController>().minimapCamera = Make("MinimapCamera");
     }
 }

@@ -87,4 +87,66 @@ public class DungeonTests
         Assert.Equal(first, Floor());
         Assert.Empty(Engine.Exceptions);
     }
+
+    // Holds the stick towards a door of the starting room until the hero is in another room or has reached the door.
+    internal static DoorTransitioner WalkThroughADoor(GameRun run)
+    {
+        Room start = Rooms[0];
+        DoorTransitioner door = start.roomCells.SelectMany(cell => cell.GetComponent<RoomCell>().cellDoors).First().GetComponent<DoorTransitioner>();
+        bool vertical = door.doorTransitionDirection == DoorTransitionDirection.Up || door.doorTransitionDirection == DoorTransitionDirection.Down;
+        int sign = door.doorTransitionDirection == DoorTransitionDirection.Up || door.doorTransitionDirection == DoorTransitionDirection.Right ? 1 : -1;
+        string axis = vertical ? "Vertical" : "Horizontal";
+        run.Run("hold " + axis + " " + sign);
+        Transform hero = PlayerController.Instance.playerGO.transform;
+        float Ahead()
+        {
+            return sign * (vertical ? door.transform.position.y - hero.position.y : door.transform.position.x - hero.position.x);
+        }
+        for (int frame = 0; frame < 600 && PlayerLocationController.Instance.CurrentRoom == start && Ahead() > 0f; frame++)
+        {
+            run.Run("wait 1");
+        }
+        run.Run("wait 2", "release " + axis);
+        return door;
+    }
+
+    [Fact]
+    public void WalkingIntoAnOpenDoorTakesTheHeroToTheNextRoom()
+    {
+        using GameRun run = InDungeon(7);
+        Room start = Rooms[0];
+        DoorTransitioner door = WalkThroughADoor(run);
+        Character hero = PlayerController.Instance.playerCharacter;
+
+        Assert.Same(door.door.targetRoom, PlayerLocationController.Instance.CurrentRoom);
+        Assert.True(hero.isInTransitionBetweenRooms);
+        Assert.True((bool)hero.GetComponent<NodeCanvas.Framework.Blackboard>().GetVariable("walkingThroughDoor").value);
+        run.Run("wait 60");
+
+        RoomCell cell = PlayerLocationController.Instance.CurrentCell;
+        Assert.Same(door.door.targetRoom, cell.parentRoom);
+        Assert.True(cell.GetComponent<BoxCollider2D>().bounds.Contains(hero.transform.position));
+        Assert.False(hero.isInTransitionBetweenRooms);
+        Assert.False((bool)hero.GetComponent<NodeCanvas.Framework.Blackboard>().GetVariable("walkingThroughDoor").value);
+        Assert.Equal(hero.staminaSystem.MaxStamina, hero.staminaSystem.CurrentStamina);
+        Assert.Equal(cell.cellCenterPosition, MinimapController.Instance.minimapCamera.transform.position);
+        Vector3 camera = Object.FindObjectOfType<DungeonCameraController>().cameraParent.transform.position;
+        Assert.InRange(camera.x, cell.parentRoom.minCameraPosition.x - 0.1f, cell.parentRoom.maxCameraPosition.x + 0.1f);
+        Assert.InRange(camera.y, cell.parentRoom.minCameraPosition.y - 0.1f, cell.parentRoom.maxCameraPosition.y + 0.1f);
+        Assert.Equal(GameController.Instance.config.clearedRoomMinimapIconColor, start.roomDimensionMinimapIcon.GetComponent<SpriteRenderer>().color);
+        Assert.Equal("Terra Dungeon", LevelInfoController.Instance.levelName.text);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void AClosedDoorKeepsTheHeroInTheRoom()
+    {
+        using GameRun run = InDungeon(7);
+        run.Run("call DoorController CloseAllDoors");
+        DoorTransitioner door = WalkThroughADoor(run);
+
+        Assert.Same(Rooms[0], PlayerLocationController.Instance.CurrentRoom);
+        Assert.True(Vector2.Distance(door.transform.position, PlayerController.Instance.playerGO.transform.position) < 1.5f);
+        Assert.Empty(Engine.Exceptions);
+    }
 }
