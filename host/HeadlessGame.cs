@@ -15,14 +15,17 @@ using UnityEngine.SceneManagement;
 public class HeadlessGame
 {
     public const string FirstScene = "MainMenu";
+    public const string DefaultLeaderboard = "http://127.0.0.1:1337";
 
     readonly TextWriter output;
     readonly string dataPath;
+    readonly string leaderboard;
 
-    public HeadlessGame(TextWriter output, string dataPath)
+    public HeadlessGame(TextWriter output, string dataPath, string leaderboard = DefaultLeaderboard)
     {
         this.output = output;
         this.dataPath = dataPath;
+        this.leaderboard = leaderboard;
     }
 
     public bool HasQuit
@@ -37,6 +40,7 @@ public class HeadlessGame
         ResetSingletons();
         Engine.Log = output;
         Engine.SetPersistentDataPath(dataPath);
+        IXLANOServerController.baseURL = leaderboard.TrimEnd('/');
         Engine.SceneNames.Clear();
         Engine.SceneNames.AddRange(Resources.Load<ConfigSO>("NormalConfig").gameStateBySceneName.Keys);
         Engine.SceneBuilder = Scenes.Build;
@@ -156,9 +160,10 @@ public class HeadlessGame
         UnityEngine.Object target = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().FirstOrDefault(type.IsInstanceOfType)
             ?? throw new ArgumentException("no live " + typeName);
         MethodInfo method = type.GetMethods(BindingFlags.Instance | BindingFlags.Public)
-            .FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == (argument == null ? 0 : 1))
+            .FirstOrDefault(m => m.Name == methodName && m.GetParameters().Count(p => !p.IsOptional) <= (argument == null ? 0 : 1) && m.GetParameters().Length >= (argument == null ? 0 : 1))
             ?? throw new ArgumentException("no method " + typeName + "." + methodName);
-        object[] args = argument == null ? null : new[] { Convert(argument, method.GetParameters()[0].ParameterType) };
+        // Parameters past the argument take their default values.
+        object[] args = method.GetParameters().Select((p, i) => i == 0 && argument != null ? Convert(argument, p.ParameterType) : p.DefaultValue).ToArray();
         try
         {
             method.Invoke(target, args);

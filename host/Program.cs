@@ -2,13 +2,14 @@ using System;
 using System.IO;
 
 /// <summary>
-/// The start: dotnet run --project host [--data DIR]. Reads commands from standard input, one a line.
+/// The start: dotnet run --project host [--data DIR] [--leaderboard URL]. Reads commands from standard input, one a line.
 /// </summary>
 public static class Program
 {
     public static int Main(string[] args)
     {
         string data = Path.Combine(Directory.GetCurrentDirectory(), "saves");
+        string leaderboard = HeadlessGame.DefaultLeaderboard;
         for (int i = 0; i + 1 < args.Length; i += 2)
         {
             switch (args[i])
@@ -16,13 +17,16 @@ public static class Program
                 case "--data":
                     data = args[i + 1];
                     break;
+                case "--leaderboard":
+                    leaderboard = args[i + 1];
+                    break;
                 default:
                     Console.Error.WriteLine("unknown option " + args[i]);
                     return 2;
             }
         }
 
-        var game = new HeadlessGame(Console.Out, data);
+        var game = new HeadlessGame(Console.Out, data, leaderboard);
         game.Start();
         string line;
         while (!game.HasQuit && (line = Console.ReadLine()) != null)

@@ -43,6 +43,8 @@ static partial class Scenes
         achievements.unlockableName = "Achievements";
         Board<StatsSystem>("StatsBoard", -2f);
         Object.Instantiate(Resources.Load<GameObject>("Foen/FoenEvents")).name = "FoenEvents";
+        // The run (leaderboards, portals): host/Scenes.Run.cs
+        RunInHub(canvas);
         Intro(canvas);
     }
 

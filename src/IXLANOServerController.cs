@@ -18,10 +18,11 @@ public class IXLANOServerController : Singleton<IXLANOServerController>
     private Highscore[] highScore;
     private Count count;
 
-    private string baseURL = "https://leaderboard.example";
-    private string easyLeaderboardURL = "https://leaderboard.example/reynardEasy";
-    private string normalLeaderboardURL = "https://leaderboard.example/reynard";
-    private string hardLeaderboardURL = "https://leaderboard.example/reynardHard";
+    // The server's address, a setting of the start.
+    public static string baseURL = "https://leaderboard.example";
+    private string easyLeaderboardURL = baseURL + "/reynardEasy";
+    private string normalLeaderboardURL = baseURL + "/reynard";
+    private string hardLeaderboardURL = baseURL + "/reynardHard";
     private string username = "<username>";
     private string password = "<password>";
 
@@ -42,6 +43,8 @@ public class IXLANOServerController : Singleton<IXLANOServerController>
         if (www.isNetworkError || www.isHttpError)
         {
             Debug.Log("Error: " + www.error);
+            // Without a login the requests below go out unauthorised and report their own error.
+            token = new Token();
         }
         else
         {

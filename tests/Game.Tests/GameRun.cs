@@ -10,10 +10,32 @@ public sealed class GameRun : IDisposable
     readonly StringWriter output = new StringWriter();
     public readonly string DataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
     public HeadlessGame Game;
+    readonly string leaderboard;
 
-    public GameRun()
+    public static readonly string[] EnterHub = { "call MainMenuController ChangeSceneAsync Foen", "wait 10" };
+
+    public GameRun(string leaderboard = HeadlessGame.DefaultLeaderboard)
     {
+        this.leaderboard = leaderboard;
         Restart();
+    }
+
+    // A profile made in an earlier session (a profile gets its achievements when it is loaded), which has
+    // seen the intro unless asked.
+    public static GameRun WithProfile(bool introPlayed = true, string leaderboard = HeadlessGame.DefaultLeaderboard)
+    {
+        var run = new GameRun(leaderboard);
+        run.Run("type MainMenuCanvas/NameInput Ada", "call MainMenuController CreatePlayerProfile MainMenuCanvas/NameInput", "wait 1");
+        PlayerProfileController.Instance.currentPlayerProfile.introPlayed = introPlayed;
+        run.Restart();
+        return run;
+    }
+
+    public static GameRun InHub(bool introPlayed = true, string leaderboard = HeadlessGame.DefaultLeaderboard)
+    {
+        GameRun run = WithProfile(introPlayed, leaderboard);
+        run.Run(EnterHub);
+        return run;
     }
 
     public string Output
@@ -25,7 +47,7 @@ public sealed class GameRun : IDisposable
     public void Restart()
     {
         Game?.Quit();
-        Game = new HeadlessGame(output, DataPath);
+        Game = new HeadlessGame(output, DataPath, leaderboard);
         Game.Start();
     }
 

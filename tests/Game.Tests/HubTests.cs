@@ -6,29 +6,10 @@ using UnityEngine;
 using UnityEngine.Headless;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static GameRun;
 
 public class HubTests
 {
-    static readonly string[] EnterHub = { "call MainMenuController ChangeSceneAsync Foen", "wait 10" };
-
-    // A profile made in an earlier session (a profile gets its achievements when it is loaded), which has
-    // seen the intro unless asked.
-    static GameRun WithProfile(bool introPlayed = true)
-    {
-        var run = new GameRun();
-        run.Run("type MainMenuCanvas/NameInput Ada", "call MainMenuController CreatePlayerProfile MainMenuCanvas/NameInput", "wait 1");
-        PlayerProfileController.Instance.currentPlayerProfile.introPlayed = introPlayed;
-        run.Restart();
-        return run;
-    }
-
-    static GameRun InHub(bool introPlayed = true)
-    {
-        GameRun run = WithProfile(introPlayed);
-        run.Run(EnterHub);
-        return run;
-    }
-
     static Character Hero
     {
         get { return PlayerController.Instance.playerCharacter; }

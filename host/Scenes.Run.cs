@@ -1,0 +1,32 @@
+using UnityEngine;
+
+/// <summary>
+/// The run's objects in the hub: the score and boss coin counters the run-end screen adds to, the
+/// leaderboards board and its panel of top scores.
+/// </summary>
+static partial class Scenes
+{
+    static void RunInHub(GameObject canvas)
+    {
+        Text("ScoreText", At(canvas, "HUDPanel/NumberPanel/ScorePanel"));
+        Text("BossCoinText", At(canvas, "HUDPanel/NumberPanel/BossCoinPanel"));
+        Make("ScoreController").AddComponent<ScoreController>();
+        Make("BossCoinController").AddComponent<BossCoinController>();
+        // The run-end screen shows its panels and buttons as the run's results come in.
+        foreach (string hidden in new[] { "Buttons/FinishButton", "Buttons/RestartButton", "Buttons/QuitButton", "EarnedItemsPanel", "DailyRunPanel" })
+        {
+            At(canvas, "RunEndMenu/Panel/" + hidden).SetActive(false);
+        }
+        GameObject panel = At(canvas, "LeaderboardPanel");
+        var leaderboardPanel = panel.AddComponent<LeaderboardPanel>();
+        leaderboardPanel.allTimeLeaderboard = At(panel, "AllTime");
+        leaderboardPanel.dailyLeaderboard = At(panel, "Daily");
+        leaderboardPanel.allTimeLoadingIcon = At(panel, "AllTimeLoadingIcon");
+        leaderboardPanel.dailyLoadingIcon = At(panel, "DailyLoadingIcon");
+        panel.SetActive(false);
+        // As its persistent call in the editor: interacting shows the panel.
+        var leaderboards = Board<LeaderboardsSystem>("LeaderboardsBoard", 0f);
+        leaderboards.transform.position = new Vector3(0f, -3f);
+        leaderboards.OnInteract.AddListener(() => panel.SetActive(true));
+    }
+}
