@@ -6,10 +6,29 @@ using UnityEngine;
 using UnityEngine.Headless;
 using UnityEngine.SceneManagement;
 using Xunit;
-using static GameRun;
 
 public class HubTests
 {
+    internal static readonly string[] EnterHub = { "call MainMenuController ChangeSceneAsync Foen", "wait 10" };
+
+    // A profile made in an earlier session (a profile gets its achievements when it is loaded), which has
+    // seen the intro unless asked.
+    internal static GameRun WithProfile(bool introPlayed = true, string leaderboard = HeadlessGame.DefaultLeaderboard)
+    {
+        var run = new GameRun(leaderboard);
+        run.Run("type MainMenuCanvas/NameInput Ada", "call MainMenuController CreatePlayerProfile MainMenuCanvas/NameInput", "wait 1");
+        PlayerProfileController.Instance.currentPlayerProfile.introPlayed = introPlayed;
+        run.Restart();
+        return run;
+    }
+
+    internal static GameRun InHub(bool introPlayed = true, string leaderboard = HeadlessGame.DefaultLeaderboard)
+    {
+        GameRun run = WithProfile(introPlayed, leaderboard);
+        run.Run(EnterHub);
+        return run;
+    }
+
     static Character Hero
     {
         get { return PlayerController.Instance.playerCharacter; }

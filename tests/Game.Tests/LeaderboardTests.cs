@@ -8,7 +8,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.Headless;
 using Xunit;
-using static GameRun;
+using static HubTests;
 
 public sealed class LeaderboardTests : IDisposable
 {
