@@ -45,6 +45,7 @@ public class DungeonTests
         Assert.Single(rooms, room => room.roomRole == RoomRole.TreasureRoom);
         Assert.Single(rooms, room => room.roomLocked);
         Assert.Contains(rooms, room => room.roomContainsKey);
+        Assert.Single(DungeonController.Instance.lockedChests);
         Assert.Equal(rooms.Sum(room => room.positionsOccupiedByTheRoom.Count), DungeonController.Instance.takenDungeonGridPositions.Count);
         Assert.Equal(rooms.Sum(room => room.positionsOccupiedByTheRoom.Count), rooms.Sum(room => room.roomCells.Count));
 
