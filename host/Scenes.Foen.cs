@@ -27,7 +27,9 @@ static partial class Scenes
         Make("PlayerInteractionController").AddComponent<PlayerInteractionController>();
         Make("InventoryController").AddComponent<InventoryController>();
         Make("UnlockableController").AddComponent<UnlockableController>();
-        Make("BuildController").AddComponent<BuildController>().shopItemsDB = Resources.Load<ShopDatabaseGO>("DBs/Blueprints");
+        var buildController = Make("BuildController").AddComponent<BuildController>();
+        buildController.shopItemsDB = Resources.Load<ShopDatabaseGO>("DBs/Blueprints");
+        buildController.buildingShopSlots = new List<BuildingShopSlot>();
         Object.Instantiate(Resources.Load<GameObject>("Player")).name = "Hero";
 
         GameObject cameraParent = Make("_CameraParent");
@@ -43,6 +45,8 @@ static partial class Scenes
         achievements.unlockableName = "Achievements";
         Board<StatsSystem>("StatsBoard", -2f);
         Object.Instantiate(Resources.Load<GameObject>("Foen/FoenEvents")).name = "FoenEvents";
+        // The hub economy (perk shop, blueprint machine, notifications): host/Scenes.HubEconomy.cs
+        HubEconomy(canvas);
         Intro(canvas);
     }
 

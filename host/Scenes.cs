@@ -46,6 +46,7 @@ public static partial class Scenes
         sound.AddComponent<SoundController>().SFXSources = new List<AudioSource> { sfx };
         Make("PerkController").AddComponent<PerkController>();
         Make("IXLANOServerController").AddComponent<IXLANOServerController>();
+        Make("SteamManager").AddComponent<SteamManager>();
     }
 
     static void MainCamera()

@@ -1,11 +1,19 @@
-// Stand-in for SteamManager (the Steamworks.NET sample component that starts the Steam API): Steam is a
-// sign-in and service platform that is not rebuilt; with no Steam client running it never initializes.
+// Stand-in for SteamManager (the Steamworks.NET sample component that starts the Steam API): it plays a
+// running Steam client, so the API is initialized while the SteamManager among the boot objects is awake.
 using UnityEngine;
 
 public class SteamManager : MonoBehaviour
 {
+    static SteamManager s_instance;
+
     public static bool Initialized
     {
-        get { return false; }
+        get { return s_instance != null; }
+    }
+
+    void Awake()
+    {
+        s_instance = this;
+        DontDestroyOnLoad(gameObject);
     }
 }

@@ -1,5 +1,5 @@
-// Stand-in for Steamworks.SteamUserStats (Steamworks.NET): the achievements and stats handed to Steam are
-// kept in memory, and each call succeeds.
+// Stand-in for Steamworks.SteamUserStats (Steamworks.NET): keeps the achievements and stats handed to Steam,
+// as the Steam client would hold them, and gives them back through Steam's own getters.
 using System.Collections.Generic;
 
 namespace Steamworks
@@ -15,10 +15,21 @@ namespace Steamworks
             return true;
         }
 
+        public static bool GetAchievement(string pchName, out bool pbAchieved)
+        {
+            pbAchieved = s_achievements.Contains(pchName);
+            return true;
+        }
+
         public static bool SetStat(string pchName, int nData)
         {
             s_stats[pchName] = nData;
             return true;
+        }
+
+        public static bool GetStat(string pchName, out int pData)
+        {
+            return s_stats.TryGetValue(pchName, out pData);
         }
 
         /// <summary>Steam would upload the achievements and stats set so far; here they are already kept.</summary>

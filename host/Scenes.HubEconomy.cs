@@ -1,0 +1,44 @@
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// The hub economy: the notifications, the boss coin counter and the shared shop panel, with the perk
+/// shop right of the hero's spawn and the blueprint machine left of it.
+/// </summary>
+static partial class Scenes
+{
+    static void HubEconomy(GameObject canvas)
+    {
+        At(canvas, "NotificationPanel");
+        Text("BossCoinText", At(canvas, "HUDPanel/NumberPanel/BossCoinPanel"));
+        GameObject shop = At(canvas, "ShopPanel");
+        Text("ShopNameText", At(shop, "ShopName"));
+        foreach (string element in new[] { "SelectElement", "AssignCoinElement", "CloseElement" })
+        {
+            Text("InfoText", At(shop, "ShopUI/ControlInfo/" + element));
+        }
+        At(shop, "ShopUI/Content/ShopItems/ShopItemSlots").AddComponent<RectTransform>();
+        At(shop, "ShopUI/Content/Scrollbar").AddComponent<Scrollbar>();
+        foreach (string text in new[] { "ItemName/ItemNameText", "ItemDescription/ItemDescriptionText", "ItemPrice/ItemPriceText" })
+        {
+            At(shop, "ShopUI/Content/Info/" + text).AddComponent<TextMeshProUGUI>();
+        }
+        At(shop, "ShopUI/Content/Info/ItemDescription/Scrollbar").AddComponent<Scrollbar>();
+        At(shop, "ShopUI/Content/Info/ItemPrice/ProgressSlider").AddComponent<Slider>();
+        At(shop, "ShopUI/Content/Info/ItemCurrency/ItemCurrency").AddComponent<Image>();
+        Make("NotificationController").AddComponent<NotificationController>();
+        Make("ShopController").AddComponent<ShopController>();
+        Make("BossCoinController").AddComponent<BossCoinController>();
+        Shop("PerkShop", 5f, ShopType.Perk, "Perks");
+        Shop("BlueprintMachine", -5f, ShopType.Blueprint, "Blueprints");
+    }
+
+    static void Shop(string name, float x, ShopType type, string items)
+    {
+        var shop = Board<ShopSystem>(name, x);
+        shop.shopType = type;
+        shop.shopName = items;
+        shop.shopItemsDB = Resources.Load<ShopDatabaseGO>("DBs/" + items);
+    }
+}
