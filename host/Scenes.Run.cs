@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
 /// The run's objects in the hub: the score and boss coin counters the run-end screen adds to, the
@@ -17,6 +18,9 @@ static partial class Scenes
         {
             At(canvas, "RunEndMenu/Panel/" + hidden).SetActive(false);
         }
+        // The experience bar holds one level: 2000 experience.
+        At(canvas, "RunEndMenu/Panel/ExperienceSlider").GetComponent<Slider>().maxValue = 2000f;
+        Object.FindObjectOfType<PauseController>().earnedItemPrefab = Resources.Load<GameObject>("UI/EarnedItem");
         GameObject panel = At(canvas, "LeaderboardPanel");
         var leaderboardPanel = panel.AddComponent<LeaderboardPanel>();
         leaderboardPanel.allTimeLeaderboard = At(panel, "AllTime");
