@@ -45,6 +45,8 @@ static partial class Scenes
         achievements.unlockableName = "Achievements";
         Board<StatsSystem>("StatsBoard", -2f);
         Object.Instantiate(Resources.Load<GameObject>("Foen/FoenEvents")).name = "FoenEvents";
+        // The run (leaderboards, portals): host/Scenes.Run.cs
+        RunInHub(canvas);
         // The hub economy (perk shop, blueprint machine, notifications): host/Scenes.HubEconomy.cs
         HubEconomy(canvas);
         Intro(canvas);

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// The hub economy: the notifications, the boss coin counter and the shared shop panel, with the perk
+/// The hub economy: the notifications and the shared shop panel, with the perk
 /// shop right of the hero's spawn and the blueprint machine left of it.
 /// </summary>
 static partial class Scenes
@@ -11,7 +11,6 @@ static partial class Scenes
     static void HubEconomy(GameObject canvas)
     {
         At(canvas, "NotificationPanel");
-        Text("BossCoinText", At(canvas, "HUDPanel/NumberPanel/BossCoinPanel"));
         GameObject shop = At(canvas, "ShopPanel");
         Text("ShopNameText", At(shop, "ShopName"));
         foreach (string element in new[] { "SelectElement", "AssignCoinElement", "CloseElement" })
@@ -29,7 +28,6 @@ static partial class Scenes
         At(shop, "ShopUI/Content/Info/ItemCurrency/ItemCurrency").AddComponent<Image>();
         Make("NotificationController").AddComponent<NotificationController>();
         Make("ShopController").AddComponent<ShopController>();
-        Make("BossCoinController").AddComponent<BossCoinController>();
         Shop("PerkShop", 5f, ShopType.Perk, "Perks");
         Shop("BlueprintMachine", -5f, ShopType.Blueprint, "Blueprints");
     }
