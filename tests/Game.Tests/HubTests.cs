@@ -104,7 +104,7 @@ public class HubTests
         run.Run("hold Horizontal 1", "wait 40", "release Horizontal", "press Interact");
 
         Assert.True(achievements.activeSelf);
-        Assert.Equal(new[] { "Saviour", "Blacksmith", "Ducky", "Champion" }, achievements.GetComponentsInChildren<UnlockableSlot>().Select(s => s.name.text));
+        Assert.Equal(GameController.Instance.config.achievementsSO.unlockables.Select(a => a.name), achievements.GetComponentsInChildren<UnlockableSlot>().Select(s => s.name.text));
 
         run.Run("press RangedAttack", "hold Horizontal -1", "wait 80", "release Horizontal", "press Interact");
 
