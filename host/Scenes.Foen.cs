@@ -26,6 +26,7 @@ static partial class Scenes
         Make("PlayerStaminaController").AddComponent<PlayerStaminaController>();
         Make("PlayerInteractionController").AddComponent<PlayerInteractionController>();
         Make("InventoryController").AddComponent<InventoryController>();
+        Make("HUDController").AddComponent<HUDController>();
         Make("UnlockableController").AddComponent<UnlockableController>();
         Make("BuildController").AddComponent<BuildController>().shopItemsDB = Resources.Load<ShopDatabaseGO>("DBs/Blueprints");
         Object.Instantiate(Resources.Load<GameObject>("Player")).name = "Hero";
@@ -103,17 +104,8 @@ static partial class Scenes
         At(preview, "ItemInfoPanel/ItemDescription/ItemRunes");
         preview.AddComponent<ItemPreviewController>();
 
-        GameObject inventory = At(canvas, "InventoryPanel");
-        inventory.AddComponent<Animator>();
-        At(inventory, "InventoryUI/Content/Info/ItemName/ItemNameText").AddComponent<TextMeshProUGUI>();
-        At(inventory, "InventoryUI/Content/Info/ItemDescription/ItemDescriptionText").AddComponent<TextMeshProUGUI>();
-        GameObject slot = At(inventory, "InventoryUI/Content/ItemSlots/ItemSlot");
-        slot.AddComponent<Image>();
-        slot.AddComponent<Button>();
-        var itemSlot = slot.AddComponent<ItemSlot>();
-        itemSlot.slotId = 1;
-        itemSlot.allowedItemTypes = new List<ItemType>();
-        inventory.SetActive(false);
+        InventoryPanel(canvas);
+        EquipmentHUD(canvas);
 
         GameObject unlockables = At(canvas, "UnlockablePanel");
         Text("UnlockableNameText", At(unlockables, "UnlockableName"));

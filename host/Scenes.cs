@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Rewired.Integration.UnityUI;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -17,7 +18,13 @@ public static partial class Scenes
             Boot();
         }
         MainCamera();
-        Make("EventSystem").AddComponent<EventSystem>();
+        GameObject eventSystem = Make("EventSystem");
+        eventSystem.AddComponent<EventSystem>();
+        // The UI is moved through with the hero's own keys, and Interact submits.
+        var inputModule = eventSystem.AddComponent<RewiredStandaloneInputModule>();
+        inputModule.horizontalAxis = "Horizontal";
+        inputModule.verticalAxis = "Vertical";
+        inputModule.submitButton = "Interact";
         switch (scene)
         {
             case "MainMenu":

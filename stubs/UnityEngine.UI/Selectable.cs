@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.UI.Selectable and Button (Unity UI): a control the player can select and
-// use; selecting goes through the EventSystem, and a submitted button calls its onClick listeners.
+// use; selecting goes through the EventSystem, navigation finds the nearest control in a direction, and
+// a submitted button calls its onClick listeners.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -20,6 +21,31 @@ namespace UnityEngine.UI
         {
             if (EventSystem.current == null) return;
             EventSystem.current.SetSelectedGameObject(gameObject);
+        }
+
+        /// <summary>
+        /// Automatic navigation: of the other enabled, interactable controls on screen, the one that lies most
+        /// nearly in the direction and closest (the dot product over the squared distance is highest).
+        /// </summary>
+        public Selectable FindSelectable(Vector3 direction)
+        {
+            direction = direction.normalized;
+            Selectable best = null;
+            float bestScore = float.NegativeInfinity;
+            foreach (Selectable other in FindObjectsOfType<Selectable>())
+            {
+                if (other == this || !other.enabled || !other.interactable) continue;
+                Vector3 toOther = other.transform.position - transform.position;
+                float dot = Vector3.Dot(direction, toOther);
+                if (dot <= 0f) continue;
+                float score = dot / toOther.sqrMagnitude;
+                if (score > bestScore)
+                {
+                    bestScore = score;
+                    best = other;
+                }
+            }
+            return best;
         }
     }
 

@@ -13,7 +13,7 @@ public class HubTests
 
     // A profile made in an earlier session (a profile gets its achievements when it is loaded), which has
     // seen the intro unless asked.
-    static GameRun WithProfile(bool introPlayed = true)
+    internal static GameRun WithProfile(bool introPlayed = true)
     {
         var run = new GameRun();
         run.Run("type MainMenuCanvas/NameInput Ada", "call MainMenuController CreatePlayerProfile MainMenuCanvas/NameInput", "wait 1");
@@ -22,7 +22,7 @@ public class HubTests
         return run;
     }
 
-    static GameRun InHub(bool introPlayed = true)
+    internal static GameRun InHub(bool introPlayed = true)
     {
         GameRun run = WithProfile(introPlayed);
         run.Run(EnterHub);

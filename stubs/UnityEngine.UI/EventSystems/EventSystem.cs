@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.EventSystems.EventSystem (Unity UI): keeps which UI object is selected and
-// sends OnSelect to the newly selected object's handlers. `current` is the most recently enabled one.
+// sends OnSelect to the newly selected object's handlers. `current` is the most recently enabled one; each
+// frame it lets the input module on its object move and submit the selection.
 using System;
 using System.Collections.Generic;
 
@@ -36,6 +37,12 @@ namespace UnityEngine.EventSystems
         void OnDisable()
         {
             s_enabled.Remove(this);
+        }
+
+        void Update()
+        {
+            if (current != this || m_CurrentSelected == null || !m_CurrentSelected.activeInHierarchy) return;
+            GetComponent<BaseInputModule>()?.Process();
         }
 
         public void SetSelectedGameObject(GameObject selected)

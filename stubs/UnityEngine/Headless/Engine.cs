@@ -426,14 +426,7 @@ namespace UnityEngine.Headless
             InputState.BeginFrame();
 
             ProcessLoads(false);
-            ForEachBehaviour(mb =>
-            {
-                if (!mb.m_started && mb.m_awoken)
-                {
-                    mb.m_started = true;
-                    Messages.Send(mb, "Start");
-                }
-            }, false);
+            StartNew();
 
             while (Time.NextFixedStep())
             {
@@ -443,6 +436,8 @@ namespace UnityEngine.Headless
             }
             Time.EndFixedSteps();
 
+            // Objects made during the fixed steps (in a trigger, say) start before their first Update, as in Unity.
+            StartNew();
             ForEachBehaviour(mb => Messages.Send(mb, "Update"), true);
             ProcessLoads(true);
             Scheduler.Resume(null);
@@ -453,6 +448,18 @@ namespace UnityEngine.Headless
             Scheduler.Resume(typeof(WaitForEndOfFrame));
             ProcessDestroys();
             if (QuitRequested) Quit();
+        }
+
+        static void StartNew()
+        {
+            ForEachBehaviour(mb =>
+            {
+                if (!mb.m_started && mb.m_awoken)
+                {
+                    mb.m_started = true;
+                    Messages.Send(mb, "Start");
+                }
+            }, false);
         }
 
         static void ForEachBehaviour(Action<MonoBehaviour> action, bool startedOnly)

@@ -1,0 +1,77 @@
+using System.Collections.Generic;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// The items' part of a scene: the inventory panel with its slots, the equipment HUD, and the hub's
+/// forge, pawn and merchant.
+/// </summary>
+static partial class Scenes
+{
+    static readonly List<ItemType> BagItemTypes = new List<ItemType> { ItemType.Consumable, ItemType.Usable, ItemType.WeaponRune, ItemType.ArmorRune };
+    static readonly ItemType[] EquipmentTypes = { ItemType.MeleeWeapon, ItemType.RangedWeapon, ItemType.SpecialWeapon, ItemType.Armor };
+
+    /// <summary>
+    /// The inventory: slots 1-6 hold the bag, 7-9 the relics, then each equipment slot followed by its
+    /// three rune slots. Slots lie on a grid (x, -y) so that navigation moves between neighbours, above the
+    /// HUD's controls.
+    /// </summary>
+    static void InventoryPanel(GameObject canvas)
+    {
+        GameObject inventory = At(canvas, "InventoryPanel");
+        inventory.transform.localPosition = new Vector3(0f, 100f);
+        inventory.AddComponent<Animator>();
+        At(inventory, "InventoryUI/Content/Info/ItemName/ItemNameText").AddComponent<TextMeshProUGUI>();
+        At(inventory, "InventoryUI/Content/Info/ItemDescription/ItemDescriptionText").AddComponent<TextMeshProUGUI>();
+        GameObject slots = At(inventory, "InventoryUI/Content/ItemSlots");
+        int id = 1;
+        for (int i = 0; i < 6; i++)
+        {
+            ItemSlotAt(slots, id++, i, 0, BagItemTypes);
+        }
+        for (int i = 0; i < 3; i++)
+        {
+            ItemSlotAt(slots, id++, i, 1, new List<ItemType> { ItemType.Relic });
+        }
+        for (int row = 0; row < EquipmentTypes.Length; row++)
+        {
+            ItemType type = EquipmentTypes[row];
+            ItemSlot equipment = ItemSlotAt(slots, id++, 7, row, new List<ItemType> { type });
+            Make("DurabilitySlider", equipment.gameObject).AddComponent<Slider>();
+            equipment.childRuneItemSlots = new List<ItemSlot>();
+            for (int i = 0; i < 3; i++)
+            {
+                ItemSlot rune = ItemSlotAt(slots, id++, 8 + i, row, new List<ItemType> { type == ItemType.Armor ? ItemType.ArmorRune : ItemType.WeaponRune });
+                rune.parentEquipmentType = (ParentEquipmentType)System.Enum.Parse(typeof(ParentEquipmentType), type.ToString());
+                equipment.childRuneItemSlots.Add(rune);
+            }
+        }
+        inventory.SetActive(false);
+    }
+
+    static ItemSlot ItemSlotAt(GameObject parent, int id, int x, int y, List<ItemType> allowedItemTypes)
+    {
+        GameObject slot = Make("ItemSlot" + id, parent);
+        slot.transform.localPosition = new Vector3(x, -y);
+        slot.AddComponent<Image>();
+        slot.AddComponent<Button>();
+        var itemSlot = slot.AddComponent<ItemSlot>();
+        itemSlot.slotId = id;
+        itemSlot.allowedItemTypes = allowedItemTypes;
+        itemSlot.itemImageUI = Make("ItemImage", slot).AddComponent<Image>();
+        return itemSlot;
+    }
+
+    /// <summary>The equipment HUD: an image, a cooldown and a durability bar for each equipped piece.</summary>
+    static void EquipmentHUD(GameObject canvas)
+    {
+        foreach (string piece in new[] { "Melee", "Ranged", "Special", "Armor" })
+        {
+            string hud = "HUDPanel/" + (piece == "Armor" ? "Armor" : piece + "Weapon") + "HUD/";
+            At(canvas, hud + (piece == "Armor" ? "ArmorImage" : piece + "WeaponImage")).AddComponent<Image>();
+            At(canvas, hud + piece + "CooldownSlider").AddComponent<Slider>();
+            At(canvas, hud + piece + "DurabilitySlider").AddComponent<Slider>();
+        }
+    }
+}
