@@ -33,6 +33,9 @@ public static partial class Scenes
             case "Foen":
                 Foen();
                 break;
+            case "Dungeon":
+                Dungeon();
+                break;
         }
     }
 

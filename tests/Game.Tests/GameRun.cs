@@ -10,9 +10,11 @@ public sealed class GameRun : IDisposable
     readonly StringWriter output = new StringWriter();
     public readonly string DataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
     public HeadlessGame Game;
+    readonly string leaderboard;
 
-    public GameRun()
+    public GameRun(string leaderboard = HeadlessGame.DefaultLeaderboard)
     {
+        this.leaderboard = leaderboard;
         Restart();
     }
 
@@ -25,7 +27,7 @@ public sealed class GameRun : IDisposable
     public void Restart()
     {
         Game?.Quit();
-        Game = new HeadlessGame(output, DataPath);
+        Game = new HeadlessGame(output, DataPath, leaderboard);
         Game.Start();
     }
 

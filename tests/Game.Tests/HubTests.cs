@@ -9,22 +9,22 @@ using Xunit;
 
 public class HubTests
 {
-    static readonly string[] EnterHub = { "call MainMenuController ChangeSceneAsync Foen", "wait 10" };
+    internal static readonly string[] EnterHub = { "call MainMenuController ChangeSceneAsync Foen", "wait 10" };
 
     // A profile made in an earlier session (a profile gets its achievements when it is loaded), which has
     // seen the intro unless asked.
-    internal static GameRun WithProfile(bool introPlayed = true)
+    internal static GameRun WithProfile(bool introPlayed = true, string leaderboard = HeadlessGame.DefaultLeaderboard)
     {
-        var run = new GameRun();
+        var run = new GameRun(leaderboard);
         run.Run("type MainMenuCanvas/NameInput Ada", "call MainMenuController CreatePlayerProfile MainMenuCanvas/NameInput", "wait 1");
         PlayerProfileController.Instance.currentPlayerProfile.introPlayed = introPlayed;
         run.Restart();
         return run;
     }
 
-    internal static GameRun InHub(bool introPlayed = true)
+    internal static GameRun InHub(bool introPlayed = true, string leaderboard = HeadlessGame.DefaultLeaderboard)
     {
-        GameRun run = WithProfile(introPlayed);
+        GameRun run = WithProfile(introPlayed, leaderboard);
         run.Run(EnterHub);
         return run;
     }
