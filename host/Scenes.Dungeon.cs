@@ -21,14 +21,6 @@ static partial class Scenes
         {
             Text(key + "Text", At(canvas, "HUDPanel/NumberPanel/" + key + "Panel"));
         }
-        // The item slots of the HUD, which the inventory loaded on entering a floor fills.
-        foreach (string slot in new[] { "MeleeWeapon/Melee", "RangedWeapon/Ranged", "SpecialWeapon/Special", "Armor/Armor" })
-        {
-            string hud = "HUDPanel/" + slot.Split('/')[0] + "HUD/";
-            At(canvas, hud + slot.Split('/')[0] + "Image").AddComponent<Image>();
-            At(canvas, hud + slot.Split('/')[1] + "CooldownSlider").AddComponent<Slider>();
-            At(canvas, hud + slot.Split('/')[1] + "DurabilitySlider").AddComponent<Slider>();
-        }
         Make("HUDController").AddComponent<HUDController>();
         At(canvas, "NotificationPanel");
         Make("CutsceneController").AddComponent<CutsceneController>();

@@ -26,8 +26,11 @@ static partial class Scenes
         Make("PlayerStaminaController").AddComponent<PlayerStaminaController>();
         Make("PlayerInteractionController").AddComponent<PlayerInteractionController>();
         Make("InventoryController").AddComponent<InventoryController>();
+        Make("HUDController").AddComponent<HUDController>();
         Make("UnlockableController").AddComponent<UnlockableController>();
-        Make("BuildController").AddComponent<BuildController>().shopItemsDB = Resources.Load<ShopDatabaseGO>("DBs/Blueprints");
+        var buildController = Make("BuildController").AddComponent<BuildController>();
+        buildController.shopItemsDB = Resources.Load<ShopDatabaseGO>("DBs/Blueprints");
+        buildController.buildingShopSlots = new List<BuildingShopSlot>();
         Object.Instantiate(Resources.Load<GameObject>("Player")).name = "Hero";
 
         GameObject cameraParent = Make("_CameraParent");
@@ -45,6 +48,8 @@ static partial class Scenes
         Object.Instantiate(Resources.Load<GameObject>("Foen/FoenEvents")).name = "FoenEvents";
         // The run (leaderboards, portals): host/Scenes.Run.cs
         RunInHub(canvas);
+        // The hub economy (perk shop, blueprint machine, notifications): host/Scenes.HubEconomy.cs
+        HubEconomy(canvas);
         Intro(canvas);
     }
 
@@ -105,17 +110,8 @@ static partial class Scenes
         At(preview, "ItemInfoPanel/ItemDescription/ItemRunes");
         preview.AddComponent<ItemPreviewController>();
 
-        GameObject inventory = At(canvas, "InventoryPanel");
-        inventory.AddComponent<Animator>();
-        At(inventory, "InventoryUI/Content/Info/ItemName/ItemNameText").AddComponent<TextMeshProUGUI>();
-        At(inventory, "InventoryUI/Content/Info/ItemDescription/ItemDescriptionText").AddComponent<TextMeshProUGUI>();
-        GameObject slot = At(inventory, "InventoryUI/Content/ItemSlots/ItemSlot");
-        slot.AddComponent<Image>();
-        slot.AddComponent<Button>();
-        var itemSlot = slot.AddComponent<ItemSlot>();
-        itemSlot.slotId = 1;
-        itemSlot.allowedItemTypes = new List<ItemType>();
-        inventory.SetActive(false);
+        InventoryPanel(canvas);
+        EquipmentHUD(canvas);
 
         GameObject unlockables = At(canvas, "UnlockablePanel");
         Text("UnlockableNameText", At(unlockables, "UnlockableName"));
