@@ -45,7 +45,6 @@ public class DungeonTests
         Assert.Single(rooms, room => room.roomRole == RoomRole.TreasureRoom);
         Assert.Single(rooms, room => room.roomLocked);
         Assert.Contains(rooms, room => room.roomContainsKey);
-        Assert.Single(DungeonController.Instance.lockedChests);
         Assert.Equal(rooms.Sum(room => room.positionsOccupiedByTheRoom.Count), DungeonController.Instance.takenDungeonGridPositions.Count);
         Assert.Equal(rooms.Sum(room => room.positionsOccupiedByTheRoom.Count), rooms.Sum(room => room.roomCells.Count));
 
@@ -66,6 +65,7 @@ public class DungeonTests
         Assert.Equal((Vector2)rooms[0].roomsCenterInWorldPosition, (Vector2)Object.FindObjectOfType<DungeonCameraController>().cameraParent.transform.position);
         GridGraph graph = NavMeshController.Instance.gridGraph;
         Assert.Equal(4 * (NavMeshController.Instance.navMeshMaxPos - NavMeshController.Instance.navMeshMinPos), new Vector2(graph.width, graph.depth));
+        Assert.Single(DungeonController.Instance.lockedChests);
         Assert.Empty(Engine.Exceptions);
     }
 
