@@ -69,7 +69,7 @@ static partial class Scenes
         At(canvas, "HUDPanel/NumberPanel/StaminaPanel/StaminaSlider").AddComponent<Slider>();
         Text("BuildingInfoPanelText", At(canvas, "HUDPanel/BuildPanel/BuildingInfoPanel"));
         At(canvas, "HUDPanel/BuildPanel/ScrollView").AddComponent<ScrollRect>();
-        At(canvas, "HUDPanel/BuildPanel/ScrollView/Buildings");
+        At(canvas, "HUDPanel/BuildPanel/ScrollView/Buildings").AddComponent<RectTransform>();
         At(canvas, "LevelInfoScreen");
         At(canvas, "ShopPanel");
         At(canvas, "FadeScreenPanel").AddComponent<Animator>();
