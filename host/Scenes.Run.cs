@@ -3,7 +3,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The run's objects in the hub: the score and boss coin counters the run-end screen adds to, the
-/// leaderboards board and its panel of top scores.
+/// leaderboards board and its panel of top scores, the portals out of the hub and the loading hints.
 /// </summary>
 static partial class Scenes
 {
@@ -32,5 +32,14 @@ static partial class Scenes
         var leaderboards = Board<LeaderboardsSystem>("LeaderboardsBoard", 0f);
         leaderboards.transform.position = new Vector3(0f, -3f);
         leaderboards.OnInteract.AddListener(() => panel.SetActive(true));
+
+        // Travel: the portal to the dungeon above the spawn, the daily run's portal to its right, and the hints
+        // the loading screen shows.
+        GameObject portal = Object.Instantiate(Resources.Load<GameObject>("Portal"));
+        portal.name = "DungeonPortal";
+        portal.transform.position = new Vector3(0f, 3f);
+        portal.GetComponent<Portal>().nextScene = "Dungeon";
+        Board<DailyRunPortal>("DailyRunPortal", 4f);
+        Object.Instantiate(Resources.Load<GameObject>("Hints")).GetComponent<HintSystem>().hintText = Text("HintText", At(canvas, "LoadingScreen"));
     }
 }
