@@ -43,6 +43,11 @@ static partial class Scenes
         achievements.unlockableName = "Achievements";
         Board<StatsSystem>("StatsBoard", -2f);
         Object.Instantiate(Resources.Load<GameObject>("Foen/FoenEvents")).name = "FoenEvents";
+        // Combat: the companions' counter on the HUD, and the panel that shows the rescuer's achievement.
+        At(canvas, "NotificationPanel");
+        Make("NotificationController").AddComponent<NotificationController>();
+        Text("CompanionText", At(canvas, "HUDPanel/NumberPanel/CompanionPanel"));
+        Make("CompanionController").AddComponent<CompanionController>();
         Intro(canvas);
     }
 

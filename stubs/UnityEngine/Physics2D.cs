@@ -1,7 +1,7 @@
 // Stand-in for Unity's 2D physics (Unity engine): rigidbodies move by their velocity each fixed step;
 // overlapping colliders raise OnTriggerEnter2D/Stay2D/Exit2D and OnCollisionEnter2D/Exit2D as Unity does
-// (at least one of the pair has a Rigidbody2D); box overlaps and raycasts answer the queries. Shapes are
-// axis-aligned boxes; there is no collision response (no solver).
+// (at least one of the pair has a Rigidbody2D), and a collider that is disabled leaves its contacts; box overlaps
+// and raycasts answer the queries. Shapes are axis-aligned boxes; there is no collision response (no solver).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -270,6 +270,18 @@ namespace UnityEngine
             }
             s_contacts.Clear();
             foreach (var pair in current) s_contacts[pair.Key] = pair.Value;
+        }
+
+        /// <summary>A disabled or deactivated collider leaves its contacts at once (with their exit messages), so
+        /// enabling it again while it overlaps enters them anew, as Unity does.</summary>
+        internal static void Forget(Collider2D collider)
+        {
+            foreach (var pair in s_contacts.Keys.Where(k => k.Item1 == collider || k.Item2 == collider).ToList())
+            {
+                bool trigger = s_contacts[pair];
+                s_contacts.Remove(pair);
+                Send(pair.Item1, pair.Item2, trigger, "Exit");
+            }
         }
 
         static void Send(Collider2D a, Collider2D b, bool trigger, string phase)

@@ -244,6 +244,7 @@ namespace UnityEngine.Headless
             if (!c.m_enabledCalled) return;
             c.m_enabledCalled = false;
             if (c is MonoBehaviour mb) Messages.Send(mb, "OnDisable");
+            if (c is Collider2D collider) Physics2D.Forget(collider);
         }
 
         internal static void ActiveChanged(GameObject go, bool nowActive)
