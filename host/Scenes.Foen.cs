@@ -28,7 +28,9 @@ static partial class Scenes
         Make("InventoryController").AddComponent<InventoryController>();
         Make("HUDController").AddComponent<HUDController>();
         Make("UnlockableController").AddComponent<UnlockableController>();
-        Make("BuildController").AddComponent<BuildController>().shopItemsDB = Resources.Load<ShopDatabaseGO>("DBs/Blueprints");
+        var buildController = Make("BuildController").AddComponent<BuildController>();
+        buildController.shopItemsDB = Resources.Load<ShopDatabaseGO>("DBs/Blueprints");
+        buildController.buildingShopSlots = new List<BuildingShopSlot>();
         Object.Instantiate(Resources.Load<GameObject>("Player")).name = "Hero";
 
         GameObject cameraParent = Make("_CameraParent");
@@ -51,6 +53,8 @@ static partial class Scenes
         Make("CompanionController").AddComponent<CompanionController>();
         // The run (leaderboards, portals): host/Scenes.Run.cs
         RunInHub(canvas);
+        // The hub economy (perk shop, blueprint machine, notifications): host/Scenes.HubEconomy.cs
+        HubEconomy(canvas);
         Intro(canvas);
     }
 
