@@ -28,8 +28,8 @@ static partial class Scenes
         At(shop, "ShopUI/Content/Info/ItemCurrency/ItemCurrency").AddComponent<Image>();
         Make("NotificationController").AddComponent<NotificationController>();
         Make("ShopController").AddComponent<ShopController>();
-        Shop("PerkShop", 5f, ShopType.Perk, "Perks");
-        Shop("BlueprintMachine", -5f, ShopType.Blueprint, "Blueprints");
+        Shop("PerkShop", 7f, ShopType.Perk, "Perks");
+        Shop("BlueprintMachine", -7f, ShopType.Blueprint, "Blueprints");
     }
 
     static void Shop(string name, float x, ShopType type, string items)

@@ -23,10 +23,9 @@ public class AchievementTests
     [Fact]
     public void PayingACoinAtThePerkShopUnlocksDuckyWithANotificationAndOnSteam()
     {
-        using GameRun run = HubTests.WithProfile();
-        Profile.currentNumOfBossCoins = 1;
-        run.Run(HubTests.EnterHub);
-        run.Run("hold Horizontal 1", "wait 140", "release Horizontal", "press Interact", "wait 1");
+        using GameRun run = ShopTests.InHubWithCoins(1);
+        ShopTests.OpenShop(run, 1);
+        run.Run("wait 1");
 
         Assert.True(Achievement("Ducky").unlocked);
         Assert.Contains("Message: Ducky Unlocked!", run.Output);

@@ -14,7 +14,7 @@ public class RunTests
 
     // Walks the hero from its spawn to what stands at the end of the walk and interacts with it, on floors of a
     // fixed seed.
-    static void WalkAndInteract(GameRun run, string axis, float value, int frames)
+    internal static void WalkAndInteract(GameRun run, string axis, float value, int frames)
     {
         Scenes.DungeonSeed = 7;
         try

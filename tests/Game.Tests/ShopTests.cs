@@ -10,7 +10,7 @@ public class ShopTests
     }
 
     // The hub with boss coins to spend.
-    static GameRun InHubWithCoins(int coins)
+    internal static GameRun InHubWithCoins(int coins)
     {
         GameRun run = HubTests.WithProfile();
         Profile.currentNumOfBossCoins = coins;
@@ -19,9 +19,9 @@ public class ShopTests
     }
 
     // The hero walks to the shop beside the spawn point (right: perks, left: blueprints) and opens it.
-    static ShopSystem OpenShop(GameRun run, int direction)
+    internal static ShopSystem OpenShop(GameRun run, int direction)
     {
-        run.Run("hold Horizontal " + direction, "wait 140", "release Horizontal", "press Interact");
+        run.Run("hold Horizontal " + direction, "wait 200", "release Horizontal", "press Interact");
         return ShopController.Instance.shopSystem;
     }
 

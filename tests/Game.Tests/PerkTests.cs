@@ -1,0 +1,22 @@
+using System.Linq;
+using UnityEngine.Headless;
+using Xunit;
+
+public class PerkTests
+{
+    [Fact]
+    public void TheFirstFloorOfARunCreatesTheSelectedPerkWithItsItemsAndTheDifficultysStartingItems()
+    {
+        using GameRun run = ShopTests.InHubWithCoins(1);
+        ShopTests.OpenShop(run, 1);
+        run.Run("press Interact", "press RangedAttack", "hold Horizontal -1", "wait 200", "release Horizontal");
+        RunTests.WalkAndInteract(run, "Vertical", 1, 90);
+
+        Assert.IsType<TravelerPerk>(PerkController.Instance.activePerk);
+        InventorySystem inventory = PlayerController.Instance.playerCharacter.inventorySystem;
+        string[] items = inventory.inventorySlots.Where(s => s.currentItem != null).Select(s => s.currentItem.itemName).ToArray();
+        Assert.Equal(3, items.Count(i => i == "Medium Health Potion"));
+        Assert.Contains("Small Health Potion", items);
+        Assert.DoesNotContain(Engine.Exceptions, e => !e.StackTrace.Contains("DungeonController.BuffEnemies"));
+    }
+}
