@@ -46,6 +46,8 @@ static partial class Scenes
         Object.Instantiate(Resources.Load<GameObject>("Foen/FoenEvents")).name = "FoenEvents";
         // The run (leaderboards, portals): host/Scenes.Run.cs
         RunInHub(canvas);
+        // Items (gold, forge, pawn, merchant): host/Scenes.Items.cs
+        ItemsInHub(canvas);
         Intro(canvas);
     }
 

@@ -74,4 +74,11 @@ static partial class Scenes
             At(canvas, hud + piece + "DurabilitySlider").AddComponent<Slider>();
         }
     }
+
+    /// <summary>The hub's trade: the gold counter.</summary>
+    static void ItemsInHub(GameObject canvas)
+    {
+        Text("GoldText", At(canvas, "HUDPanel/NumberPanel/GoldPanel"));
+        Make("GoldController").AddComponent<GoldController>();
+    }
 }

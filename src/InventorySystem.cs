@@ -477,7 +477,7 @@ public class InventorySystem : MonoBehaviour
             // armor, so index 0 always holds the next rune while the list shrinks as i grows.
             // Non-removable runes at the front stop further transfers.
             if (runesLimit > i && armorComponent.armorRunesSlots.Count > i && armorComponent.armorRunesSlots[0] != null && armorComponent.armorRunesSlots[0].removable) {
-                HandleRunePickup(armorComponent.armorRunesSlots[0], ParentEquipmentType.MeleeWeapon);
+                HandleRunePickup(armorComponent.armorRunesSlots[0], ParentEquipmentType.Armor);
                 armorComponent.armorRunesSlots.Remove(armorComponent.armorRunesSlots[0]);
             }
         }

@@ -98,6 +98,7 @@ class WeaponRuneGenerator : ItemGenerator
         // sprite is null.
         weaponRune.GetComponent<SpriteRenderer>().sprite = sprites.Where(sprite => sprite.name == itemQuality.ToString() + "_" + weaponRune.damageType.ToString() + "_Rune").FirstOrDefault<Sprite>();
         weaponRune.itemName = itemQuality.ToString() + " " + weaponRune.damageType.ToString() + " Weapon Rune";
+        weaponRune.itemQuality = itemQuality;
 
         weaponRune.m_damage = Random.Range((int)minDamage, (int)maxDamage + 1);
         weaponRune.effectType = weaknessSystem.runeEffectByDamageType[weaponRune.damageType];

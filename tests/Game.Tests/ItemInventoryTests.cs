@@ -39,7 +39,7 @@ public class ItemInventoryTests
     public void TheInventoryOpensMovesUsesDropsAndDrinksTheStrongestPotion()
     {
         using GameRun run = HubTests.InHub();
-        PickUp(run, "Consumables/SmallHealthPotion", "Consumables/LargeHealthPotion", "Relics/HeartAmulet", "Armors/LeatherArmor");
+        PickUp(run, "Consumables/SmallHealthPotion", "Consumables/LargeHealthPotion", "Relics/HeartAmulet", "Armors/Tunic");
         Character hero = PlayerController.Instance.playerCharacter;
 
         Assert.Equal(new[] { "Small Health Potion", "Large Health Potion" }, new[] { Slot(1), Slot(2) }.Select(s => s.currentItem.itemName));
@@ -64,7 +64,6 @@ public class ItemInventoryTests
         Assert.Equal(hero.healthSystem.startingMaxHealth, hero.healthSystem.MaxHealth);
         Assert.Equal("Heart Amulet", Object.FindObjectsOfType<PickableItem>().Single().chestsItem.itemName);
 
-        run.Run("call OptionsController SetDamageNumbers false");
         hero.healthSystem.MaxHealth = 200f;
         hero.healthSystem.CurrentHealth = 10f;
         run.Run("press ToggleInventory", "press UseHealthPotion", "wait 1");
@@ -83,8 +82,8 @@ public class ItemInventoryTests
     public void AFullBagRefusesAnotherPickupWhichStaysOnTheFloor()
     {
         using GameRun run = HubTests.InHub();
-        PickUp(run, Enumerable.Repeat("Consumables/StaminaPotion", 6).ToArray());
-        PickableItem left = Drop("Consumables/EnergyPotion");
+        PickUp(run, Enumerable.Repeat("Consumables/MediumStaminaPotion", 6).ToArray());
+        PickableItem left = Drop("Consumables/MediumEnergyPotion");
         run.Run("wait 2", "press Interact", "wait 1");
 
         Assert.Equal(6, Inventory.inventorySlots.Count(s => s.currentItem is StaminaPotion));
