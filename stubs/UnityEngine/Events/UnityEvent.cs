@@ -1,21 +1,55 @@
-// Stand-in for UnityEngine.Events (Unity engine): events whose listeners are called in the order added,
-// after the persistent calls set in the inspector (a target object and the name of a public method without
-// arguments, called on the target or on the first component of a target object that has it).
+// Stand-in for UnityEngine.Events (Unity engine): events whose listeners are called in the order added, after the
+// persistent calls set in the editor (asset JSON: { "m_PersistentCalls": [ { "target": "./", "methodName":
+// "Rope.RemoveRope" }, { "target": "./", "methodName": "BehaviourTreeOwner.set_enabled", "argument": "true" } ] };
+// on a GameObject target, "Type." names the component that has the method).
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.ExceptionServices;
 
 namespace UnityEngine.Events
 {
     public delegate void UnityAction();
 
     [Serializable]
+    public class PersistentCall
+    {
+        public Object target;
+        public string methodName;
+        public string argument;
+
+        internal void Invoke()
+        {
+            if (target == null || string.IsNullOrEmpty(methodName)) return;
+            string method = methodName;
+            object receiver = target;
+            int dot = method.LastIndexOf('.');
+            if (dot >= 0)
+            {
+                string type = method.Substring(0, dot);
+                method = method.Substring(dot + 1);
+                if (target is GameObject go) receiver = go.GetComponents<Component>().FirstOrDefault(c => c.GetType().Name == type);
+            }
+            int count = argument == null ? 0 : 1;
+            MethodInfo m = receiver?.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
+                .FirstOrDefault(x => x.Name == method && x.GetParameters().Length == count);
+            if (m == null) return;
+            object[] args = count == 0 ? null : new[] { Convert(argument, m.GetParameters()[0].ParameterType) };
+            m.Invoke(receiver, args);
+        }
+
+        static object Convert(string value, Type type)
+        {
+            if (type.IsEnum) return Enum.Parse(type, value);
+            return System.Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
+        }
+    }
+
+    [Serializable]
     public class UnityEvent
     {
-        [NonSerialized] readonly List<UnityAction> m_listeners = new List<UnityAction>();
         [SerializeField] List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
+        [NonSerialized] readonly List<UnityAction> m_listeners = new List<UnityAction>();
 
         public void AddListener(UnityAction call)
         {
@@ -24,7 +58,7 @@ namespace UnityEngine.Events
 
         public void Invoke()
         {
-            foreach (PersistentCall call in m_PersistentCalls)
+            foreach (PersistentCall call in m_PersistentCalls.ToArray())
             {
                 call.Invoke();
             }
@@ -32,32 +66,6 @@ namespace UnityEngine.Events
             {
                 call();
             }
-        }
-    }
-
-    [Serializable]
-    class PersistentCall
-    {
-        [SerializeField] Object m_Target;
-        [SerializeField] string m_MethodName;
-
-        internal void Invoke()
-        {
-            object target = m_Target is GameObject go ? go.GetComponents<Component>().FirstOrDefault(c => Method(c) != null) : m_Target;
-            if (target == null || m_Target == null) return;
-            try
-            {
-                Method(target).Invoke(target, null);
-            }
-            catch (TargetInvocationException e)
-            {
-                ExceptionDispatchInfo.Capture(e.InnerException ?? e).Throw();
-            }
-        }
-
-        MethodInfo Method(object target)
-        {
-            return target.GetType().GetMethod(m_MethodName, BindingFlags.Instance | BindingFlags.Public, Type.EmptyTypes);
         }
     }
 
