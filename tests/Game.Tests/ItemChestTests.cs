@@ -57,7 +57,7 @@ public class ItemChestTests
     public void WalkingIntoGoldAHeartAndABossCoinTakesThem()
     {
         using GameRun run = HubTests.InHub();
-        ItemInventoryTests.PickUp(run, "Relics/CoinPurse");
+        ItemInventoryTests.PickUp(run, "Items/Relics/CoinPurse");
         Hero.healthSystem.CurrentHealth = 1f;
         float x = Hero.transform.position.x;
         foreach (var (loot, dx) in new[] { ("Loot/Gold", 1f), ("Loot/Heart", 2f), ("Loot/BossCoin", 3f) })

@@ -15,7 +15,7 @@ public class ItemInventoryTests
     internal static PickableItem Drop(string item, float x = 0f)
     {
         PickableItem pickable = PickableItem.GeneratePickableItem().GetComponent<PickableItem>();
-        pickable.chestsItem = Resources.Load<Item>("Items/" + item);
+        pickable.chestsItem = Resources.Load<Item>(item);
         pickable.transform.position = new Vector3(x, 0f);
         return pickable;
     }
@@ -30,7 +30,13 @@ public class ItemInventoryTests
         }
     }
 
-    static ItemSlot Slot(int id)
+    /// <summary>The commands that push an axis n times (a negative n pushes the other way), one slot a push.</summary>
+    internal static string[] Steps(string axis, int n)
+    {
+        return Enumerable.Repeat(new[] { "hold " + axis + " " + System.Math.Sign(n), "wait 1", "release " + axis, "wait 1" }, System.Math.Abs(n)).SelectMany(c => c).ToArray();
+    }
+
+    internal static ItemSlot Slot(int id)
     {
         return Inventory.inventorySlots.Single(s => s.slotId == id);
     }
@@ -39,7 +45,7 @@ public class ItemInventoryTests
     public void TheInventoryOpensMovesUsesDropsAndDrinksTheStrongestPotion()
     {
         using GameRun run = HubTests.InHub();
-        PickUp(run, "Consumables/SmallHealthPotion", "Consumables/LargeHealthPotion", "Relics/HeartAmulet", "Armors/Tunic");
+        PickUp(run, "Items/Consumables/SmallHealthPotion", "Items/Consumables/LargeHealthPotion", "Items/Relics/HeartAmulet", "Items/Armors/Tunic");
         Character hero = PlayerController.Instance.playerCharacter;
 
         Assert.Equal(new[] { "Small Health Potion", "Large Health Potion" }, new[] { Slot(1), Slot(2) }.Select(s => s.currentItem.itemName));
@@ -82,8 +88,8 @@ public class ItemInventoryTests
     public void AFullBagRefusesAnotherPickupWhichStaysOnTheFloor()
     {
         using GameRun run = HubTests.InHub();
-        PickUp(run, Enumerable.Repeat("Consumables/MediumStaminaPotion", 6).ToArray());
-        PickableItem left = Drop("Consumables/MediumEnergyPotion");
+        PickUp(run, Enumerable.Repeat("Items/Consumables/MediumStaminaPotion", 6).ToArray());
+        PickableItem left = Drop("Items/Consumables/MediumEnergyPotion");
         run.Run("wait 2", "press Interact", "wait 1");
 
         Assert.Equal(6, Inventory.inventorySlots.Count(s => s.currentItem is StaminaPotion));
