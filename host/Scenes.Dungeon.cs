@@ -17,9 +17,9 @@ static partial class Scenes
     static void Dungeon()
     {
         GameObject canvas = FoenCanvas();
-        foreach (string key in new[] { "GoldenKey", "SilverKey" })
+        foreach (string counter in new[] { "GoldenKey", "SilverKey", "Score" })
         {
-            Text(key + "Text", At(canvas, "HUDPanel/NumberPanel/" + key + "Panel"));
+            Text(counter + "Text", At(canvas, "HUDPanel/NumberPanel/" + counter + "Panel"));
         }
         Make("HUDController").AddComponent<HUDController>();
         At(canvas, "NotificationPanel");
@@ -35,12 +35,13 @@ static partial class Scenes
         Make("DoorController").AddComponent<DoorController>();
         var keys = Make("PlayerKeyController").AddComponent<PlayerKeyController>();
         keys.keyPrefab = Resources.Load<GameObject>("Keys/GoldenKey");
-        keys.keyHolderMonsterPrefab = Resources.Load<GameObject>("Keys/KeyHolder");
+        keys.keyHolderMonsterPrefab = Resources.Load<GameObject>("Enemies/Goblin");
         GameObject fog = Make("FogOfWarController");
         Make("BigLightedArea", fog).SetActive(false);
         Make("SmallLightedArea", fog).SetActive(false);
         fog.AddComponent<FogOfWarController>();
         Make("TrapController").AddComponent<TrapController>();
+        Make("ScoreController").AddComponent<ScoreController>();
 
         var dungeon = Make("DungeonController").AddComponent<DungeonController>();
         dungeon.useSeed = DungeonSeed.HasValue;

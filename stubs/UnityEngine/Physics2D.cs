@@ -245,17 +245,20 @@ namespace UnityEngine
             }
 
             List<Collider2D> colliders = Colliders();
+            // Each collider's body and bounds are read once a step, not once a pair.
+            Rigidbody2D[] bodies = colliders.Select(c => c.attachedRigidbody).ToArray();
+            Bounds[] bounds = colliders.Select(c => c.bounds).ToArray();
             var current = new Dictionary<(Collider2D, Collider2D), bool>();
             for (int i = 0; i < colliders.Count; i++)
             {
                 for (int j = i + 1; j < colliders.Count; j++)
                 {
                     Collider2D a = colliders[i], b = colliders[j];
-                    Rigidbody2D ra = a.attachedRigidbody, rb = b.attachedRigidbody;
+                    Rigidbody2D ra = bodies[i], rb = bodies[j];
                     if ((ra == null && rb == null) || ra == rb) continue;
                     bool trigger = a.isTrigger || b.isTrigger;
                     if (!trigger && ra?.bodyType != RigidbodyType2D.Dynamic && rb?.bodyType != RigidbodyType2D.Dynamic) continue;
-                    if (!Overlaps(a.bounds, b.bounds)) continue;
+                    if (!Overlaps(bounds[i], bounds[j])) continue;
                     current[(a, b)] = trigger;
                 }
             }
