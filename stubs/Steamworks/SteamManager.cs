@@ -1,5 +1,6 @@
 // Stand-in for SteamManager (the Steamworks.NET sample component that starts the Steam API): it plays a
-// running Steam client, so the API is initialized while the SteamManager among the boot objects is awake.
+// running Steam client, so the API is initialized while the SteamManager among the boot objects is awake;
+// each start signs in a new user, with no stats or achievements yet.
 using UnityEngine;
 
 public class SteamManager : MonoBehaviour
@@ -14,6 +15,7 @@ public class SteamManager : MonoBehaviour
     void Awake()
     {
         s_instance = this;
+        Steamworks.SteamUserStats.Clear();
         DontDestroyOnLoad(gameObject);
     }
 }

@@ -9,6 +9,12 @@ namespace Steamworks
         static readonly HashSet<string> s_achievements = new HashSet<string>();
         static readonly Dictionary<string, int> s_stats = new Dictionary<string, int>();
 
+        internal static void Clear()
+        {
+            s_achievements.Clear();
+            s_stats.Clear();
+        }
+
         public static bool SetAchievement(string pchName)
         {
             s_achievements.Add(pchName);
