@@ -1,0 +1,70 @@
+using System.Collections.Generic;
+using IXLANO;
+using UnityEngine;
+using UnityEngine.U2D;
+
+/// <summary>
+/// Invasion mode (GameState.Invasion): the HUD with the portal lives, wave counter, timer and build panel,
+/// the controllers the invasion states reach for, the InvasionController (which builds the map on waking)
+/// with its FSM and one state object per InvasionState, the pathfinding grid, the hero (placed above the
+/// base) and the camera.
+/// </summary>
+static partial class Scenes
+{
+    static void Invasion()
+    {
+        GameObject canvas = FoenCanvas();
+        Text("GoldText", At(canvas, "HUDPanel/NumberPanel/GoldPanel"));
+        Text("PortalText", At(canvas, "HUDPanel/NumberPanel/PortalLifePanel"));
+        Text("WaveText", At(canvas, "HUDPanel/NumberPanel/WavePanel"));
+        Text("TimerText", At(canvas, "HUDPanel/NumberPanel/TimerPanel"));
+        Text("ScoreText", At(canvas, "HUDPanel/NumberPanel/ScorePanel"));
+        At(canvas, "NotificationPanel");
+        Make("HUDController").AddComponent<HUDController>();
+        Make("CutsceneController").AddComponent<CutsceneController>();
+        var canvasController = Make("CanvasController").AddComponent<CanvasController>();
+        canvasController.UIHealthPotion = At(canvas, "HUDPanel/PotionHUD/UIHealthPotion");
+        canvasController.UIStaminaPotion = At(canvas, "HUDPanel/PotionHUD/UIStaminaPotion");
+        canvasController.UIEnergyPotion = At(canvas, "HUDPanel/PotionHUD/UIEnergyPotion");
+        Make("PauseController").AddComponent<PauseController>();
+        Make("ScoreController").AddComponent<ScoreController>();
+        Make("TimerController").AddComponent<TimerController>();
+        Make("BuildController").AddComponent<BuildController>().shopItemsDB = Resources.Load<ShopDatabaseGO>("DBs/Blueprints");
+
+        GameObject invasion = Make("InvasionController");
+        Make("RoomCells", invasion);
+        Make("Waves", invasion);
+        var fsm = invasion.AddComponent<InvasionFSM>();
+        fsm.lifes = 3;
+        fsm.waves = new List<Wave>();
+        GameObject states = Make("States", invasion);
+        fsm.stateByName = new Dictionary<InvasionState, State>
+        {
+            { InvasionState.Start, Make("Start", states).AddComponent<InvasionStartState>() },
+            { InvasionState.Build, Make("Build", states).AddComponent<InvasionBuildState>() },
+            { InvasionState.Wave, Make("Wave", states).AddComponent<InvasionWaveState>() },
+            { InvasionState.Win, Make("Win", states).AddComponent<InvasionWinState>() },
+            { InvasionState.Loose, Make("Loose", states).AddComponent<InvasionLooseState>() },
+        };
+        fsm.startingState = fsm.stateByName[InvasionState.Start];
+        var invasionController = invasion.AddComponent<InvasionController>();
+        invasionController.generatedRooms = new List<GameObject>();
+        Make("AstarPath").AddComponent<AstarPath>();
+        // Obstacles block the grid.
+        Make("NavMeshController").AddComponent<NavMeshController>().obstacleLayers = new LayerMask { value = 1 << 12 };
+        Make("PlayerController").AddComponent<PlayerController>();
+        Make("PlayerHealthController").AddComponent<PlayerHealthController>();
+        Make("PlayerStaminaController").AddComponent<PlayerStaminaController>();
+        Make("PlayerInteractionController").AddComponent<PlayerInteractionController>();
+        Make("InventoryController").AddComponent<InventoryController>();
+        Object.Instantiate(Resources.Load<GameObject>("Player")).name = "Hero";
+
+        GameObject cameraParent = Make("_CameraParent");
+        Camera.main.transform.SetParent(cameraParent.transform, false);
+        Camera.main.gameObject.AddComponent<Animator>();
+        Camera.main.gameObject.AddComponent<PixelPerfectCamera>();
+        var cameraController = cameraParent.AddComponent<AreaCameraController>();
+        cameraController.minCameraPos = new Vector3(-20f, -20f);
+        cameraController.maxCameraPos = new Vector3(75f, 31f);
+    }
+}

@@ -1,0 +1,128 @@
+using System.Linq;
+using BayatGames.SaveGamePro;
+using UnityEngine;
+using UnityEngine.Headless;
+using Xunit;
+
+public class InvasionTests
+{
+    // A profile made in an earlier session, then the invasion entered from the main menu, past its
+    // intro messages into the build phase.
+    internal static GameRun InInvasion(int bossesKilled = 0)
+    {
+        GameRun run = HubTests.WithProfile();
+        PlayerProfileController.Instance.currentPlayerProfile.currentBossesKilled = bossesKilled;
+        run.Run("call MainMenuController ChangeSceneAsync Invasion", "wait 720");
+        return run;
+    }
+
+    static InvasionFSM Fsm
+    {
+        get { return InvasionController.Instance.invasionFSM; }
+    }
+
+    static bool In(InvasionState state)
+    {
+        return Fsm.currentState == Fsm.stateByName[state];
+    }
+
+    // Lets the whole current wave spawn, then removes its enemies as the hero's blows would.
+    static void ClearWave(GameRun run)
+    {
+        Wave wave = Fsm.waves[0];
+        run.Run("wait " + 60 * wave.subwaves.Sum(subwave => subwave.amount + 1));
+        wave.subwaves.SelectMany(subwave => subwave.spawnedEnemies).ToList().ForEach(Object.Destroy);
+        run.Run("wait 2");
+    }
+
+    [Fact]
+    public void TheInvasionBuildsItsMapAroundTheBaseAndCancelStartsTheFirstWave()
+    {
+        using GameRun run = InInvasion();
+        InvasionController invasion = InvasionController.Instance;
+
+        Assert.Same(Resources.Load<InvasionSO>("Invasions/InvasionEasy"), invasion.invasionSO);
+        Assert.Equal(BiomeType.Winter, invasion.biomeType);
+        Assert.Equal(5, invasion.roomCells.Count);
+        Vector3 basePosition = GameObject.FindGameObjectWithTag("Base").transform.position;
+        Assert.Equal(basePosition + Vector3.up, PlayerController.Instance.playerGO.transform.position);
+        Assert.Equal(2, Fsm.waves.Count);
+        Assert.All(Fsm.waves.SelectMany(wave => wave.subwaves), subwave => Assert.Same(invasion.enemySpawners.Single(), subwave.spawnPoint));
+        Assert.NotNull(NavMeshController.Instance.gridGraph);
+        Assert.Contains("text _Canvas/HUDPanel/NumberPanel/PortalLifePanel/PortalText: 3", run.Output);
+        Assert.Contains("Message: 2 Waves of Enemies are invading!", run.Output);
+        Assert.True(In(InvasionState.Build));
+        Assert.All(BuildController.Instance.buildSlots, slot => Assert.False(slot.locked));
+
+        run.Run("press Cancel", "wait 60");
+        Assert.True(In(InvasionState.Wave));
+        Assert.Contains("text _Canvas/HUDPanel/NumberPanel/WavePanel/WaveText: 1/2", run.Output);
+        GameObject enemy = Fsm.waves[0].spawnedEnemies.First();
+        Assert.True(enemy.activeSelf);
+        Assert.InRange(Vector3.Distance(invasion.enemySpawners[0].transform.position, enemy.transform.position), 0f, 2f);
+        Assert.All(BuildController.Instance.buildSlots, slot => Assert.True(slot.locked));
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void AClearedWaveGoesBackToBuildingAndTheLastOneWinsAndOpensTheExit()
+    {
+        using GameRun run = InInvasion();
+        run.Run("press Cancel");
+        ClearWave(run);
+
+        Assert.True(In(InvasionState.Build));
+        Assert.Single(Fsm.waves);
+        // The second wave starts on its own after the countdown.
+        Assert.True(HeadlessGame.Find("_Canvas/HUDPanel/NumberPanel/TimerPanel").activeSelf);
+        run.Run("wait 1810");
+        Assert.True(In(InvasionState.Wave));
+        Assert.Contains("text _Canvas/HUDPanel/NumberPanel/WavePanel/WaveText: 2/2", run.Output);
+        Assert.True(GameObject.Find("Blockade").activeSelf);
+
+        ClearWave(run);
+        Assert.True(In(InvasionState.Win));
+        Assert.Contains("Message: You've defeated all the enemies!", run.Output);
+        Assert.True(GameObject.Find("Blockade") == null);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void EnemiesReachingTheBaseCostLivesAndTheLastLifeLosesTheRun()
+    {
+        using GameRun run = InInvasion();
+        Vector3 basePosition = GameObject.FindGameObjectWithTag("Base").transform.position;
+        // As the level before it left them.
+        SaveLoadController.Instance.SaveInvasionScene();
+        string savedHealth = PlayerProfileController.Instance.GetSelectedProfileSlot() + "savedHealth";
+        Assert.True(SaveGame.Exists(savedHealth));
+        while (Fsm.lifes > 0)
+        {
+            if (In(InvasionState.Build)) run.Run("press Cancel");
+            run.Run("wait 30");
+            GameObject enemy = Fsm.waves[0].spawnedEnemies.FirstOrDefault(spawned => spawned != null);
+            if (enemy != null) enemy.transform.position = basePosition;
+            run.Run("wait 2");
+            Assert.True(enemy == null);
+        }
+
+        run.Run("wait 2");
+        Assert.True(In(InvasionState.Loose));
+        Assert.Contains("text _Canvas/HUDPanel/NumberPanel/PortalLifePanel/PortalText: 0", run.Output);
+        Assert.Contains("text _Canvas/RunEndMenu/MessageText: GAME OVER", run.Output);
+        Assert.False(SaveGame.Exists(savedHealth));
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void TwoBossesKilledGiveTheNormalInvasionInTheDesert()
+    {
+        using GameRun run = InInvasion(2);
+
+        Assert.Same(Resources.Load<InvasionSO>("Invasions/InvasionNormal"), InvasionController.Instance.invasionSO);
+        Assert.Equal(BiomeType.Desert, InvasionController.Instance.biomeType);
+        Assert.Equal(EnemyAI.Difficulty.Normal, PlayerProfileController.Instance.currentPlayerProfile.invasionDifficulty);
+        Assert.Equal(3, Fsm.waves.Count);
+        Assert.Empty(Engine.Exceptions);
+    }
+}
