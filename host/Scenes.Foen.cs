@@ -28,7 +28,9 @@ static partial class Scenes
         Make("InventoryController").AddComponent<InventoryController>();
         Make("HUDController").AddComponent<HUDController>();
         Make("UnlockableController").AddComponent<UnlockableController>();
-        Make("BuildController").AddComponent<BuildController>().shopItemsDB = Resources.Load<ShopDatabaseGO>("DBs/Blueprints");
+        var buildController = Make("BuildController").AddComponent<BuildController>();
+        buildController.shopItemsDB = Resources.Load<ShopDatabaseGO>("DBs/Blueprints");
+        buildController.buildingShopSlots = new List<BuildingShopSlot>();
         Object.Instantiate(Resources.Load<GameObject>("Player")).name = "Hero";
 
         GameObject cameraParent = Make("_CameraParent");
@@ -44,8 +46,15 @@ static partial class Scenes
         achievements.unlockableName = "Achievements";
         Board<StatsSystem>("StatsBoard", -2f);
         Object.Instantiate(Resources.Load<GameObject>("Foen/FoenEvents")).name = "FoenEvents";
+        // Combat: the companions' counter on the HUD, and the panel that shows the rescuer's achievement.
+        At(canvas, "NotificationPanel");
+        Make("NotificationController").AddComponent<NotificationController>();
+        Text("CompanionText", At(canvas, "HUDPanel/NumberPanel/CompanionPanel"));
+        Make("CompanionController").AddComponent<CompanionController>();
         // The run (leaderboards, portals): host/Scenes.Run.cs
         RunInHub(canvas);
+        // The hub economy (perk shop, blueprint machine, notifications): host/Scenes.HubEconomy.cs
+        HubEconomy(canvas);
         Intro(canvas);
     }
 
@@ -65,7 +74,7 @@ static partial class Scenes
         At(canvas, "HUDPanel/NumberPanel/StaminaPanel/StaminaSlider").AddComponent<Slider>();
         Text("BuildingInfoPanelText", At(canvas, "HUDPanel/BuildPanel/BuildingInfoPanel"));
         At(canvas, "HUDPanel/BuildPanel/ScrollView").AddComponent<ScrollRect>();
-        At(canvas, "HUDPanel/BuildPanel/ScrollView/Buildings");
+        At(canvas, "HUDPanel/BuildPanel/ScrollView/Buildings").AddComponent<RectTransform>();
         At(canvas, "LevelInfoScreen");
         At(canvas, "ShopPanel");
         At(canvas, "FadeScreenPanel").AddComponent<Animator>();
