@@ -28,9 +28,7 @@ static partial class Scenes
         Make("InventoryController").AddComponent<InventoryController>();
         Make("HUDController").AddComponent<HUDController>();
         Make("UnlockableController").AddComponent<UnlockableController>();
-        var buildController = Make("BuildController").AddComponent<BuildController>();
-        buildController.shopItemsDB = Resources.Load<ShopDatabaseGO>("DBs/Blueprints");
-        buildController.buildingShopSlots = new List<BuildingShopSlot>();
+        BuildShop();
         Object.Instantiate(Resources.Load<GameObject>("Player")).name = "Hero";
 
         GameObject cameraParent = Make("_CameraParent");

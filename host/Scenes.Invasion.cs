@@ -29,7 +29,7 @@ static partial class Scenes
         Make("PauseController").AddComponent<PauseController>();
         Make("ScoreController").AddComponent<ScoreController>();
         Make("TimerController").AddComponent<TimerController>();
-        Make("BuildController").AddComponent<BuildController>().shopItemsDB = Resources.Load<ShopDatabaseGO>("DBs/Blueprints");
+        BuildShop();
 
         GameObject invasion = Make("InvasionController");
         Make("RoomCells", invasion);
@@ -66,5 +66,13 @@ static partial class Scenes
         var cameraController = cameraParent.AddComponent<AreaCameraController>();
         cameraController.minCameraPos = new Vector3(-20f, -20f);
         cameraController.maxCameraPos = new Vector3(75f, 31f);
+    }
+
+    /// <summary>The build shop, offering the blueprints' buildings.</summary>
+    static void BuildShop()
+    {
+        var buildController = Make("BuildController").AddComponent<BuildController>();
+        buildController.shopItemsDB = Resources.Load<ShopDatabaseGO>("DBs/Blueprints");
+        buildController.buildingShopSlots = new List<BuildingShopSlot>();
     }
 }
