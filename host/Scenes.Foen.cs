@@ -53,6 +53,8 @@ static partial class Scenes
         RunInHub(canvas);
         // The hub economy (perk shop, blueprint machine, notifications): host/Scenes.HubEconomy.cs
         HubEconomy(canvas);
+        // Items (gold, forge, pawn, merchant): host/Scenes.Items.cs
+        ItemsInHub(canvas);
         Intro(canvas);
     }
 
