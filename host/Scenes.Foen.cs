@@ -106,6 +106,8 @@ static partial class Scenes
             Text("Value", At(runEnd, "Panel/StatsPanel/" + row));
         }
         runEnd.SetActive(false);
+        // The run's HUD counters and run-end screen: host/Scenes.Run.cs
+        RunHud(canvas);
 
         GameObject preview = At(canvas, "ItemPreview");
         foreach (string text in new[] { "ItemName/ItemNameText", "ItemDescription/ItemDescriptionText", "ItemPriceWrapper/ItemPrice/ItemPriceText" })

@@ -2,17 +2,19 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// The run's objects in the hub: the score and boss coin counters the run-end screen adds to, the
-/// leaderboards board and its panel of top scores, the portals out of the hub and the loading hints.
+/// The run's objects: the HUD counters and run-end screen of the hub's canvas; in the hub, the score and boss
+/// coin counters the run-end screen adds to, the leaderboards board and its panel of top scores, the portals
+/// out of the hub and the loading hints.
 /// </summary>
 static partial class Scenes
 {
-    static void RunInHub(GameObject canvas)
+    /// <summary>The HUD counters and the run-end screen of every scene made with the hub's canvas.</summary>
+    static void RunHud(GameObject canvas)
     {
-        Text("ScoreText", At(canvas, "HUDPanel/NumberPanel/ScorePanel"));
-        Text("BossCoinText", At(canvas, "HUDPanel/NumberPanel/BossCoinPanel"));
-        Make("ScoreController").AddComponent<ScoreController>();
-        Make("BossCoinController").AddComponent<BossCoinController>();
+        foreach (string counter in new[] { "Score", "BossCoin", "Companion" })
+        {
+            Text(counter + "Text", At(canvas, "HUDPanel/NumberPanel/" + counter + "Panel"));
+        }
         // The run-end screen shows its panels and buttons as the run's results come in.
         foreach (string hidden in new[] { "Buttons/FinishButton", "Buttons/RestartButton", "Buttons/QuitButton", "EarnedItemsPanel", "DailyRunPanel" })
         {
@@ -20,7 +22,21 @@ static partial class Scenes
         }
         // The experience bar holds one level: 2000 experience.
         At(canvas, "RunEndMenu/Panel/ExperienceSlider").GetComponent<Slider>().maxValue = 2000f;
-        Object.FindObjectOfType<PauseController>().earnedItemPrefab = Resources.Load<GameObject>("UI/EarnedItem");
+    }
+
+    /// <summary>What the run-end screen of a built scene shows earned items with.</summary>
+    static void RunEnd()
+    {
+        foreach (PauseController pause in Object.FindObjectsOfType<PauseController>())
+        {
+            pause.earnedItemPrefab = Resources.Load<GameObject>("UI/EarnedItem");
+        }
+    }
+
+    static void RunInHub(GameObject canvas)
+    {
+        Make("ScoreController").AddComponent<ScoreController>();
+        Make("BossCoinController").AddComponent<BossCoinController>();
         GameObject panel = At(canvas, "LeaderboardPanel");
         var leaderboardPanel = panel.AddComponent<LeaderboardPanel>();
         leaderboardPanel.allTimeLeaderboard = At(panel, "AllTime");

@@ -37,6 +37,7 @@ public static partial class Scenes
                 Dungeon();
                 break;
         }
+        RunEnd();
     }
 
     /// <summary>

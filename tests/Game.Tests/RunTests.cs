@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.Headless;
 using UnityEngine.SceneManagement;
@@ -37,7 +38,7 @@ public class RunTests
         Assert.Equal("Dungeon", SceneManager.GetActiveScene().name);
         Assert.Contains("text _Canvas/LoadingScreen/HintText: ", run.Output);
         Assert.Contains("Find the exit!", run.Output);
-        Assert.True(File.Exists(Path.Combine(run.DataPath, "AsavedHealth.json")));
+        Assert.True(Saved(run, "A", "savedHealth"));
         Assert.Equal(7f, Hero.healthSystem.CurrentHealth);
         Assert.Equal(1, PlayerProfileController.Instance.currentPlayerProfile.anyDungeonTimesPlayed);
         // A floor whose cells hold no enemies fails to pick enemies to buff once the run has entered a floor.
@@ -52,6 +53,64 @@ public class RunTests
 
         Assert.Contains("There is no valid next scene.", run.Output);
         Assert.Equal("Foen", SceneManager.GetActiveScene().name);
-        Assert.False(File.Exists(Path.Combine(run.DataPath, "AsavedHealth.json")));
+        Assert.False(Saved(run, "A", "savedHealth"));
+    }
+
+    static string[] Carried()
+    {
+        InventorySystem inventory = Hero.inventorySystem;
+        return inventory.inventorySlots.Where(s => s.currentItem != null).Select(s => s.slotId + " " + s.currentItem.itemName)
+            .Concat(Hero.companionSystem.currentCompanions.Select(c => c.GetComponent<Character>().characterName + " " + c.GetComponent<Character>().healthSystem.CurrentHealth))
+            .Append("health " + Hero.healthSystem.CurrentHealth + "/" + Hero.healthSystem.MaxHealth).ToArray();
+    }
+
+    [Fact]
+    public void TheRunStateIsCarriedIntoTheNextSceneButNotIntoTheNextLaunch()
+    {
+        using GameRun run = InHub();
+        ItemInventoryTests.PickUp(run, "Weapons/Sword", "Armors/LeatherArmor", "Consumables/SmallHealthPotion", "Usables/BlacksmithsRing", "Relics/HeartAmulet");
+        GameObject squire = Object.Instantiate(Resources.Load<GameObject>("Companions/Squire"));
+        Hero.companionSystem.AddCompanion(squire);
+        run.Run("wait 1");
+        squire.GetComponent<Character>().healthSystem.DiscretelySetHealth(3f);
+        Hero.healthSystem.DiscretelySetHealth(7f);
+        string[] carried = Carried();
+        WalkAndInteract(run, "Vertical", 1, 90);
+
+        Assert.Equal("Dungeon", SceneManager.GetActiveScene().name);
+        Assert.Equal(carried, Carried());
+
+        // The run never carries over into the next launch.
+        run.Restart();
+        Assert.False(Saved(run, "A", "savedHealth"));
+        Assert.False(Saved(run, "A", "savedMeleeWeapon"));
+    }
+
+    static bool Saved(GameRun run, string slot, string key)
+    {
+        return File.Exists(Path.Combine(run.DataPath, slot + key + ".json"));
+    }
+
+    [Fact]
+    public void RunSavesAreKeyedByTheProfileSlotAndWipedByDeathAndByANewProfile()
+    {
+        using var run = new GameRun();
+        run.Run("call PlayerProfileController SetProfileSlot B", "type MainMenuCanvas/NameInput Bo", "call MainMenuController CreatePlayerProfile MainMenuCanvas/NameInput", "wait 1");
+        run.Restart();
+        string[] saveInHub = { "call SceneController ChangeSceneAsyncAndSaveGame Foen", "wait 10" };
+        run.Run(EnterHub);
+        run.Run(saveInHub);
+
+        Assert.True(Saved(run, "B", "savedHealth"));
+        Assert.False(Saved(run, "A", "savedHealth"));
+
+        Hero.healthSystem.TakeFlatDamage(1000f);
+        Assert.True(PlayerHealthController.Instance.isPlayerDead);
+        Assert.False(Saved(run, "B", "savedHealth"));
+
+        run.Run(saveInHub);
+        Assert.True(Saved(run, "B", "savedHealth"));
+        run.Run("call SceneController ChangeSceneAsync MainMenu", "wait 10", "type MainMenuCanvas/NameInput Cy", "call MainMenuController CreatePlayerProfile MainMenuCanvas/NameInput");
+        Assert.False(Saved(run, "B", "savedHealth"));
     }
 }
