@@ -55,6 +55,8 @@ static partial class Scenes
         RunInHub(canvas);
         // The hub economy (perk shop, blueprint machine, notifications): host/Scenes.HubEconomy.cs
         HubEconomy(canvas);
+        // Items (gold, forge, pawn, merchant): host/Scenes.Items.cs
+        ItemsInHub(canvas);
         Intro(canvas);
     }
 
@@ -74,7 +76,7 @@ static partial class Scenes
         At(canvas, "HUDPanel/NumberPanel/StaminaPanel/StaminaSlider").AddComponent<Slider>();
         Text("BuildingInfoPanelText", At(canvas, "HUDPanel/BuildPanel/BuildingInfoPanel"));
         At(canvas, "HUDPanel/BuildPanel/ScrollView").AddComponent<ScrollRect>();
-        At(canvas, "HUDPanel/BuildPanel/ScrollView/Buildings");
+        At(canvas, "HUDPanel/BuildPanel/ScrollView/Buildings").AddComponent<RectTransform>();
         At(canvas, "LevelInfoScreen");
         At(canvas, "ShopPanel");
         At(canvas, "FadeScreenPanel").AddComponent<Animator>();
