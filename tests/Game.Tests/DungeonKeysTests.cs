@@ -17,7 +17,7 @@ public class DungeonKeysTests
         run.Run("wait 2", "press Interact", "wait 1");
     }
 
-    // Puts the hero in the room in front of a door into the locked room, then walks up to the door.
+    // Puts the hero in the room in front of a door into the locked room, slays the room's enemies, then walks up to the door.
     static LockedDoor WalkUpToALockedDoor(GameRun run)
     {
         LockedDoor door = DungeonTests.Rooms.SelectMany(room => room.roomCells).SelectMany(cell => cell.GetComponent<RoomCell>().cellDoors)
@@ -26,6 +26,9 @@ public class DungeonKeysTests
         inward = inward.normalized;
         Hero.position = door.transform.position - inward * 4f;
         run.Run("wait 70");
+        // A slain enemy's body stays 3 s.
+        DungeonRoomClearTests.Kill(DungeonRoomClearTests.Enemies(door.door.currentRoom));
+        run.Run("wait 200");
         bool vertical = Mathf.Abs(inward.y) > Mathf.Abs(inward.x);
         string axis = vertical ? "Vertical" : "Horizontal";
         run.Run("hold " + axis + " " + (vertical ? System.Math.Sign(inward.y) : System.Math.Sign(inward.x)), "wait 45", "release " + axis, "wait 1");

@@ -6,7 +6,7 @@ using Xunit;
 
 public class DungeonRoomClearTests
 {
-    static List<GameObject> Enemies(Room room)
+    internal static List<GameObject> Enemies(Room room)
     {
         return room.roomCells.SelectMany(cell => cell.GetComponent<RoomCell>().spawnedEnemies).Where(enemy => enemy != null).ToList();
     }
@@ -16,7 +16,7 @@ public class DungeonRoomClearTests
         return room.roomCells.SelectMany(cell => cell.GetComponent<RoomCell>().cellDoors).Select(door => door.GetComponent<Door>());
     }
 
-    static void Kill(IEnumerable<GameObject> enemies)
+    internal static void Kill(IEnumerable<GameObject> enemies)
     {
         foreach (GameObject enemy in enemies.ToList())
         {
