@@ -113,4 +113,23 @@ public class RunTests
         run.Run("call SceneController ChangeSceneAsync MainMenu", "wait 10", "type MainMenuCanvas/NameInput Cy", "call MainMenuController CreatePlayerProfile MainMenuCanvas/NameInput");
         Assert.False(Saved(run, "B", "savedHealth"));
     }
+
+    [Fact]
+    public void TheDailyPortalSeedsTheRunWithTodaySoTwoRunsThatDayGetTheSameFloor()
+    {
+        int today = int.Parse(System.DateTime.Now.ToString("yyyyMMdd"));
+        string first = null;
+        for (int i = 0; i < 2; i++)
+        {
+            using GameRun run = InHub();
+            run.Run("hold Horizontal 1", "wait 120", "release Horizontal", "press Interact", "wait 10");
+
+            Assert.Equal("Dungeon", SceneManager.GetActiveScene().name);
+            Assert.True(PlayerProfileController.Instance.currentPlayerProfile.isDailyRun);
+            Assert.Equal(today, PlayerProfileController.Instance.currentPlayerProfile.startingRunSeed);
+            string floor = string.Join(" ", DungeonTests.Rooms.Select(room => room.name + ":" + room.roomRole + ":" + room.roomsCenterInWorldPosition));
+            first ??= floor;
+            Assert.Equal(first, floor);
+        }
+    }
 }
