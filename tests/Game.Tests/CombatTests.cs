@@ -51,4 +51,138 @@ public class CombatTests
         Assert.True(Vector3.Distance(squire.transform.position, Hero.transform.position) < 2f);
         Assert.Empty(Engine.Exceptions);
     }
+
+    [Fact]
+    public void TheHeroSwingsItsSwordShootsPooledArrowsAndBlowsAHornForCompanions()
+    {
+        using GameRun run = HubTests.InHub();
+        run.Run("hold Horizontal 1", "wait 10", "release Horizontal", "wait 1");
+        Character goblin = Spawn("Enemies/Goblin", 1.4f);
+        run.Run("wait 30");
+        Weapon sword = Hero.attackSystem.equipedMeleeWeapon.GetComponent<Weapon>();
+        float durability = sword.currentDurability;
+        run.Run("press MeleeAttack", "wait 2");
+
+        Assert.Equal(2f, goblin.healthSystem.CurrentHealth);
+        Assert.Equal(durability - 1, sword.currentDurability);
+        Assert.Equal(29f, Hero.staminaSystem.CurrentStamina);
+
+        Weapon bow = Hero.attackSystem.equipedRangedWeapon.GetComponent<Weapon>();
+        run.Run("wait 30", "press RangedAttack", "wait 10");
+
+        Assert.Equal(1f, goblin.healthSystem.CurrentHealth);
+        Assert.Contains(Hero.lastUsedWeapon.gameObject, PoolController.Instance.pools[bow.projectilePoolIdentifier].ObjectList);
+
+        Hero.inventorySystem.AddItem(Resources.Load<Item>("Items/Weapons/WarHorn"));
+        for (int i = 0; i < 4; i++)
+        {
+            run.Run("press SpecialAttack", "wait 70");
+        }
+
+        Assert.Equal(3, Hero.companionSystem.currentCompanions.Count);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void AKilledEnemyCountsAndScoresAndTheHerosDeathEndsTheRun()
+    {
+        using GameRun run = HubTests.InHub();
+        PlayerProfile profile = PlayerProfileController.Instance.currentPlayerProfile;
+        run.Run("hold Horizontal 1", "wait 10", "release Horizontal", "wait 1");
+        Character goblin = Spawn("Enemies/Goblin", 1.4f);
+        run.Run("wait 30", "press MeleeAttack", "wait 30", "press MeleeAttack", "wait 2");
+
+        Assert.Equal(0f, goblin.healthSystem.CurrentHealth);
+        Assert.Equal(1, profile.currentEnemiesKilled);
+        Assert.Equal(0, ScoreController.Instance.GetScore());
+
+        run.Run("wait 190");
+
+        Assert.True(goblin == null);
+        Assert.Equal(10, ScoreController.Instance.GetScore());
+
+        Hero.healthSystem.CurrentHealth = 1f;
+        run.Run("hold Horizontal -1", "wait 10", "release Horizontal", "wait 1");
+        Spawn("Enemies/Goblin", 1.4f);
+        run.Run("wait 90");
+
+        Assert.True(PlayerHealthController.Instance.isPlayerDead);
+        Assert.Equal(1, profile.deaths);
+        Assert.Contains("text _Canvas/RunEndMenu/MessageText: GAME OVER", run.Output);
+        Assert.Equal(1, run.Output.Split("RunEndMenu/MessageText").Length - 1);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void WeaknessTablesScaleDamageWhileImmunitiesAndTheImmortalityWindowStopIt()
+    {
+        using GameRun run = HubTests.InHub();
+        HealthSystem flesh = Spawn("Enemies/Goblin", 6f).healthSystem;
+
+        Assert.Equal(3f, flesh.TakeDamage(2, DamageType.Poison));
+        Assert.Equal(1f, flesh.TakeDamage(2, DamageType.Necrotic));
+        Assert.Equal(2f, flesh.CurrentHealth);
+
+        flesh.immuneTo.Add(DamageType.Fire);
+        Assert.Equal(0f, flesh.TakeDamage(5, DamageType.Fire));
+
+        flesh.BeImmortal();
+        Assert.Equal(1f, flesh.TakeDamage(1, DamageType.Normal));
+        Assert.Equal(2f, flesh.CurrentHealth);
+        run.Run("wait 15");
+        flesh.TakeDamage(1, DamageType.Normal);
+        Assert.Equal(1f, flesh.CurrentHealth);
+    }
+
+    [Fact]
+    public void SpikedArmorHalvesNormalHitsAndReflectsOnlyMeleeHitsOntoTheAttacker()
+    {
+        using GameRun run = HubTests.InHub();
+        HealthSystem skeleton = Spawn("Enemies/Skeleton", 6f).healthSystem;
+
+        Assert.Equal(2f, skeleton.TakeDamage(4, DamageType.Normal, Hero, ItemType.MeleeWeapon));
+        Assert.Equal(9f, Hero.healthSystem.CurrentHealth);
+
+        skeleton.TakeDamage(4, DamageType.Normal, Hero, ItemType.RangedWeapon);
+        Assert.Equal(9f, Hero.healthSystem.CurrentHealth);
+        Assert.Equal(2f, skeleton.CurrentHealth);
+    }
+
+    [Fact]
+    public void RunesMissOrCritByTheirChances()
+    {
+        using GameRun run = HubTests.InHub();
+        Character goblin = Spawn("Enemies/Goblin", 6f);
+        run.Run("wait 1");
+        WeaponRune claw = goblin.attackSystem.equipedMeleeWeapon.GetComponent<Weapon>().baseWeaponRunesSlots[0];
+
+        claw.chanceToDealDamage = 0;
+        Assert.Equal(0f, claw.Attack(Hero));
+        Assert.Equal(10f, Hero.healthSystem.CurrentHealth);
+
+        (claw.chanceToDealDamage, claw.chanceToDealCriticalDamage, claw.criticalKoeficient) = (100, 100, 3);
+        claw.Attack(Hero);
+        Assert.Equal(7f, Hero.healthSystem.CurrentHealth);
+    }
+
+    [Fact]
+    public void DamageAndHealOverTimeTickEachSecondAndSlowsWearOff()
+    {
+        using GameRun run = HubTests.InHub();
+        Character goblin = Spawn("Enemies/Goblin", 6f);
+        DamageOverTime.CreateDamageOverTimeEffect(goblin, DamageType.Poison, 1, 2, false, false);
+        DamageOverTime.CreateDamageOverTimeEffect(goblin, DamageType.Poison, 1, 2, false, false);
+        ChangeMovementSpeed.CreateChangeMovementSpeedEffect(goblin, 0.5f, 1f);
+        run.Run("wait 10");
+
+        Assert.Equal(10f, goblin.movementSystem.MoveSpeed);
+        run.Run("wait 120");
+        Assert.Equal(2f, goblin.healthSystem.CurrentHealth);
+        Assert.Equal(20f, goblin.movementSystem.MoveSpeed);
+
+        HealOverTime.CreateHealOverTimeEffect(goblin, 2, 2, false, false);
+        run.Run("wait 130");
+        Assert.Equal(6f, goblin.healthSystem.CurrentHealth);
+        Assert.Empty(Engine.Exceptions);
+    }
 }
