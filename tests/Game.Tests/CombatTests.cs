@@ -117,7 +117,7 @@ public class CombatTests
     public void WeaknessTablesScaleDamageWhileImmunitiesAndTheImmortalityWindowStopIt()
     {
         using GameRun run = HubTests.InHub();
-        HealthSystem flesh = Spawn("Enemies/Goblin", 6f).healthSystem;
+        HealthSystem flesh = Spawn("Enemies/Goblin", 30f).healthSystem;
 
         Assert.Equal(3f, flesh.TakeDamage(2, DamageType.Poison));
         Assert.Equal(1f, flesh.TakeDamage(2, DamageType.Necrotic));
@@ -138,7 +138,7 @@ public class CombatTests
     public void SpikedArmorHalvesNormalHitsAndReflectsOnlyMeleeHitsOntoTheAttacker()
     {
         using GameRun run = HubTests.InHub();
-        HealthSystem skeleton = Spawn("Enemies/Skeleton", 6f).healthSystem;
+        HealthSystem skeleton = Spawn("Enemies/Skeleton", 30f).healthSystem;
 
         Assert.Equal(2f, skeleton.TakeDamage(4, DamageType.Normal, Hero, ItemType.MeleeWeapon));
         Assert.Equal(9f, Hero.healthSystem.CurrentHealth);
@@ -152,7 +152,7 @@ public class CombatTests
     public void RunesMissOrCritByTheirChances()
     {
         using GameRun run = HubTests.InHub();
-        Character goblin = Spawn("Enemies/Goblin", 6f);
+        Character goblin = Spawn("Enemies/Goblin", 30f);
         run.Run("wait 1");
         WeaponRune claw = goblin.attackSystem.equipedMeleeWeapon.GetComponent<Weapon>().baseWeaponRunesSlots[0];
 
@@ -169,7 +169,7 @@ public class CombatTests
     public void DamageAndHealOverTimeTickEachSecondAndSlowsWearOff()
     {
         using GameRun run = HubTests.InHub();
-        Character goblin = Spawn("Enemies/Goblin", 6f);
+        Character goblin = Spawn("Enemies/Goblin", 30f);
         DamageOverTime.CreateDamageOverTimeEffect(goblin, DamageType.Poison, 1, 2, false, false);
         DamageOverTime.CreateDamageOverTimeEffect(goblin, DamageType.Poison, 1, 2, false, false);
         ChangeMovementSpeed.CreateChangeMovementSpeedEffect(goblin, 0.5f, 1f);
