@@ -28,9 +28,7 @@ static partial class Scenes
         Make("InventoryController").AddComponent<InventoryController>();
         Make("HUDController").AddComponent<HUDController>();
         Make("UnlockableController").AddComponent<UnlockableController>();
-        var buildController = Make("BuildController").AddComponent<BuildController>();
-        buildController.shopItemsDB = Resources.Load<ShopDatabaseGO>("DBs/Blueprints");
-        buildController.buildingShopSlots = new List<BuildingShopSlot>();
+        BuildShop();
         Object.Instantiate(Resources.Load<GameObject>("Player")).name = "Hero";
 
         GameObject cameraParent = Make("_CameraParent");
@@ -108,6 +106,8 @@ static partial class Scenes
             Text("Value", At(runEnd, "Panel/StatsPanel/" + row));
         }
         runEnd.SetActive(false);
+        // The run's HUD counters and run-end screen: host/Scenes.Run.cs
+        RunHud(canvas);
 
         GameObject preview = At(canvas, "ItemPreview");
         foreach (string text in new[] { "ItemName/ItemNameText", "ItemDescription/ItemDescriptionText", "ItemPriceWrapper/ItemPrice/ItemPriceText" })
