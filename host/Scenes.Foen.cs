@@ -44,10 +44,9 @@ static partial class Scenes
         achievements.unlockableName = "Achievements";
         Board<StatsSystem>("StatsBoard", -2f);
         Object.Instantiate(Resources.Load<GameObject>("Foen/FoenEvents")).name = "FoenEvents";
-        // Combat: the companions' counter on the HUD, and the panel that shows the rescuer's achievement.
+        // Combat: the companions' counter, and the panel that shows the rescuer's achievement.
         At(canvas, "NotificationPanel");
         Make("NotificationController").AddComponent<NotificationController>();
-        Text("CompanionText", At(canvas, "HUDPanel/NumberPanel/CompanionPanel"));
         Make("CompanionController").AddComponent<CompanionController>();
         // The run (leaderboards, portals): host/Scenes.Run.cs
         RunInHub(canvas);
@@ -68,6 +67,7 @@ static partial class Scenes
         {
             At(canvas, "HUDPanel/" + panel);
         }
+        Text("CompanionText", At(canvas, "HUDPanel/NumberPanel/CompanionPanel"));
         Text("HealthInText", At(canvas, "HUDPanel/NumberPanel/HealthPanel"));
         At(canvas, "HUDPanel/NumberPanel/HealthPanel/HealthSlider").AddComponent<Slider>();
         Text("StaminaInText", At(canvas, "HUDPanel/NumberPanel/StaminaPanel"));

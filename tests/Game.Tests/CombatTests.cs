@@ -53,6 +53,24 @@ public class CombatTests
     }
 
     [Fact]
+    public void ACompanionIsSavedWithTheRunAndRestoredByNameOnTheNextFloor()
+    {
+        using GameRun run = HubTests.InHub();
+        Character squire = Spawn("Companions/Squire", 0f);
+        run.Run("wait 2");
+        squire.healthSystem.CurrentHealth = 5f;
+        RunTests.WalkAndInteract(run, "Vertical", 1, 90);
+
+        Character restored = Hero.companionSystem.currentCompanions.Single().GetComponent<Character>();
+        Assert.Equal("Dungeon", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.Equal("Squire", restored.characterName);
+        Assert.Equal(5f, restored.healthSystem.CurrentHealth);
+        Assert.True(restored.GetComponent<NodeCanvas.BehaviourTrees.BehaviourTreeOwner>().enabled);
+        Assert.Equal("1/3", HeadlessGame.Find("_Canvas/HUDPanel/NumberPanel/CompanionPanel/CompanionText").GetComponent<TMPro.TMP_Text>().text);
+        Assert.DoesNotContain(Engine.Exceptions, e => !e.StackTrace.Contains("DungeonController.BuffEnemies"));
+    }
+
+    [Fact]
     public void TheHeroSwingsItsSwordShootsPooledArrowsAndBlowsAHornForCompanions()
     {
         using GameRun run = HubTests.InHub();
