@@ -28,6 +28,7 @@ static partial class Scenes
         canvasController.UIEnergyPotion = At(canvas, "HUDPanel/PotionHUD/UIEnergyPotion");
         Make("PauseController").AddComponent<PauseController>();
         Make("ScoreController").AddComponent<ScoreController>();
+        Make("GoldController").AddComponent<GoldController>();
         Make("TimerController").AddComponent<TimerController>();
         BuildShop();
 

@@ -8,10 +8,11 @@ public class InvasionTests
 {
     // A profile made in an earlier session, then the invasion entered from the main menu, past its
     // intro messages into the build phase.
-    internal static GameRun InInvasion(int bossesKilled = 0)
+    internal static GameRun InInvasion(int bossesKilled = 0, int gold = 0)
     {
         GameRun run = HubTests.WithProfile();
         PlayerProfileController.Instance.currentPlayerProfile.currentBossesKilled = bossesKilled;
+        PlayerProfileController.Instance.currentPlayerProfile.currentGold = gold;
         run.Run("call MainMenuController ChangeSceneAsync Invasion", "wait 720");
         return run;
     }
@@ -67,7 +68,10 @@ public class InvasionTests
     [Fact]
     public void AClearedWaveGoesBackToBuildingAndTheLastOneWinsAndOpensTheExit()
     {
-        using GameRun run = InInvasion();
+        using GameRun run = InInvasion(gold: 20);
+        run.Run("press ToggleBuildMode", "wait 2", "press Dash", "wait 1", "press ToggleBuildMode", "wait 1");
+        GameObject turret = BuildController.Instance.buildSlots[0].currentBuiltObject;
+        Assert.Equal(0, GoldController.Instance.GetGold());
         run.Run("press Cancel");
         ClearWave(run);
 
@@ -84,6 +88,10 @@ public class InvasionTests
         Assert.True(In(InvasionState.Win));
         Assert.Contains("Message: You've defeated all the enemies!", run.Output);
         Assert.True(GameObject.Find("Blockade") == null);
+        // The buildings are sold for half their price.
+        run.Run("wait 1");
+        Assert.True(turret == null);
+        Assert.Equal(10, GoldController.Instance.GetGold());
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -123,6 +131,77 @@ public class InvasionTests
         Assert.Equal(BiomeType.Desert, InvasionController.Instance.biomeType);
         Assert.Equal(EnemyAI.Difficulty.Normal, PlayerProfileController.Instance.currentPlayerProfile.invasionDifficulty);
         Assert.Equal(3, Fsm.waves.Count);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void InBuildModeDashBuildsTheShopsTurretOnTheSelectedSlotAndRangedAttackSellsItForHalf()
+    {
+        using GameRun run = InInvasion(gold: 50);
+        run.Run("press ToggleBuildMode", "wait 2");
+        Assert.True(BuildController.Instance.isBuildShopOpened);
+        BuildSlot first = BuildController.Instance.selectedBuildSlot;
+        run.Run("hold Horizontal 1", "wait 1", "release Horizontal", "wait 10");
+        BuildSlot slot = BuildController.Instance.selectedBuildSlot;
+        Assert.Same(first.adjecentSlotsByDirection[Direction.R], slot);
+        Assert.NotSame(first, slot);
+        Assert.Contains("text _Canvas/HUDPanel/BuildPanel/BuildingInfoPanel/BuildingInfoPanelText: Turret - 20", run.Output);
+
+        run.Run("press Dash", "wait 1");
+        Assert.Equal("Turret", slot.currentBuiltObject.GetComponent<Building>().characterName);
+        Assert.Equal(slot.transform.position, slot.currentBuiltObject.transform.position);
+        Assert.Equal(30, GoldController.Instance.GetGold());
+
+        run.Run("press RangedAttack", "wait 1");
+        Assert.True(slot.currentBuiltObject == null);
+        Assert.Equal(40, GoldController.Instance.GetGold());
+
+        run.Run("press ToggleBuildMode", "wait 1");
+        Assert.False(BuildController.Instance.isBuildShopOpened);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void BuildingIsRefusedWhereTheHeroStandsOnAnOccupiedSlotAndWithoutGold()
+    {
+        using GameRun run = InInvasion(gold: 30);
+        GameObject hero = PlayerController.Instance.playerGO;
+        Vector3 heroPosition = hero.transform.position;
+        run.Run("press ToggleBuildMode", "wait 2");
+        BuildSlot slot = BuildController.Instance.selectedBuildSlot;
+
+        hero.transform.position = slot.transform.position;
+        run.Run("wait 1", "press Dash", "wait 1");
+        Assert.True(slot.currentBuiltObject == null);
+        Assert.Equal(30, GoldController.Instance.GetGold());
+
+        hero.transform.position = heroPosition;
+        run.Run("wait 1", "press Dash", "wait 1");
+        GameObject turret = slot.currentBuiltObject;
+        Assert.NotNull(turret);
+        run.Run("press Dash", "wait 1");
+        Assert.Same(turret, slot.currentBuiltObject);
+        Assert.Equal(10, GoldController.Instance.GetGold());
+
+        run.Run("hold Horizontal 1", "wait 1", "release Horizontal", "wait 10", "press Dash", "wait 1");
+        Assert.NotSame(slot, BuildController.Instance.selectedBuildSlot);
+        Assert.True(BuildController.Instance.selectedBuildSlot.currentBuiltObject == null);
+        Assert.Equal(10, GoldController.Instance.GetGold());
+        Assert.Single(Object.FindObjectsOfType<Building>());
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void ABuiltTurretShootsAnInvaderThatComesInSight()
+    {
+        using GameRun run = InInvasion(gold: 20);
+        run.Run("press ToggleBuildMode", "wait 2", "press Dash", "wait 1", "press ToggleBuildMode", "wait 1", "press Cancel", "wait 30");
+        GameObject turret = BuildController.Instance.buildSlots[0].currentBuiltObject;
+        HealthSystem invader = Fsm.waves[0].spawnedEnemies.First().GetComponent<HealthSystem>();
+        invader.transform.position = turret.transform.position + new Vector3(0f, 3f);
+        run.Run("wait 120");
+
+        Assert.InRange(invader.CurrentHealth, 0f, invader.MaxHealth - 1f);
         Assert.Empty(Engine.Exceptions);
     }
 }
