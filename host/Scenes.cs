@@ -40,6 +40,7 @@ public static partial class Scenes
                 Invasion();
                 break;
         }
+        RunEnd();
     }
 
     /// <summary>
