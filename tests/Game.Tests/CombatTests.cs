@@ -86,8 +86,10 @@ public class CombatTests
         Assert.Equal(29f, Hero.staminaSystem.CurrentStamina);
 
         Weapon bow = Hero.attackSystem.equipedRangedWeapon.GetComponent<Weapon>();
-        run.Run("wait 30", "press RangedAttack", "wait 10");
+        run.Run("wait 30", "press RangedAttack", "wait 5");
 
+        Assert.Equal("Flash", bow.transform.Find("MuzzleFlash").GetComponent<Animator>().GetCurrentAnimatorClipInfo(0)[0].clip.name);
+        run.Run("wait 5");
         Assert.Equal(1f, goblin.healthSystem.CurrentHealth);
         Assert.Contains(Hero.lastUsedWeapon.gameObject, PoolController.Instance.pools[bow.projectilePoolIdentifier].ObjectList);
 

@@ -236,6 +236,7 @@ namespace UnityEngine.Headless
             {
                 c.m_enabledCalled = true;
                 if (c is MonoBehaviour mb) Messages.Send(mb, "OnEnable");
+                if (c is Animator animator) animator.Restart();
             }
         }
 
@@ -443,6 +444,10 @@ namespace UnityEngine.Headless
             ProcessLoads(true);
             Scheduler.Resume(null);
             Scheduler.RunInvokes();
+            foreach (GameObject go in SceneObjects(false).ToList())
+            {
+                foreach (Animator animator in go.GetComponents<Animator>()) animator.Advance(Time.deltaTime);
+            }
             AfterUpdate?.Invoke();
             ForEachBehaviour(mb => Messages.Send(mb, "LateUpdate"), true);
 
