@@ -37,8 +37,12 @@ static partial class Scenes
         keys.keyPrefab = Resources.Load<GameObject>("Keys/GoldenKey");
         keys.keyHolderMonsterPrefab = Resources.Load<GameObject>("Enemies/Goblin");
         GameObject fog = Make("FogOfWarController");
-        Make("BigLightedArea", fog).SetActive(false);
-        Make("SmallLightedArea", fog).SetActive(false);
+        foreach (string light in new[] { "BigLightedArea", "SmallLightedArea" })
+        {
+            GameObject area = Make(light, fog);
+            area.AddComponent<Image>();
+            area.SetActive(false);
+        }
         fog.AddComponent<FogOfWarController>();
         Make("TrapController").AddComponent<TrapController>();
         Make("ScoreController").AddComponent<ScoreController>();

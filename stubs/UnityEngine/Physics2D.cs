@@ -239,14 +239,16 @@ namespace UnityEngine
 
         internal static void Step(float dt)
         {
-            foreach (Rigidbody2D rb in Engine.SceneObjects(false).SelectMany(go => go.GetComponents<Rigidbody2D>()).ToList())
+            List<Rigidbody2D> bodies = Engine.SceneObjects(false).SelectMany(go => go.GetComponents<Rigidbody2D>()).ToList();
+            ApplyAreaEffectors(bodies);
+            foreach (Rigidbody2D rb in bodies)
             {
                 rb.Simulate(dt);
             }
 
             List<Collider2D> colliders = Colliders();
             // Each collider's body and bounds are read once a step, not once a pair.
-            Rigidbody2D[] bodies = colliders.Select(c => c.attachedRigidbody).ToArray();
+            Rigidbody2D[] colliderBodies = colliders.Select(c => c.attachedRigidbody).ToArray();
             Bounds[] bounds = colliders.Select(c => c.bounds).ToArray();
             var current = new Dictionary<(Collider2D, Collider2D), bool>();
             for (int i = 0; i < colliders.Count; i++)
@@ -254,7 +256,7 @@ namespace UnityEngine
                 for (int j = i + 1; j < colliders.Count; j++)
                 {
                     Collider2D a = colliders[i], b = colliders[j];
-                    Rigidbody2D ra = bodies[i], rb = bodies[j];
+                    Rigidbody2D ra = colliderBodies[i], rb = colliderBodies[j];
                     if ((ra == null && rb == null) || ra == rb) continue;
                     bool trigger = a.isTrigger || b.isTrigger;
                     if (!trigger && ra?.bodyType != RigidbodyType2D.Dynamic && rb?.bodyType != RigidbodyType2D.Dynamic) continue;
@@ -284,6 +286,25 @@ namespace UnityEngine
                 bool trigger = s_contacts[pair];
                 s_contacts.Remove(pair);
                 Send(pair.Item1, pair.Item2, trigger, "Exit");
+            }
+        }
+
+        // An area effector pushes each body whose collider overlaps one of the effector's own colliders
+        // that is used by it, with its force at its angle (degrees from +x).
+        static void ApplyAreaEffectors(List<Rigidbody2D> bodies)
+        {
+            foreach (AreaEffector2D effector in Engine.SceneObjects(false).SelectMany(go => go.GetComponents<AreaEffector2D>()).Where(e => e.enabled).ToList())
+            {
+                List<Collider2D> areas = effector.GetComponents<Collider2D>().Where(c => c.enabled && c.usedByEffector).ToList();
+                double angle = effector.forceAngle * Math.PI / 180.0;
+                var force = new Vector2((float)Math.Cos(angle), (float)Math.Sin(angle)) * effector.forceMagnitude;
+                foreach (Rigidbody2D rb in bodies)
+                {
+                    if (rb.gameObject.GetComponentsInChildren<Collider2D>().Any(c => c.enabled && c.attachedRigidbody == rb && areas.Any(a => Overlaps(a.bounds, c.bounds))))
+                    {
+                        rb.AddForce(force);
+                    }
+                }
             }
         }
 

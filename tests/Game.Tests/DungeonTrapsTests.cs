@@ -1,0 +1,53 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.Headless;
+using Xunit;
+
+public class DungeonTrapsTests
+{
+    static Transform Hero
+    {
+        get { return PlayerController.Instance.playerGO.transform; }
+    }
+
+    [Fact]
+    public void ADarkRoomIsFoggedAndTheWindPushesTheHero()
+    {
+        using GameRun run = DungeonTests.InDungeon(7);
+        GameObject fog = FogOfWarController.Instance.transform.Find("BigLightedArea").gameObject;
+        Assert.False(fog.activeSelf);
+
+        Room dark = DungeonTests.Rooms.Single(room => room.isDark);
+        Hero.position = dark.roomCells[0].GetComponent<RoomCell>().cellCenterPosition;
+        run.Run("wait 30");
+        Assert.True(fog.activeSelf);
+        Hero.position = DungeonTests.Rooms[0].roomsCenterInWorldPosition;
+        run.Run("wait 30");
+        Assert.False(fog.activeSelf);
+
+        WindyArea wind = DungeonTests.Rooms.SelectMany(room => room.roomCells).Select(cell => cell.GetComponent<RoomCell>().windyArea).First(area => area != null);
+        Vector3 start = wind.transform.position;
+        Hero.position = start;
+        run.Run("wait 30");
+        Vector2 blown = Hero.position - start;
+        Vector2 direction = Utility.GetVectorDirection(wind.direction);
+        Assert.True(blown.x * direction.x + blown.y * direction.y > 1f, "blown " + blown + " towards " + wind.direction);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void ASlipperySurfaceTakesTheHerosGripUntilItLeaves()
+    {
+        using GameRun run = DungeonTests.InDungeon(7);
+        Rigidbody2D body = Hero.GetComponent<Rigidbody2D>();
+        float drag = body.drag;
+        Object.Instantiate(Resources.Load<GameObject>("Traps/SlipperySurface"), Hero.position, Quaternion.identity);
+        run.Run("wait 2");
+        Assert.Equal(0f, body.drag);
+        Assert.Equal(0f, body.mass);
+
+        run.Run("hold Horizontal 1", "wait 90", "release Horizontal");
+        Assert.Equal(drag, body.drag);
+        Assert.Empty(Engine.Exceptions);
+    }
+}
