@@ -14,6 +14,34 @@ static partial class Scenes
     static void Foen()
     {
         GameObject canvas = FoenCanvas();
+        HeroControllers(canvas);
+        BuildShop();
+        Object.Instantiate(Resources.Load<GameObject>("Player")).name = "Hero";
+        var cameraController = CameraParent().AddComponent<AreaCameraController>();
+        cameraController.minCameraPos = new Vector3(-50f, -50f);
+        cameraController.maxCameraPos = new Vector3(50f, 50f);
+
+        var achievements = Board<UnlockableSystem>("AchievementsBoard", 2f);
+        achievements.unlockableType = UnlockableType.Achievement;
+        achievements.unlockableName = "Achievements";
+        Board<StatsSystem>("StatsBoard", -2f);
+        Object.Instantiate(Resources.Load<GameObject>("Foen/FoenEvents")).name = "FoenEvents";
+        // Combat: the companions' counter on the HUD, and the panel that shows the rescuer's achievement.
+        At(canvas, "NotificationPanel");
+        Make("NotificationController").AddComponent<NotificationController>();
+        Make("CompanionController").AddComponent<CompanionController>();
+        // The run (leaderboards, portals): host/Scenes.Run.cs
+        RunInHub(canvas);
+        // The hub economy (perk shop, blueprint machine, notifications): host/Scenes.HubEconomy.cs
+        HubEconomy(canvas);
+        // Items (gold, forge, pawn, merchant): host/Scenes.Items.cs
+        ItemsInHub(canvas);
+        Intro(canvas);
+    }
+
+    /// <summary>The controllers of a scene the hero walks in, which wake before the hero's Awake reaches them.</summary>
+    static void HeroControllers(GameObject canvas)
+    {
         Make("AstarPath").AddComponent<AstarPath>();
         Make("CutsceneController").AddComponent<CutsceneController>();
         var canvasController = Make("CanvasController").AddComponent<CanvasController>();
@@ -28,34 +56,16 @@ static partial class Scenes
         Make("InventoryController").AddComponent<InventoryController>();
         Make("HUDController").AddComponent<HUDController>();
         Make("UnlockableController").AddComponent<UnlockableController>();
-        BuildShop();
-        Object.Instantiate(Resources.Load<GameObject>("Player")).name = "Hero";
+    }
 
+    /// <summary>The main camera under its parent, with the components the camera controllers read.</summary>
+    static GameObject CameraParent()
+    {
         GameObject cameraParent = Make("_CameraParent");
         Camera.main.transform.SetParent(cameraParent.transform, false);
         Camera.main.gameObject.AddComponent<Animator>();
         Camera.main.gameObject.AddComponent<PixelPerfectCamera>();
-        var cameraController = cameraParent.AddComponent<AreaCameraController>();
-        cameraController.minCameraPos = new Vector3(-50f, -50f);
-        cameraController.maxCameraPos = new Vector3(50f, 50f);
-
-        var achievements = Board<UnlockableSystem>("AchievementsBoard", 2f);
-        achievements.unlockableType = UnlockableType.Achievement;
-        achievements.unlockableName = "Achievements";
-        Board<StatsSystem>("StatsBoard", -2f);
-        Object.Instantiate(Resources.Load<GameObject>("Foen/FoenEvents")).name = "FoenEvents";
-        // Combat: the companions' counter on the HUD, and the panel that shows the rescuer's achievement.
-        At(canvas, "NotificationPanel");
-        Make("NotificationController").AddComponent<NotificationController>();
-        Text("CompanionText", At(canvas, "HUDPanel/NumberPanel/CompanionPanel"));
-        Make("CompanionController").AddComponent<CompanionController>();
-        // The run (leaderboards, portals): host/Scenes.Run.cs
-        RunInHub(canvas);
-        // The hub economy (perk shop, blueprint machine, notifications): host/Scenes.HubEconomy.cs
-        HubEconomy(canvas);
-        // Items (gold, forge, pawn, merchant): host/Scenes.Items.cs
-        ItemsInHub(canvas);
-        Intro(canvas);
+        return cameraParent;
     }
 
     static GameObject FoenCanvas()

@@ -36,6 +36,9 @@ public static partial class Scenes
             case "Dungeon":
                 Dungeon();
                 break;
+            case "Tutorial":
+                Tutorial();
+                break;
             case "Invasion":
                 Invasion();
                 break;
