@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 
 /// <summary>
@@ -75,10 +76,21 @@ static partial class Scenes
         }
     }
 
-    /// <summary>The hub's trade: the gold counter.</summary>
+    /// <summary>The hub's trade: the gold counter, and above the hero's spawn the forge.</summary>
     static void ItemsInHub(GameObject canvas)
     {
         Text("GoldText", At(canvas, "HUDPanel/NumberPanel/GoldPanel"));
         Make("GoldController").AddComponent<GoldController>();
+        PlaceToDropItems<Forge>("Forge", 0f).OnItemSuccessfullyCraftedEvent = new UnityEvent();
+    }
+
+    /// <summary>A trigger that items dropped on it reach (its body meets their colliders), x units beside the spot 2.5 above the spawn.</summary>
+    static T PlaceToDropItems<T>(string name, float x) where T : Component
+    {
+        GameObject place = Make(name);
+        place.transform.position = new Vector3(x, 2.5f);
+        place.AddComponent<BoxCollider2D>().isTrigger = true;
+        place.AddComponent<Rigidbody2D>();
+        return place.AddComponent<T>();
     }
 }

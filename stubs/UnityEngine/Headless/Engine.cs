@@ -437,13 +437,15 @@ namespace UnityEngine.Headless
             }
             Time.EndFixedSteps();
 
-            // Objects made during the fixed steps (in a trigger, say) start before their first Update, as in Unity.
+            // Objects made during the fixed steps (in a trigger, say) or the Update start before the next
+            // update phase, as in Unity, so within the frame they were made in.
             StartNew();
             ForEachBehaviour(mb => Messages.Send(mb, "Update"), true);
             ProcessLoads(true);
             Scheduler.Resume(null);
             Scheduler.RunInvokes();
             AfterUpdate?.Invoke();
+            StartNew();
             ForEachBehaviour(mb => Messages.Send(mb, "LateUpdate"), true);
 
             Scheduler.Resume(typeof(WaitForEndOfFrame));
