@@ -36,7 +36,11 @@ public static partial class Scenes
             case "Dungeon":
                 Dungeon();
                 break;
+            case "Invasion":
+                Invasion();
+                break;
         }
+        RunEnd();
     }
 
     /// <summary>
