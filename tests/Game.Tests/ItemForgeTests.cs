@@ -35,7 +35,7 @@ public class ItemForgeTests
 
     static string[] Bag
     {
-        get { return Hero.inventorySystem.inventorySlots.Where(s => s.currentItem != null).Select(s => s.currentItem.itemName).ToArray(); }
+        get { return Hero.inventorySystem.inventorySlots.Where(s => s.slotId <= 6 && s.currentItem != null).Select(s => s.currentItem.itemName).ToArray(); }
     }
 
     [Fact]
@@ -44,7 +44,8 @@ public class ItemForgeTests
         using GameRun run = OnTheForge("ItemTemplates/WeaponRuneTemplate", "ItemTemplates/WeaponRuneTemplate");
         DropFromTheBag(run, 1, 2);
 
-        var rune = (WeaponRune)Hero.inventorySystem.inventorySlots.Single(s => s.currentItem != null).currentItem;
+        var rune = (WeaponRune)ItemInventoryTests.Slot(1).currentItem;
+        Assert.Single(Bag);
         Assert.Equal("Common Fire Weapon Rune", rune.itemName);
         Assert.Equal(ItemQuality.Common, rune.itemQuality);
         Assert.True(rune.m_damage >= 2f);
