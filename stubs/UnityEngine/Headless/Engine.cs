@@ -236,6 +236,7 @@ namespace UnityEngine.Headless
             {
                 c.m_enabledCalled = true;
                 if (c is MonoBehaviour mb) Messages.Send(mb, "OnEnable");
+                if (c is Animator animator) animator.Restart();
             }
         }
 
@@ -437,13 +438,19 @@ namespace UnityEngine.Headless
             }
             Time.EndFixedSteps();
 
-            // Objects made during the fixed steps (in a trigger, say) start before their first Update, as in Unity.
+            // Objects made during the fixed steps (in a trigger, say) or the Update start before the next
+            // update phase, as in Unity, so within the frame they were made in.
             StartNew();
             ForEachBehaviour(mb => Messages.Send(mb, "Update"), true);
             ProcessLoads(true);
             Scheduler.Resume(null);
             Scheduler.RunInvokes();
+            foreach (GameObject go in SceneObjects(false).ToList())
+            {
+                foreach (Animator animator in go.GetComponents<Animator>()) animator.Advance(Time.deltaTime);
+            }
             AfterUpdate?.Invoke();
+            StartNew();
             ForEachBehaviour(mb => Messages.Send(mb, "LateUpdate"), true);
 
             Scheduler.Resume(typeof(WaitForEndOfFrame));
