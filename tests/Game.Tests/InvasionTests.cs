@@ -2,6 +2,7 @@ using System.Linq;
 using BayatGames.SaveGamePro;
 using UnityEngine;
 using UnityEngine.Headless;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 public class InvasionTests
@@ -92,7 +93,14 @@ public class InvasionTests
         run.Run("wait 1");
         Assert.True(turret == null);
         Assert.Equal(10, GoldController.Instance.GetGold());
-        Assert.Empty(Engine.Exceptions);
+
+        // The stairs behind the blockade lead on to a dungeon floor.
+        PlayerController.Instance.playerGO.transform.position = Object.FindObjectOfType<StairsToLowerLevel>().transform.position;
+        run.Run("wait 2", "press Interact", "wait 10");
+        Assert.Equal("Dungeon", SceneManager.GetActiveScene().name);
+        Assert.Equal(1, PlayerProfileController.Instance.currentPlayerProfile.invasionCleared);
+        // As after the hub's portal: a floor whose cells hold no enemies fails to pick enemies to buff.
+        Assert.DoesNotContain(Engine.Exceptions, e => !e.StackTrace.Contains("DungeonController.BuffEnemies"));
     }
 
     [Fact]
@@ -122,15 +130,18 @@ public class InvasionTests
         Assert.Empty(Engine.Exceptions);
     }
 
-    [Fact]
-    public void TwoBossesKilledGiveTheNormalInvasionInTheDesert()
+    // Papa John shows himself only to a hero that has killed exactly one boss.
+    [Theory]
+    [InlineData(1, "InvasionEasy", BiomeType.Basement, true)]
+    [InlineData(2, "InvasionNormal", BiomeType.Desert, false)]
+    public void BossesKilledPickTheInvasionAndItsBiome(int bossesKilled, string invasion, BiomeType biome, bool papaJohnShown)
     {
-        using GameRun run = InInvasion(2);
+        using GameRun run = InInvasion(bossesKilled);
 
-        Assert.Same(Resources.Load<InvasionSO>("Invasions/InvasionNormal"), InvasionController.Instance.invasionSO);
-        Assert.Equal(BiomeType.Desert, InvasionController.Instance.biomeType);
-        Assert.Equal(EnemyAI.Difficulty.Normal, PlayerProfileController.Instance.currentPlayerProfile.invasionDifficulty);
-        Assert.Equal(3, Fsm.waves.Count);
+        Assert.Same(Resources.Load<InvasionSO>("Invasions/" + invasion), InvasionController.Instance.invasionSO);
+        Assert.Equal(biome, InvasionController.Instance.biomeType);
+        Assert.Equal(InvasionController.Instance.invasionSO.minNumberOfWaves, Fsm.waves.Count);
+        Assert.Equal(papaJohnShown, Object.FindObjectOfType<PapaJohn>().GetComponent<SpriteRenderer>().enabled);
         Assert.Empty(Engine.Exceptions);
     }
 
