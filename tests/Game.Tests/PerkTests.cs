@@ -19,4 +19,20 @@ public class PerkTests
         Assert.Contains("Small Health Potion", items);
         Assert.DoesNotContain(Engine.Exceptions, e => !e.StackTrace.Contains("DungeonController.BuffEnemies"));
     }
+
+    [Fact]
+    public void ALaterFloorOfTheRunGivesNeitherThePerkNorTheStartingItems()
+    {
+        using GameRun run = HubTests.WithProfile();
+        PlayerProfileController.Instance.currentPlayerProfile.lastSelectedPerk = "Traveler";
+        run.Restart();
+        run.Run(HubTests.EnterHub);
+        // The run has been through a floor already.
+        PlayerProfileController.Instance.currentPlayerProfile.anyDungeonTimesPlayed = 1;
+        RunTests.WalkAndInteract(run, "Vertical", 1, 90);
+
+        Assert.Equal("Traveler", PerkController.Instance.activePerkPrefab.name);
+        Assert.Null(PerkController.Instance.activePerk);
+        Assert.DoesNotContain(PlayerController.Instance.playerCharacter.inventorySystem.inventorySlots, s => s.currentItem is Consumable);
+    }
 }
