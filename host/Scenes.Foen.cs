@@ -14,28 +14,10 @@ static partial class Scenes
     static void Foen()
     {
         GameObject canvas = FoenCanvas();
-        Make("AstarPath").AddComponent<AstarPath>();
-        Make("CutsceneController").AddComponent<CutsceneController>();
-        var canvasController = Make("CanvasController").AddComponent<CanvasController>();
-        canvasController.UIHealthPotion = At(canvas, "HUDPanel/PotionHUD/UIHealthPotion");
-        canvasController.UIStaminaPotion = At(canvas, "HUDPanel/PotionHUD/UIStaminaPotion");
-        canvasController.UIEnergyPotion = At(canvas, "HUDPanel/PotionHUD/UIEnergyPotion");
-        Make("PauseController").AddComponent<PauseController>();
-        Make("PlayerController").AddComponent<PlayerController>();
-        Make("PlayerHealthController").AddComponent<PlayerHealthController>();
-        Make("PlayerStaminaController").AddComponent<PlayerStaminaController>();
-        Make("PlayerInteractionController").AddComponent<PlayerInteractionController>();
-        Make("InventoryController").AddComponent<InventoryController>();
-        Make("HUDController").AddComponent<HUDController>();
-        Make("UnlockableController").AddComponent<UnlockableController>();
+        HeroControllers(canvas);
         BuildShop();
         Object.Instantiate(Resources.Load<GameObject>("Player")).name = "Hero";
-
-        GameObject cameraParent = Make("_CameraParent");
-        Camera.main.transform.SetParent(cameraParent.transform, false);
-        Camera.main.gameObject.AddComponent<Animator>();
-        Camera.main.gameObject.AddComponent<PixelPerfectCamera>();
-        var cameraController = cameraParent.AddComponent<AreaCameraController>();
+        var cameraController = CameraParent().AddComponent<AreaCameraController>();
         cameraController.minCameraPos = new Vector3(-50f, -50f);
         cameraController.maxCameraPos = new Vector3(50f, 50f);
 
@@ -55,6 +37,35 @@ static partial class Scenes
         // Items (gold, forge, pawn, merchant): host/Scenes.Items.cs
         ItemsInHub(canvas);
         Intro(canvas);
+    }
+
+    /// <summary>The controllers of a scene the hero walks in, which wake before the hero's Awake reaches them.</summary>
+    static void HeroControllers(GameObject canvas)
+    {
+        Make("AstarPath").AddComponent<AstarPath>();
+        Make("CutsceneController").AddComponent<CutsceneController>();
+        var canvasController = Make("CanvasController").AddComponent<CanvasController>();
+        canvasController.UIHealthPotion = At(canvas, "HUDPanel/PotionHUD/UIHealthPotion");
+        canvasController.UIStaminaPotion = At(canvas, "HUDPanel/PotionHUD/UIStaminaPotion");
+        canvasController.UIEnergyPotion = At(canvas, "HUDPanel/PotionHUD/UIEnergyPotion");
+        Make("PauseController").AddComponent<PauseController>();
+        Make("PlayerController").AddComponent<PlayerController>();
+        Make("PlayerHealthController").AddComponent<PlayerHealthController>();
+        Make("PlayerStaminaController").AddComponent<PlayerStaminaController>();
+        Make("PlayerInteractionController").AddComponent<PlayerInteractionController>();
+        Make("InventoryController").AddComponent<InventoryController>();
+        Make("HUDController").AddComponent<HUDController>();
+        Make("UnlockableController").AddComponent<UnlockableController>();
+    }
+
+    /// <summary>The main camera under its parent, with the components the camera controllers read.</summary>
+    static GameObject CameraParent()
+    {
+        GameObject cameraParent = Make("_CameraParent");
+        Camera.main.transform.SetParent(cameraParent.transform, false);
+        Camera.main.gameObject.AddComponent<Animator>();
+        Camera.main.gameObject.AddComponent<PixelPerfectCamera>();
+        return cameraParent;
     }
 
     static GameObject FoenCanvas()

@@ -11,7 +11,7 @@ static partial class Scenes
     /// <summary>The HUD counters and the run-end screen of every scene made with the hub's canvas.</summary>
     static void RunHud(GameObject canvas)
     {
-        foreach (string counter in new[] { "Score", "BossCoin", "Companion" })
+        foreach (string counter in new[] { "Score", "BossCoin" })
         {
             Text(counter + "Text", At(canvas, "HUDPanel/NumberPanel/" + counter + "Panel"));
         }
