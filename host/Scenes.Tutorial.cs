@@ -82,7 +82,7 @@ static partial class Scenes
         events.portal.transform.position = new Vector3(18f, 0f);
         events.portal.nextScene = "Foen";
         character.healthSystem.OnNoHealthLeftAction.AddListener(events.OnPlayerDefeatedEvent.Invoke);
-        events.OnPlayerDefeatedEvent.AddListener(() => PauseController.Instance.ShowRunEndScreen());
+        Say(events.OnPlayerDefeatedEvent, "Try again.");
     }
 
     /// <summary>A cutscene trigger across the way at x that raises a tutorial step when the hero walks in.</summary>

@@ -14,14 +14,15 @@ public class RunEndTests
     }
 
     [Fact]
-    public void TheRunEndAddsGoldToTheScoreFillsTheExperienceBarAndItsButtonGoesBackToTheHub()
+    public void DeathShowsTheRunEndThatAddsGoldToTheScoreFillsTheExperienceBarAndGoesBackToTheHub()
     {
         using GameRun run = InHub();
         PlayerProfile profile = PlayerProfileController.Instance.currentPlayerProfile;
         (profile.remainingExperience, profile.runExperience, profile.currentGold, profile.bestscore) = (1500, 2700, 25, 50);
         GameController.Instance.config.unlockableWeaponsSO.unlockables.Add(new Unlockable { name = "GoblinClaws", pointsToUnlock = 3 });
         ScoreController.Instance.AddScore(100);
-        run.Run("call PauseController ShowRunEndScreen");
+        PlayerController.Instance.playerCharacter.healthSystem.TakeFlatDamage(1000f);
+        run.Run("wait 1");
         Assert.Contains("text _Canvas/RunEndMenu/MessageText: GAME OVER", run.Output);
         run.Run("wait 300");
 

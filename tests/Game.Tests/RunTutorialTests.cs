@@ -41,4 +41,17 @@ public class RunTutorialTests
         Assert.True(PlayerProfileController.Instance.currentPlayerProfile.tutorialPlayed);
         Assert.Empty(Engine.Exceptions);
     }
+
+    [Fact]
+    public void DyingInTheTutorialStartsItAgain()
+    {
+        using GameRun run = HubTests.WithProfile();
+        run.Run("call MainMenuController ChangeSceneAsync Tutorial", "wait 10");
+        PlayerController.Instance.playerCharacter.healthSystem.TakeFlatDamage(1000f);
+        run.Run("wait 10");
+
+        Assert.Contains("TutorialText: Try again.", run.Output);
+        Assert.Equal(2, run.Output.Split("scene Tutorial").Length - 1);
+        Assert.False(PlayerProfileController.Instance.currentPlayerProfile.tutorialPlayed);
+    }
 }
