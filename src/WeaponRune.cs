@@ -124,16 +124,16 @@ public class WeaponRune : Rune
     }
 
     /// <summary>
-    /// Roll is 0 to 100 inclusive (101 values), so 100 always hits and 50 hits on 50 of 101 rolls.
+    /// Roll is 0 to 99 (100 values), so 100 always hits and 50 hits on 50 of 100 rolls.
     /// </summary>
     public bool HitValid()
     {
-        return Random.Range(0, 101) < chanceToDealDamage;
+        return Random.Range(0, 100) < chanceToDealDamage;
     }
 
     public bool HitCritical()
     {
-        return Random.Range(0, 101) < chanceToDealCriticalDamage;
+        return Random.Range(0, 100) < chanceToDealCriticalDamage;
     }
 
     /// <summary>

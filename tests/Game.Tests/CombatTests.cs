@@ -75,7 +75,9 @@ public class CombatTests
     {
         using GameRun run = HubTests.InHub();
         run.Run("hold Horizontal 1", "wait 10", "release Horizontal", "wait 1");
-        Character goblin = Spawn("Enemies/Goblin", 1.4f);
+        // A goblin that stands still, within the sword's reach.
+        Character goblin = Spawn("Enemies/Goblin", 1.1f);
+        goblin.GetComponent<NodeCanvas.BehaviourTrees.BehaviourTreeOwner>().enabled = false;
         run.Run("wait 30");
         Weapon sword = Hero.attackSystem.equipedMeleeWeapon.GetComponent<Weapon>();
         float durability = sword.currentDurability;
@@ -109,7 +111,8 @@ public class CombatTests
         using GameRun run = HubTests.InHub();
         PlayerProfile profile = PlayerProfileController.Instance.currentPlayerProfile;
         run.Run("hold Horizontal 1", "wait 10", "release Horizontal", "wait 1");
-        Character goblin = Spawn("Enemies/Goblin", 1.4f);
+        Character goblin = Spawn("Enemies/Goblin", 1.1f);
+        goblin.GetComponent<NodeCanvas.BehaviourTrees.BehaviourTreeOwner>().enabled = false;
         run.Run("wait 30", "press MeleeAttack", "wait 30", "press MeleeAttack", "wait 2");
 
         Assert.Equal(0f, goblin.healthSystem.CurrentHealth);
