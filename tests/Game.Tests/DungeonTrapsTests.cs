@@ -50,4 +50,24 @@ public class DungeonTrapsTests
         Assert.Equal(drag, body.drag);
         Assert.Empty(Engine.Exceptions);
     }
+
+    [Fact]
+    public void ATrappedBreakableReleasesEnemiesWhereItBroke()
+    {
+        using GameRun run = DungeonTests.InDungeon(7);
+        int enemies = Object.FindObjectsOfType<EnemyFitness>().Length;
+        foreach (GameObject pot in GameObject.FindGameObjectsWithTag("Destroyable"))
+        {
+            pot.GetComponent<HealthSystem>().TakeDamage(10f, DamageType.Normal);
+        }
+        run.Run("wait 60");
+        GameObject zone = Object.FindObjectsOfType<EffectZone>().Single().gameObject;
+        Assert.Empty(GameObject.FindGameObjectsWithTag("Destroyable"));
+        run.Run("wait 90");
+
+        Assert.False(zone.activeSelf);
+        Assert.Single(Object.FindObjectsOfType<EnemyFitness>(), enemy => Vector2.Distance(enemy.transform.position, zone.transform.position) < 2f);
+        Assert.Equal(enemies + 1, Object.FindObjectsOfType<EnemyFitness>().Length);
+        Assert.Empty(Engine.Exceptions);
+    }
 }
