@@ -41,8 +41,7 @@ public class RunTests
         Assert.True(Saved(run, "A", "savedHealth"));
         Assert.Equal(7f, Hero.healthSystem.CurrentHealth);
         Assert.Equal(1, PlayerProfileController.Instance.currentPlayerProfile.anyDungeonTimesPlayed);
-        // A floor whose cells hold no enemies fails to pick enemies to buff once the run has entered a floor.
-        Assert.DoesNotContain(Engine.Exceptions, e => !e.StackTrace.Contains("DungeonController.BuffEnemies"));
+        Assert.Empty(Engine.Exceptions);
     }
 
     [Fact]
@@ -68,17 +67,20 @@ public class RunTests
     public void TheRunStateIsCarriedIntoTheNextSceneButNotIntoTheNextLaunch()
     {
         using GameRun run = InHub();
-        ItemInventoryTests.PickUp(run, "Weapons/Sword", "Armors/LeatherArmor", "Consumables/SmallHealthPotion", "Usables/BlacksmithsRing", "Relics/HeartAmulet");
+        ItemInventoryTests.PickUp(run, "Items/Weapons/Dagger", "Items/Armors/LeatherArmor", "Items/Consumables/SmallHealthPotion", "Items/Usables/BlacksmithsRing",
+            "Items/Relics/HeartAmulet", "ItemTemplates/WeaponRuneTemplate", "ItemTemplates/ArmorRuneTemplate");
         GameObject squire = Object.Instantiate(Resources.Load<GameObject>("Companions/Squire"));
         Hero.companionSystem.AddCompanion(squire);
         run.Run("wait 1");
         squire.GetComponent<Character>().healthSystem.DiscretelySetHealth(3f);
         Hero.healthSystem.DiscretelySetHealth(7f);
         string[] carried = Carried();
+        Assert.Equal(9, carried.Length);
         WalkAndInteract(run, "Vertical", 1, 90);
 
         Assert.Equal("Dungeon", SceneManager.GetActiveScene().name);
         Assert.Equal(carried, Carried());
+        Assert.Empty(Engine.Exceptions);
 
         // The run never carries over into the next launch.
         run.Restart();

@@ -4,7 +4,7 @@
 // pairs; structs and classes are objects of their serialized fields (public or [SerializeField]), not
 // properties. A component is written by the project's SaveGameType for its type (found by reflection), else
 // as its serialized fields. A GameObject is { "name": ..., "components": [ { "type": ..., "properties":
-// { ... } } ] } with the components that have a SaveGameType. Inside a component's fields, references to
+// { ... } } ] } with its components but the Transform. Inside a component's fields, references to
 // other Unity objects are their Resources path when they are loaded assets, else null.
 using System;
 using System.Collections;
@@ -87,11 +87,9 @@ namespace BayatGames.SaveGamePro.Serialization
         static JObject WriteGameObject(GameObject go)
         {
             var components = new JArray();
-            foreach (Component c in go.GetComponents<Component>())
+            foreach (Component c in go.GetComponents<Component>().Where(c => !(c is Transform)))
             {
-                SaveGameType custom = Custom(c.GetType());
-                if (custom == null) continue;
-                components.Add(new JObject { ["type"] = c.GetType().FullName, ["properties"] = WriteComponent(c, custom) });
+                components.Add(new JObject { ["type"] = c.GetType().FullName, ["properties"] = WriteComponent(c, Custom(c.GetType())) });
             }
             return new JObject { ["name"] = go.name, ["components"] = components };
         }
@@ -179,16 +177,23 @@ namespace BayatGames.SaveGamePro.Serialization
             foreach (JObject entry in (json["components"] as JArray ?? new JArray()).Cast<JObject>())
             {
                 Type type = Assets.FindType((string)entry["type"]);
-                SaveGameType custom = type == null ? null : Custom(type);
-                if (custom == null) continue;
+                if (type == null) continue;
+                SaveGameType custom = Custom(type);
                 var reader = new Reader((JObject)entry["properties"]);
-                if (go == null)
+                if (go == null && custom != null)
                 {
                     go = ((Component)custom.Read(reader)).gameObject;
+                    continue;
+                }
+                go = go ?? new GameObject();
+                Component c = go.GetComponent(type) ?? go.AddComponentInternal(type, true);
+                if (custom != null)
+                {
+                    custom.ReadInto(c, reader);
                 }
                 else
                 {
-                    custom.ReadInto(go.GetComponent(type) ?? go.AddComponentInternal(type, true), reader);
+                    ReadInto(entry["properties"], c);
                 }
             }
             go = go ?? new GameObject();
