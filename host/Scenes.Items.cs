@@ -76,12 +76,38 @@ static partial class Scenes
         }
     }
 
-    /// <summary>The hub's trade: the gold counter, and above the hero's spawn the forge.</summary>
+    /// <summary>
+    /// The hub's trade: the gold counter, and in a row above the hero's spawn the merchant, the forge and
+    /// the pawn.
+    /// </summary>
     static void ItemsInHub(GameObject canvas)
     {
         Text("GoldText", At(canvas, "HUDPanel/NumberPanel/GoldPanel"));
         Make("GoldController").AddComponent<GoldController>();
+        var merchant = Board<Merchant>("Merchant", -2.5f);
+        merchant.transform.position = new Vector3(-2.5f, 2.5f);
+        merchant.shopType = ShopType.Item;
+        merchant.shopName = "Merchant";
+        merchant.paymentType = PaymentType.Gold;
+        merchant.shopItemsDB = Resources.Load<ShopDatabaseGO>("DBs/Merchant");
+        merchant.merchantsItemPool = Resources.Load<DatabaseLootDropTableGameObject>("DBs/MerchantItemPool");
+        merchant.minNumItems = 3;
+        merchant.maxNumItems = 6;
+        merchant.rangePricesByItemQuality = PricesByQuality(10f);
         PlaceToDropItems<Forge>("Forge", 0f).OnItemSuccessfullyCraftedEvent = new UnityEvent();
+        PlaceToDropItems<Pawn>("Pawn", 2.5f).priceRangeByItemQuality = PricesByQuality(4f);
+    }
+
+    /// <summary>Price ranges that double with each step of quality, from the poor ones' lowest price.</summary>
+    static Dictionary<ItemQuality, Vector2> PricesByQuality(float poor)
+    {
+        var prices = new Dictionary<ItemQuality, Vector2>();
+        foreach (ItemQuality quality in System.Enum.GetValues(typeof(ItemQuality)))
+        {
+            prices[quality] = new Vector2(poor, poor * 1.5f);
+            poor *= 2f;
+        }
+        return prices;
     }
 
     /// <summary>A trigger that items dropped on it reach (its body meets their colliders), x units beside the spot 2.5 above the spawn.</summary>
