@@ -66,6 +66,7 @@ public class DungeonTests
         GridGraph graph = NavMeshController.Instance.gridGraph;
         Assert.Equal(4 * (NavMeshController.Instance.navMeshMaxPos - NavMeshController.Instance.navMeshMinPos), new Vector2(graph.width, graph.depth));
         Assert.Single(DungeonController.Instance.lockedChests);
+        Assert.Equal("basementDungeonBackgroundMusic", GameObject.Find("SoundController/BackgroundMusicSource").GetComponent<AudioSource>().clip.name);
         Assert.Empty(Engine.Exceptions);
     }
 
