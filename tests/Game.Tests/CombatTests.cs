@@ -70,14 +70,28 @@ public class CombatTests
         Assert.DoesNotContain(Engine.Exceptions, e => !e.StackTrace.Contains("DungeonController.BuffEnemies"));
     }
 
+    // A goblin that stands still, x units to the right of the hero.
+    static Character Dummy(float x)
+    {
+        Character goblin = Spawn("Enemies/Goblin", x);
+        goblin.GetComponent<NodeCanvas.BehaviourTrees.BehaviourTreeOwner>().enabled = false;
+        return goblin;
+    }
+
+    // The hero in the hub, turned to the right, with the weapon of that prefab picked up.
+    static GameRun FacingRightWith(string weapon)
+    {
+        GameRun run = HubTests.InHub();
+        run.Run("hold Horizontal 1", "wait 10", "release Horizontal", "wait 1");
+        if (weapon != null) Hero.inventorySystem.AddItem(Resources.Load<Item>("Items/Weapons/" + weapon));
+        return run;
+    }
+
     [Fact]
     public void TheHeroSwingsItsSwordShootsPooledArrowsAndBlowsAHornForCompanions()
     {
-        using GameRun run = HubTests.InHub();
-        run.Run("hold Horizontal 1", "wait 10", "release Horizontal", "wait 1");
-        // A goblin that stands still, within the sword's reach.
-        Character goblin = Spawn("Enemies/Goblin", 1.1f);
-        goblin.GetComponent<NodeCanvas.BehaviourTrees.BehaviourTreeOwner>().enabled = false;
+        using GameRun run = FacingRightWith(null);
+        Character goblin = Dummy(1.1f);
         run.Run("wait 30");
         Weapon sword = Hero.attackSystem.equipedMeleeWeapon.GetComponent<Weapon>();
         float durability = sword.currentDurability;
@@ -108,11 +122,9 @@ public class CombatTests
     [Fact]
     public void AKilledEnemyCountsAndScoresAndTheHerosDeathEndsTheRun()
     {
-        using GameRun run = HubTests.InHub();
+        using GameRun run = FacingRightWith(null);
         PlayerProfile profile = PlayerProfileController.Instance.currentPlayerProfile;
-        run.Run("hold Horizontal 1", "wait 10", "release Horizontal", "wait 1");
-        Character goblin = Spawn("Enemies/Goblin", 1.1f);
-        goblin.GetComponent<NodeCanvas.BehaviourTrees.BehaviourTreeOwner>().enabled = false;
+        Character goblin = Dummy(1.1f);
         run.Run("wait 30", "press MeleeAttack", "wait 30", "press MeleeAttack", "wait 2");
 
         Assert.Equal(0f, goblin.healthSystem.CurrentHealth);
@@ -206,6 +218,54 @@ public class CombatTests
         HealOverTime.CreateHealOverTimeEffect(goblin, 2, 2, false, false);
         run.Run("wait 130");
         Assert.Equal(6f, goblin.healthSystem.CurrentHealth);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void TheBoomerangHitsOnItsWayTheHookPullsTheHeroAndTheReapersKillRaisesACompanion()
+    {
+        using GameRun run = FacingRightWith("Boomerang");
+        Character goblin = Dummy(3f);
+        run.Run("press RangedAttack", "wait 60");
+
+        Assert.Equal(4f, goblin.healthSystem.CurrentHealth);
+        Assert.True(Hero.attackSystem.equipedRangedWeapon.GetComponent<Boomerang>().isBoomerangReady);
+
+        Hero.inventorySystem.AddItem(Resources.Load<Item>("Items/Weapons/GrapplingHook"));
+        float x = Hero.transform.position.x;
+        run.Run("press RangedAttack", "wait 60");
+        Assert.InRange(Hero.transform.position.x - x, 3f, 4f);
+
+        Hero.inventorySystem.AddItem(Resources.Load<Item>("Items/Weapons/SoulReaper"));
+        Character victim = Dummy(1.1f);
+        run.Run("wait 30", "press MeleeAttack", "wait 30", "press MeleeAttack", "wait 10");
+        Assert.Equal(0f, victim.healthSystem.CurrentHealth);
+        Assert.Single(Hero.companionSystem.currentCompanions);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void TheTripleShotTheShadowCloakAndTheBombWorkAsSpecialWeapons()
+    {
+        using GameRun run = FacingRightWith("TripleShot");
+        Weapon tripleShot = Hero.attackSystem.equipedSpecialWeapon.GetComponent<Weapon>();
+        run.Run("press SpecialAttack", "wait 3");
+
+        Assert.Equal(3, PoolController.Instance.pools[tripleShot.projectilePoolIdentifier].ObjectList.Count(arrow => arrow.activeSelf));
+
+        Hero.inventorySystem.AddItem(Resources.Load<Item>("Items/Weapons/ShadowCloak"));
+        run.Run("press SpecialAttack", "wait 3");
+        Assert.True(Hero.isInvisible);
+        run.Run("press MeleeAttack", "wait 3");
+        Assert.False(Hero.isInvisible);
+
+        Hero.inventorySystem.AddItem(Resources.Load<Item>("Items/Weapons/Bomb"));
+        run.Run("wait 60");
+        Character goblin = Dummy(2.5f);
+        run.Run("press SpecialAttack", "wait 50");
+        Assert.Equal(6f, goblin.healthSystem.CurrentHealth);
+        run.Run("wait 30");
+        Assert.Equal(3f, goblin.healthSystem.CurrentHealth);
         Assert.Empty(Engine.Exceptions);
     }
 }
