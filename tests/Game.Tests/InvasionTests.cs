@@ -9,11 +9,16 @@ public class InvasionTests
 {
     // A profile made in an earlier session, then the invasion entered from the main menu, past its
     // intro messages into the build phase.
-    internal static GameRun InInvasion(int bossesKilled = 0, int gold = 0)
+    internal static GameRun InInvasion(int bossesKilled = 0, int gold = 0, params string[] blueprintsBought)
     {
         GameRun run = HubTests.WithProfile();
-        PlayerProfileController.Instance.currentPlayerProfile.currentBossesKilled = bossesKilled;
-        PlayerProfileController.Instance.currentPlayerProfile.currentGold = gold;
+        PlayerProfile profile = PlayerProfileController.Instance.currentPlayerProfile;
+        profile.currentBossesKilled = bossesKilled;
+        profile.currentGold = gold;
+        foreach (ShopItem blueprint in Resources.Load<ShopDatabaseGO>("DBs/Blueprints").shopItems.Where(item => blueprintsBought.Contains(item.itemName)))
+        {
+            profile.progressByShopItem[blueprint.itemName] = blueprint.unlockPrice;
+        }
         run.Run("call MainMenuController ChangeSceneAsync Invasion", "wait 720");
         return run;
     }
@@ -213,6 +218,30 @@ public class InvasionTests
         run.Run("wait 120");
 
         Assert.InRange(invader.CurrentHealth, 0f, invader.MaxHealth - 1f);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void InteractAndCancelBrowseTheBoughtBlueprintsAndTheTrapsThrowInvadersAway()
+    {
+        using GameRun run = InInvasion(0, 100, "Bumper", "Black hole");
+        run.Run("press ToggleBuildMode", "wait 2", "press Interact", "wait 2", "press Dash", "wait 1", "hold Horizontal 1", "wait 1", "release Horizontal",
+            "wait 10", "press Interact", "wait 2", "press Dash", "wait 2", "press Cancel", "wait 2");
+        string info = "text _Canvas/HUDPanel/BuildPanel/BuildingInfoPanel/BuildingInfoPanelText: ";
+        Assert.Equal(new[] { "Turret - 20", "Bumper - 15", "Black hole - 30", "Bumper - 15" },
+            run.Output.Split('\n').Where(line => line.StartsWith(info)).Select(line => line.Substring(info.Length).Trim()));
+        Assert.Equal(55, GoldController.Instance.GetGold());
+
+        run.Run("press ToggleBuildMode", "wait 2", "press Cancel", "wait 30");
+        GameObject invader = Fsm.waves[0].spawnedEnemies.First();
+        foreach (string trap in new[] { "Bumper", "Black hole" })
+        {
+            Transform trapTransform = Object.FindObjectsOfType<Building>().Single(building => building.characterName == trap).transform;
+            invader.transform.position = trapTransform.position + new Vector3(0.8f, 0f);
+            run.Run("wait 10");
+            Assert.InRange(Vector3.Distance(trapTransform.position, invader.transform.position), 2f, 20f);
+            run.Run("wait 60");
+        }
         Assert.Empty(Engine.Exceptions);
     }
 }
