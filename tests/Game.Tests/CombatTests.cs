@@ -268,4 +268,31 @@ public class CombatTests
         Assert.Equal(3f, goblin.healthSystem.CurrentHealth);
         Assert.Empty(Engine.Exceptions);
     }
+
+    [Fact]
+    public void AShamanWalksToADamagedAllyAndHealsItOnceASecond()
+    {
+        using GameRun run = HubTests.InHub();
+        Character goblin = Dummy(30f);
+        goblin.healthSystem.CurrentHealth = 2f;
+        Spawn("Enemies/Shaman", 33f);
+        run.Run("wait 150");
+
+        Assert.InRange(goblin.healthSystem.CurrentHealth, 3f, 4f);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void ABuffedEnemyGainsHealthSpeedAndRegeneration()
+    {
+        using GameRun run = HubTests.InHub();
+        Character goblin = Spawn("Enemies/Goblin", 30f);
+        goblin.GetComponent<EnemyFitness>().enemyBuffs.AddRange(new[] { EnemyBuffType.MaxHealthBuff, EnemyBuffType.MovementSpeedBuff, EnemyBuffType.RegenHealthBuff });
+        run.Run("wait 1");
+
+        Assert.InRange(goblin.healthSystem.MaxHealth, 6f, 7f);
+        Assert.Equal(goblin.healthSystem.MaxHealth, goblin.healthSystem.CurrentHealth);
+        Assert.InRange(goblin.movementSystem.m_moveSpeed, 20f, 21f);
+        Assert.True(goblin.healthSystem.canAutoRegenerateHealth);
+    }
 }
