@@ -295,4 +295,31 @@ public class CombatTests
         Assert.InRange(goblin.movementSystem.m_moveSpeed, 20f, 21f);
         Assert.True(goblin.healthSystem.canAutoRegenerateHealth);
     }
+
+    [Fact]
+    public void TheMirrorsIllusionTauntsEnemiesTheBeltsStonesCircleTheHeroAndTheBeamHitsAlongItsLength()
+    {
+        using GameRun run = FacingRightWith("TauntingMirror");
+        Character goblin = Spawn("Enemies/Goblin", 4f);
+        run.Run("press SpecialAttack", "wait 5");
+
+        GameObject illusion = GameObject.Find("TauntingIllusion(Clone)");
+        Assert.Equal(illusion, goblin.GetComponent<NodeCanvas.Framework.Blackboard>().GetVariable("targetToAttack").value);
+        Object.Destroy(goblin.gameObject);
+
+        Hero.inventorySystem.AddItem(Resources.Load<Item>("Items/Weapons/TitansBelt"));
+        run.Run("wait 1", "press SpecialAttack", "wait 1");
+        Orbit orbit = Object.FindObjectOfType<Orbit>();
+        Assert.Single(orbit.gameObjectsOnOrbit.Where(stone => stone != null));
+        Character dummy = Dummy(-1.5f);
+        run.Run("wait 130");
+        Assert.True(dummy.healthSystem.CurrentHealth < 6f);
+        Object.Destroy(dummy.gameObject);
+
+        Hero.inventorySystem.AddItem(Resources.Load<Item>("Items/Weapons/EnergyBeam"));
+        Character target = Dummy(4f);
+        run.Run("wait 60", "press RangedAttack", "wait 10");
+        Assert.Equal(4f, target.healthSystem.CurrentHealth);
+        Assert.Empty(Engine.Exceptions);
+    }
 }
