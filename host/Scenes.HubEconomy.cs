@@ -10,6 +10,14 @@ static partial class Scenes
 {
     static void HubEconomy(GameObject canvas)
     {
+        ShopPanel(canvas);
+        Shop("PerkShop", 7f, ShopType.Perk, "Perks");
+        Shop("BlueprintMachine", -7f, ShopType.Blueprint, "Blueprints");
+    }
+
+    /// <summary>The notifications and the shop panel that every shop shows.</summary>
+    static void ShopPanel(GameObject canvas)
+    {
         At(canvas, "NotificationPanel");
         GameObject shop = At(canvas, "ShopPanel");
         Text("ShopNameText", At(shop, "ShopName"));
@@ -28,8 +36,6 @@ static partial class Scenes
         At(shop, "ShopUI/Content/Info/ItemCurrency/ItemCurrency").AddComponent<Image>();
         Make("NotificationController").AddComponent<NotificationController>();
         Make("ShopController").AddComponent<ShopController>();
-        Shop("PerkShop", 7f, ShopType.Perk, "Perks");
-        Shop("BlueprintMachine", -7f, ShopType.Blueprint, "Blueprints");
     }
 
     static void Shop(string name, float x, ShopType type, string items)

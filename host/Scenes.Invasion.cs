@@ -19,7 +19,9 @@ static partial class Scenes
         Text("WaveText", At(canvas, "HUDPanel/NumberPanel/WavePanel"));
         Text("TimerText", At(canvas, "HUDPanel/NumberPanel/TimerPanel"));
         Text("ScoreText", At(canvas, "HUDPanel/NumberPanel/ScorePanel"));
-        At(canvas, "NotificationPanel");
+        // The blueprint machine stands in the starting room, below the base.
+        ShopPanel(canvas);
+        Shop("BlueprintMachine", 36f, ShopType.Blueprint, "Blueprints");
         Make("HUDController").AddComponent<HUDController>();
         Make("CutsceneController").AddComponent<CutsceneController>();
         var canvasController = Make("CanvasController").AddComponent<CanvasController>();

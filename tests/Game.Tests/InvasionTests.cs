@@ -135,11 +135,12 @@ public class InvasionTests
         Assert.Empty(Engine.Exceptions);
     }
 
-    // Papa John shows himself only to a hero that has killed exactly one boss.
+    // Papa John shows himself only to a hero that has killed exactly one boss, the blueprint machine from three on.
     [Theory]
-    [InlineData(1, "InvasionEasy", BiomeType.Basement, true)]
-    [InlineData(2, "InvasionNormal", BiomeType.Desert, false)]
-    public void BossesKilledPickTheInvasionAndItsBiome(int bossesKilled, string invasion, BiomeType biome, bool papaJohnShown)
+    [InlineData(1, "InvasionEasy", BiomeType.Basement, true, false)]
+    [InlineData(2, "InvasionNormal", BiomeType.Desert, false, false)]
+    [InlineData(3, "InvasionHard", BiomeType.Winter, false, true)]
+    public void BossesKilledPickTheInvasionAndItsBiome(int bossesKilled, string invasion, BiomeType biome, bool papaJohnShown, bool machineShown)
     {
         using GameRun run = InInvasion(bossesKilled);
 
@@ -147,6 +148,7 @@ public class InvasionTests
         Assert.Equal(biome, InvasionController.Instance.biomeType);
         Assert.Equal(InvasionController.Instance.invasionSO.minNumberOfWaves, Fsm.waves.Count);
         Assert.Equal(papaJohnShown, Object.FindObjectOfType<PapaJohn>().GetComponent<SpriteRenderer>().enabled);
+        Assert.Equal(machineShown, HeadlessGame.Find("BlueprintMachine").activeSelf);
         Assert.Empty(Engine.Exceptions);
     }
 
