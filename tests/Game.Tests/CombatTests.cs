@@ -268,4 +268,58 @@ public class CombatTests
         Assert.Equal(3f, goblin.healthSystem.CurrentHealth);
         Assert.Empty(Engine.Exceptions);
     }
+
+    [Fact]
+    public void AShamanWalksToADamagedAllyAndHealsItOnceASecond()
+    {
+        using GameRun run = HubTests.InHub();
+        Character goblin = Dummy(30f);
+        goblin.healthSystem.CurrentHealth = 2f;
+        Spawn("Enemies/Shaman", 33f);
+        run.Run("wait 150");
+
+        Assert.InRange(goblin.healthSystem.CurrentHealth, 3f, 4f);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void ABuffedEnemyGainsHealthSpeedAndRegeneration()
+    {
+        using GameRun run = HubTests.InHub();
+        Character goblin = Spawn("Enemies/Goblin", 30f);
+        goblin.GetComponent<EnemyFitness>().enemyBuffs.AddRange(new[] { EnemyBuffType.MaxHealthBuff, EnemyBuffType.MovementSpeedBuff, EnemyBuffType.RegenHealthBuff });
+        run.Run("wait 1");
+
+        Assert.InRange(goblin.healthSystem.MaxHealth, 6f, 7f);
+        Assert.Equal(goblin.healthSystem.MaxHealth, goblin.healthSystem.CurrentHealth);
+        Assert.InRange(goblin.movementSystem.m_moveSpeed, 20f, 21f);
+        Assert.True(goblin.healthSystem.canAutoRegenerateHealth);
+    }
+
+    [Fact]
+    public void TheMirrorsIllusionTauntsEnemiesTheBeltsStonesCircleTheHeroAndTheBeamHitsAlongItsLength()
+    {
+        using GameRun run = FacingRightWith("TauntingMirror");
+        Character goblin = Spawn("Enemies/Goblin", 4f);
+        run.Run("press SpecialAttack", "wait 5");
+
+        GameObject illusion = GameObject.Find("TauntingIllusion(Clone)");
+        Assert.Equal(illusion, goblin.GetComponent<NodeCanvas.Framework.Blackboard>().GetVariable("targetToAttack").value);
+        Object.Destroy(goblin.gameObject);
+
+        Hero.inventorySystem.AddItem(Resources.Load<Item>("Items/Weapons/TitansBelt"));
+        run.Run("wait 1", "press SpecialAttack", "wait 1");
+        Orbit orbit = Object.FindObjectOfType<Orbit>();
+        Assert.Single(orbit.gameObjectsOnOrbit.Where(stone => stone != null));
+        Character dummy = Dummy(-1.5f);
+        run.Run("wait 130");
+        Assert.True(dummy.healthSystem.CurrentHealth < 6f);
+        Object.Destroy(dummy.gameObject);
+
+        Hero.inventorySystem.AddItem(Resources.Load<Item>("Items/Weapons/EnergyBeam"));
+        Character target = Dummy(4f);
+        run.Run("wait 60", "press RangedAttack", "wait 10");
+        Assert.Equal(4f, target.healthSystem.CurrentHealth);
+        Assert.Empty(Engine.Exceptions);
+    }
 }
