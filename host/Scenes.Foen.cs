@@ -130,6 +130,7 @@ static partial class Scenes
 
         InventoryPanel(canvas);
         EquipmentHUD(canvas);
+        DialogueUI(canvas);
 
         GameObject unlockables = At(canvas, "UnlockablePanel");
         Text("UnlockableNameText", At(unlockables, "UnlockableName"));

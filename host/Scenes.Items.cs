@@ -64,6 +64,30 @@ static partial class Scenes
         return itemSlot;
     }
 
+    /// <summary>
+    /// The dialogue box: the speaker's name and line, typed out, a mark when Dash goes on, and the
+    /// choices, one button each under the template.
+    /// </summary>
+    static void DialogueUI(GameObject canvas)
+    {
+        GameObject ui = At(canvas, "DialogueUI");
+        ui.transform.localPosition = new Vector3(0f, -100f);
+        var dialogue = ui.AddComponent<DialogueUIController>();
+        dialogue.skipOnInput = true;
+        dialogue.waitForInput = true;
+        dialogue.typingSounds = new List<AudioClip>();
+        dialogue.subtitlesGroup = At(ui, "Subtitles").AddComponent<RectTransform>();
+        dialogue.actorName = Text("ActorName", dialogue.subtitlesGroup.gameObject);
+        dialogue.actorSpeech = Text("ActorSpeech", dialogue.subtitlesGroup.gameObject);
+        dialogue.actorPortrait = Make("ActorPortrait", dialogue.subtitlesGroup.gameObject).AddComponent<Image>();
+        dialogue.waitInputIndicator = At(ui, "Subtitles/WaitInput").AddComponent<RectTransform>();
+        dialogue.optionsGroup = At(ui, "Options").AddComponent<RectTransform>();
+        GameObject option = At(ui, "Options/Option");
+        option.AddComponent<RectTransform>().sizeDelta = new Vector2(100f, 1f);
+        dialogue.optionButton = option.AddComponent<Button>();
+        Text("Text", option);
+    }
+
     /// <summary>The equipment HUD: an image, a cooldown and a durability bar for each equipped piece.</summary>
     static void EquipmentHUD(GameObject canvas)
     {

@@ -68,7 +68,7 @@ public class RunTests
     public void TheRunStateIsCarriedIntoTheNextSceneButNotIntoTheNextLaunch()
     {
         using GameRun run = InHub();
-        ItemInventoryTests.PickUp(run, "Weapons/Sword", "Armors/LeatherArmor", "Consumables/SmallHealthPotion", "Usables/BlacksmithsRing", "Relics/HeartAmulet");
+        ItemInventoryTests.PickUp(run, "Items/Weapons/Sword", "Items/Armors/Tunic", "Items/Consumables/SmallHealthPotion", "Items/Usables/BlacksmithsRing", "Items/Relics/HeartAmulet");
         GameObject squire = Object.Instantiate(Resources.Load<GameObject>("Companions/Squire"));
         Hero.companionSystem.AddCompanion(squire);
         run.Run("wait 1");

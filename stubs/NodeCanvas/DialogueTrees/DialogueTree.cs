@@ -7,7 +7,7 @@
 //   { "type": "DialogueTree", "fields": { "nodes": [
 //       { "type": "StatementNode", "actorName": "Zoe", "statement": { "text": "Hello [playerName]!", "audio": "Voices/zoe1" } },
 //       { "type": "MultipleChoiceNode", "availableTime": 0, "choices": [
-//           { "statement": { "text": "Armor" }, "next": "armor" },
+//           { "statement": { "text": "Armor" }, "next": "armor", "condition": { "type": "CheckBoolean", "valueA": { "name": "armorAvailable" } } },
 //           { "statement": { "text": "Nothing" }, "next": "bye" } ] },
 //       { "type": "TaskActionNode", "tag": "armor", "action": { "type": "ZoeRewardAction", "rewardType": { "value": "Armor" } } },
 //       { "type": "StatementNode", "tag": "bye", "statement": { "text": "Bye." } } ] } }
@@ -112,6 +112,8 @@ namespace NodeCanvas.DialogueTrees
         {
             public Statement statement = new Statement();
             public string next;
+            /// <summary>When set, the choice is offered only while it holds.</summary>
+            public ConditionTask condition;
         }
 
         public float availableTime;
@@ -200,7 +202,10 @@ namespace NodeCanvas.DialogueTrees
                         return;
                     case MultipleChoiceNode choice:
                         var options = new Dictionary<IStatement, int>();
-                        for (int i = 0; i < choice.choices.Count; i++) options[Resolve(choice.choices[i].statement)] = i;
+                        for (int i = 0; i < choice.choices.Count; i++)
+                        {
+                            if (choice.choices[i].condition == null || choice.choices[i].condition.Check(agent, blackboard)) options[Resolve(choice.choices[i].statement)] = i;
+                        }
                         var request = new MultipleChoiceRequestInfo(options, choice.availableTime, afterStatement, i => Continue(step, choice.choices[i].next));
                         if (!Raise(OnMultipleChoiceRequest, request)) Debug.LogWarning("Dialogue '" + name + "': nothing shows choices (OnMultipleChoiceRequest).");
                         return;

@@ -1,0 +1,42 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.Headless;
+using Xunit;
+
+public class ItemSecretTests
+{
+    static Character Hero
+    {
+        get { return PlayerController.Instance.playerCharacter; }
+    }
+
+    [Fact]
+    public void SteppingOnEveryPressurePlateSummonsZoeWhoGivesTheChosenReward()
+    {
+        using GameRun run = HubTests.InHub();
+        string[] plates = { "Armor", "Relic", "Rune" };
+        for (int i = 0; i < plates.Length; i++)
+        {
+            GameObject plate = Object.Instantiate(Resources.Load("PressurePlates/PressurePlate" + plates[i]) as GameObject);
+            plate.transform.position = new Vector3(-1.5f - 2f * i, 0f);
+        }
+        run.Run("hold Horizontal -1", "wait 100");
+        Assert.Equal(new[] { true, true, false }, Object.FindObjectsOfType<PressurePlate>().OrderByDescending(p => p.transform.position.x).Select(p => p.IsActivated));
+        Assert.Empty(Object.FindObjectsOfType<Chat>());
+        run.Run("wait 150", "release Horizontal", "wait 1");
+        Chat zoe = Object.FindObjectsOfType<Chat>().Single();
+        Assert.Equal(-5.5f, zoe.transform.position.x);
+
+        run.Run("hold Horizontal 1", "wait 60", "release Horizontal", "press Interact", "wait 10", "press Dash", "wait 5");
+        Assert.Contains("text _Canvas/DialogueUI/Subtitles/ActorSpeech: You found all my plates! Pick a gift.", run.Output);
+        run.Run("press Dash", "wait 2");
+        Assert.Equal(new[] { "An armor", "A relic", "A rune" }, HeadlessGame.Find("_Canvas/DialogueUI/Options").GetComponentsInChildren<TMPro.TMP_Text>().Select(t => t.text).Where(t => !string.IsNullOrEmpty(t)));
+
+        run.Run(ItemInventoryTests.Steps("Vertical", -1));
+        run.Run("press Interact", "wait 10", "press Dash", "wait 5", "press Dash", "wait 2");
+        Assert.Contains(Hero.inventorySystem.inventorySlots, s => s.currentItem is Relic);
+        Assert.False(CutsceneController.Instance.IsPlayingCutscene);
+        Assert.False(zoe.Interactable);
+        Assert.Empty(Engine.Exceptions);
+    }
+}
