@@ -75,7 +75,7 @@ public class RunTests
         squire.GetComponent<Character>().healthSystem.DiscretelySetHealth(3f);
         Hero.healthSystem.DiscretelySetHealth(7f);
         string[] carried = Carried();
-        Assert.Equal(9, carried.Length);
+        Assert.Equal(10, carried.Length);
         WalkAndInteract(run, "Vertical", 1, 90);
 
         Assert.Equal("Dungeon", SceneManager.GetActiveScene().name);
