@@ -322,4 +322,22 @@ public class CombatTests
         Assert.Equal(4f, target.healthSystem.CurrentHealth);
         Assert.Empty(Engine.Exceptions);
     }
+
+    [Fact]
+    public void TheDecoyStaffSpawnsUpToItsLimitAndTheFlameBootsLeaveABurningTrail()
+    {
+        using GameRun run = FacingRightWith("DecoyStaff");
+        for (int i = 0; i < 3; i++)
+        {
+            run.Run("press SpecialAttack", "wait 40");
+        }
+
+        Assert.Equal(2, Hero.attackSystem.equipedSpecialWeapon.GetComponent<SpawnOnUseWeapon>().listOfSpawnedObjects.Count);
+
+        Hero.inventorySystem.AddItem(Resources.Load<Item>("Items/Weapons/FlameBoots"));
+        Character goblin = Dummy(-1f);
+        run.Run("press SpecialAttack", "wait 70");
+        Assert.True(goblin.healthSystem.CurrentHealth < 6f);
+        Assert.Empty(Engine.Exceptions);
+    }
 }
