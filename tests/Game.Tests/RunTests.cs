@@ -67,7 +67,7 @@ public class RunTests
     public void TheRunStateIsCarriedIntoTheNextSceneButNotIntoTheNextLaunch()
     {
         using GameRun run = InHub();
-        ItemInventoryTests.PickUp(run, "Items/Weapons/Dagger", "Items/Armors/LeatherArmor", "Items/Consumables/SmallHealthPotion", "Items/Usables/BlacksmithsRing",
+        ItemInventoryTests.PickUp(run, "Items/Weapons/Dagger", "Items/Armors/Tunic", "Items/Consumables/SmallHealthPotion", "Items/Usables/BlacksmithsRing",
             "Items/Relics/HeartAmulet", "ItemTemplates/WeaponRuneTemplate", "ItemTemplates/ArmorRuneTemplate");
         GameObject squire = Object.Instantiate(Resources.Load<GameObject>("Companions/Squire"));
         Hero.companionSystem.AddCompanion(squire);
@@ -75,7 +75,7 @@ public class RunTests
         squire.GetComponent<Character>().healthSystem.DiscretelySetHealth(3f);
         Hero.healthSystem.DiscretelySetHealth(7f);
         string[] carried = Carried();
-        Assert.Equal(9, carried.Length);
+        Assert.Equal(10, carried.Length);
         WalkAndInteract(run, "Vertical", 1, 90);
 
         Assert.Equal("Dungeon", SceneManager.GetActiveScene().name);
