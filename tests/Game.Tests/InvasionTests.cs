@@ -164,6 +164,8 @@ public class InvasionTests
         Assert.Same(first.adjecentSlotsByDirection[Direction.R], slot);
         Assert.NotSame(first, slot);
         Assert.Contains("text _Canvas/HUDPanel/BuildPanel/BuildingInfoPanel/BuildingInfoPanelText: Turret - 20", run.Output);
+        Assert.True(HeadlessGame.Find("_Canvas/HUDPanel/BuildPanel").activeSelf);
+        Assert.Equal((Vector2)slot.transform.position, CameraController.Instance.cameraTarget);
 
         run.Run("press Dash", "wait 1");
         Assert.Equal("Turret", slot.currentBuiltObject.GetComponent<Building>().characterName);
@@ -176,6 +178,7 @@ public class InvasionTests
 
         run.Run("press ToggleBuildMode", "wait 1");
         Assert.False(BuildController.Instance.isBuildShopOpened);
+        Assert.True(CameraController.Instance.followPlayer);
         Assert.Empty(Engine.Exceptions);
     }
 
