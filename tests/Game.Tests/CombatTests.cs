@@ -340,4 +340,21 @@ public class CombatTests
         Assert.True(goblin.healthSystem.CurrentHealth < 6f);
         Assert.Empty(Engine.Exceptions);
     }
+
+    [Fact]
+    public void HoldingTheMeleeButtonForASecondChargesTheNextHitWhichDealsDouble()
+    {
+        using GameRun run = FacingRightWith(null);
+        run.Run("hold MeleeAttack", "wait 40");
+
+        Assert.False(Hero.attackSystem.IsAttackCharged);
+        run.Run("wait 40", "release MeleeAttack");
+        Assert.True(Hero.attackSystem.IsAttackCharged);
+
+        Character goblin = Dummy(1.1f);
+        run.Run("wait 2");
+        Assert.Equal(2f, goblin.healthSystem.CurrentHealth);
+        Assert.False(Hero.attackSystem.IsAttackCharged);
+        Assert.Empty(Engine.Exceptions);
+    }
 }
