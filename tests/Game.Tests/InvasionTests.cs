@@ -236,6 +236,8 @@ public class InvasionTests
         Assert.Equal(new[] { "Turret - 20", "Bumper - 15", "Black hole - 30", "Bumper - 15" },
             run.Output.Split('\n').Where(line => line.StartsWith(info)).Select(line => line.Substring(info.Length).Trim()));
         Assert.Equal(55, GoldController.Instance.GetGold());
+        // With the shop open, Cancel browses and the wave waits.
+        Assert.True(In(InvasionState.Build));
 
         run.Run("press ToggleBuildMode", "wait 2", "press Cancel", "wait 30");
         GameObject invader = Fsm.waves[0].spawnedEnemies.First();
