@@ -164,6 +164,8 @@ public class InvasionTests
         Assert.Same(first.adjecentSlotsByDirection[Direction.R], slot);
         Assert.NotSame(first, slot);
         Assert.Contains("text _Canvas/HUDPanel/BuildPanel/BuildingInfoPanel/BuildingInfoPanelText: Turret - 20", run.Output);
+        Assert.True(HeadlessGame.Find("_Canvas/HUDPanel/BuildPanel").activeSelf);
+        Assert.Equal((Vector2)slot.transform.position, CameraController.Instance.cameraTarget);
 
         run.Run("press Dash", "wait 1");
         Assert.Equal("Turret", slot.currentBuiltObject.GetComponent<Building>().characterName);
@@ -176,6 +178,7 @@ public class InvasionTests
 
         run.Run("press ToggleBuildMode", "wait 1");
         Assert.False(BuildController.Instance.isBuildShopOpened);
+        Assert.True(CameraController.Instance.followPlayer);
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -233,6 +236,8 @@ public class InvasionTests
         Assert.Equal(new[] { "Turret - 20", "Bumper - 15", "Black hole - 30", "Bumper - 15" },
             run.Output.Split('\n').Where(line => line.StartsWith(info)).Select(line => line.Substring(info.Length).Trim()));
         Assert.Equal(55, GoldController.Instance.GetGold());
+        // With the shop open, Cancel browses and the wave waits.
+        Assert.True(In(InvasionState.Build));
 
         run.Run("press ToggleBuildMode", "wait 2", "press Cancel", "wait 30");
         GameObject invader = Fsm.waves[0].spawnedEnemies.First();
