@@ -324,7 +324,7 @@ public class CombatTests
     }
 
     [Fact]
-    public void TheDecoyStaffSpawnsUpToItsLimitAndTheFlameBootsLeaveABurningTrail()
+    public void TheDecoyStaffSpawnsUpToItsLimitTheFlameBootsLeaveABurningTrailAndTheBombBagsBombGoesOff()
     {
         using GameRun run = FacingRightWith("DecoyStaff");
         for (int i = 0; i < 3; i++)
@@ -338,6 +338,14 @@ public class CombatTests
         Character goblin = Dummy(-1f);
         run.Run("press SpecialAttack", "wait 70");
         Assert.True(goblin.healthSystem.CurrentHealth < 6f);
+
+        Hero.inventorySystem.AddItem(Resources.Load<Item>("Items/Weapons/BombBag"));
+        Object.Destroy(goblin.gameObject);
+        run.Run("wait 120");
+        Character target = Dummy(-1f);
+        run.Run("press SpecialAttack", "wait 90");
+        Assert.Equal(3f, target.healthSystem.CurrentHealth);
+        Assert.Null(Object.FindObjectOfType<SelfDetonateBomb>());
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -355,6 +363,20 @@ public class CombatTests
         run.Run("wait 2");
         Assert.Equal(2f, goblin.healthSystem.CurrentHealth);
         Assert.False(Hero.attackSystem.IsAttackCharged);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void ACompanionFightsWhoeverAttacksItsOwner()
+    {
+        using GameRun run = HubTests.InHub();
+        Character squire = Spawn("Companions/Squire", 0f);
+        run.Run("hold Horizontal -1", "wait 10", "release Horizontal", "wait 30");
+        Character goblin = Spawn("Enemies/Goblin", 3f);
+        run.Run("wait 240");
+
+        Assert.Equal(goblin.gameObject, squire.GetComponent<NodeCanvas.Framework.Blackboard>().GetVariable("targetToAttack").value);
+        Assert.True(goblin.healthSystem.CurrentHealth < 6f);
         Assert.Empty(Engine.Exceptions);
     }
 }
