@@ -39,4 +39,42 @@ public class ItemSecretTests
         Assert.False(zoe.Interactable);
         Assert.Empty(Engine.Exceptions);
     }
+
+    [Fact]
+    public void APassageOnTheFloorTakesTheHeroToItsSafeSpot()
+    {
+        using GameRun run = HubTests.InHub();
+        var passage = Object.Instantiate(Resources.Load("DoorToLowerLevel") as GameObject).GetComponent<Teleporter>();
+        passage.transform.position = Hero.transform.position;
+        passage.teleportDestination.transform.position = new Vector3(20f, 20f);
+        run.Run("wait 2", "press Interact", "wait 120");
+
+        Assert.Equal(new Vector3(20f, 20f), Hero.transform.position);
+        Assert.False(Hero.GetComponent<NodeCanvas.Framework.Blackboard>().GetVariable("transitionToArea").value is true);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void ASecretOpensOnlyForItsStartingPerkAndOnlyOnce()
+    {
+        using GameRun run = HubTests.InHub();
+        Secret statue = Object.Instantiate(Resources.Load<GameObject>("Secrets/SecretStatue")).GetComponent<Secret>();
+        statue.transform.position = Hero.transform.position;
+        run.Run("wait 2", "press Interact", "wait 40");
+        Assert.False(statue.transform.Find("Reward").gameObject.activeSelf);
+        Assert.True(statue.GetComponent<Chest>().chestOpened);
+
+        using GameRun withPerk = HubTests.WithProfile();
+        PlayerProfileController.Instance.currentPlayerProfile.lastSelectedPerk = "Traveler";
+        withPerk.Restart();
+        withPerk.Run(HubTests.EnterHub);
+        statue = Object.Instantiate(Resources.Load<GameObject>("Secrets/SecretStatue")).GetComponent<Secret>();
+        statue.transform.position = Hero.transform.position;
+        withPerk.Run("wait 2", "press Interact", "wait 40");
+
+        Assert.True(statue.transform.Find("Reward").gameObject.activeSelf);
+        Assert.False(statue.GetComponent<Chest>().chestOpened);
+        Assert.False(statue.Interactable);
+        Assert.Empty(Engine.Exceptions);
+    }
 }
