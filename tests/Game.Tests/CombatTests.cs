@@ -222,7 +222,7 @@ public class CombatTests
     }
 
     [Fact]
-    public void TheBoomerangHitsOnItsWayTheHookPullsTheHeroAndTheReapersKillRaisesACompanion()
+    public void TheBoomerangHitsOnItsWayTheSeekerArrowTurnsToItsTargetTheHookPullsTheHeroAndTheReapersKillRaisesACompanion()
     {
         using GameRun run = FacingRightWith("Boomerang");
         Character goblin = Dummy(3f);
@@ -230,6 +230,14 @@ public class CombatTests
 
         Assert.Equal(4f, goblin.healthSystem.CurrentHealth);
         Assert.True(Hero.attackSystem.equipedRangedWeapon.GetComponent<Boomerang>().isBoomerangReady);
+
+        Object.Destroy(goblin.gameObject);
+        Hero.inventorySystem.AddItem(Resources.Load<Item>("Items/Weapons/SeekerBow"));
+        Character aside = Dummy(4f);
+        aside.transform.position += new Vector3(0f, 2f);
+        run.Run("wait 30", "press RangedAttack", "wait 60");
+        Assert.Equal(5f, aside.healthSystem.CurrentHealth);
+        Object.Destroy(aside.gameObject);
 
         Hero.inventorySystem.AddItem(Resources.Load<Item>("Items/Weapons/GrapplingHook"));
         float x = Hero.transform.position.x;
