@@ -253,13 +253,19 @@ public class CombatTests
     }
 
     [Fact]
-    public void TheTripleShotTheShadowCloakAndTheBombWorkAsSpecialWeapons()
+    public void TheTripleShotAndTheEntsBowShootSeveralArrowsTheShadowCloakHidesAndTheBombExplodes()
     {
         using GameRun run = FacingRightWith("TripleShot");
         Weapon tripleShot = Hero.attackSystem.equipedSpecialWeapon.GetComponent<Weapon>();
         run.Run("press SpecialAttack", "wait 3");
 
         Assert.Equal(3, PoolController.Instance.pools[tripleShot.projectilePoolIdentifier].ObjectList.Count(arrow => arrow.activeSelf));
+
+        Hero.inventorySystem.AddItem(Resources.Load<Item>("Items/Weapons/EntsBow"));
+        Weapon entsBow = Hero.attackSystem.equipedRangedWeapon.GetComponent<Weapon>();
+        entsBow.weaponRunesSlots.Add(entsBow.baseWeaponRunesSlots[0]);
+        run.Run("wait 60", "press RangedAttack", "wait 3");
+        Assert.Equal(2, PoolController.Instance.pools[entsBow.projectilePoolIdentifier].ObjectList.Count(arrow => arrow.activeSelf));
 
         Hero.inventorySystem.AddItem(Resources.Load<Item>("Items/Weapons/ShadowCloak"));
         run.Run("press SpecialAttack", "wait 3");
