@@ -100,6 +100,8 @@ public class CombatTests
         Assert.Equal(2f, goblin.healthSystem.CurrentHealth);
         Assert.Equal(durability - 1, sword.currentDurability);
         Assert.Equal(29f, Hero.staminaSystem.CurrentStamina);
+        Assert.Equal(sword.currentDurability / sword.maxDurability, HUDController.Instance.meleeWeaponDurabilitySlider.value);
+        Assert.True(HUDController.Instance.meleeWeaponCooldownSlider.value > 0f);
 
         Weapon bow = Hero.attackSystem.equipedRangedWeapon.GetComponent<Weapon>();
         run.Run("wait 30", "press RangedAttack", "wait 5");
