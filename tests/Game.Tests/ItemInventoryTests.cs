@@ -1,5 +1,4 @@
 using System.Linq;
-using TMPro;
 using UnityEngine;
 using UnityEngine.Headless;
 using Xunit;
@@ -58,11 +57,13 @@ public class ItemInventoryTests
         run.Run("press ToggleInventory");
         Assert.True(HeadlessGame.Find("_Canvas/InventoryPanel").activeSelf);
         Assert.Contains("text _Canvas/InventoryPanel/InventoryUI/Content/Info/ItemName/ItemNameText: Small Health Potion", run.Output);
+        Assert.Contains("text _Canvas/InventoryPanel/InventoryUI/Content/Info/ItemDescription/ItemDescriptionText: <color=\"orange\">Consumable</color>\nHeals a few wounds.", run.Output);
 
         // Down to the relic, pick it, right, and put it down in the next relic slot.
         run.Run("hold Vertical -1", "wait 1", "release Vertical", "press Interact", "hold Horizontal 1", "wait 1", "release Horizontal", "press Interact");
         Assert.Null(Slot(7).currentItem);
         Assert.Equal("Heart Amulet", Slot(8).currentItem.itemName);
+        Assert.Contains("A warm stone on a string.\n\n+20 Max Health Increase", run.Output);
 
         // Cancel drops the relic at the hero's feet and takes its bonus away.
         run.Run("press Cancel", "wait 1");
