@@ -59,8 +59,10 @@ public class ItemInventoryTests
         Assert.Contains("text _Canvas/InventoryPanel/InventoryUI/Content/Info/ItemName/ItemNameText: Small Health Potion", run.Output);
         Assert.Contains("text _Canvas/InventoryPanel/InventoryUI/Content/Info/ItemDescription/ItemDescriptionText: <color=\"orange\">Consumable</color>\nHeals a few wounds.", run.Output);
 
-        // Down to the relic, pick it, right, and put it down in the next relic slot.
+        // Down to the relic, pick it, right, and put it down in the next relic slot; the hero stands still meanwhile.
+        Vector3 standing = hero.transform.position;
         run.Run("hold Vertical -1", "wait 1", "release Vertical", "press Interact", "hold Horizontal 1", "wait 1", "release Horizontal", "press Interact");
+        Assert.Equal(standing, hero.transform.position);
         Assert.Null(Slot(7).currentItem);
         Assert.Equal("Heart Amulet", Slot(8).currentItem.itemName);
         Assert.Contains("A warm stone on a string.\n\n+20 Max Health Increase", run.Output);
