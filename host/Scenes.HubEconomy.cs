@@ -3,8 +3,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// The hub economy: the notifications and the shared shop panel, with the perk
-/// shop right of the hero's spawn and the blueprint machine left of it.
+/// The hub economy: the notifications and the shared shop panel, with the perk shop right of the hero's
+/// spawn and the blueprint machine left of it.
 /// </summary>
 static partial class Scenes
 {
