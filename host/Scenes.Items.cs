@@ -64,6 +64,30 @@ static partial class Scenes
         return itemSlot;
     }
 
+    /// <summary>
+    /// The dialogue box: the speaker's name and line, typed out, a mark when Dash goes on, and the
+    /// choices, one button each under the template.
+    /// </summary>
+    static void DialogueUI(GameObject canvas)
+    {
+        GameObject ui = At(canvas, "DialogueUI");
+        ui.transform.localPosition = new Vector3(0f, -100f);
+        var dialogue = ui.AddComponent<DialogueUIController>();
+        dialogue.skipOnInput = true;
+        dialogue.waitForInput = true;
+        dialogue.typingSounds = new List<AudioClip>();
+        dialogue.subtitlesGroup = At(ui, "Subtitles").AddComponent<RectTransform>();
+        dialogue.actorName = Text("ActorName", dialogue.subtitlesGroup.gameObject);
+        dialogue.actorSpeech = Text("ActorSpeech", dialogue.subtitlesGroup.gameObject);
+        dialogue.actorPortrait = Make("ActorPortrait", dialogue.subtitlesGroup.gameObject).AddComponent<Image>();
+        dialogue.waitInputIndicator = At(ui, "Subtitles/WaitInput").AddComponent<RectTransform>();
+        dialogue.optionsGroup = At(ui, "Options").AddComponent<RectTransform>();
+        GameObject option = At(ui, "Options/Option");
+        option.AddComponent<RectTransform>().sizeDelta = new Vector2(100f, 1f);
+        dialogue.optionButton = option.AddComponent<Button>();
+        Text("Text", option);
+    }
+
     /// <summary>The equipment HUD: an image, a cooldown and a durability bar for each equipped piece.</summary>
     static void EquipmentHUD(GameObject canvas)
     {
@@ -76,12 +100,38 @@ static partial class Scenes
         }
     }
 
-    /// <summary>The hub's trade: the gold counter, and above the hero's spawn the forge.</summary>
+    /// <summary>
+    /// The hub's trade: the gold counter, and in a row above the hero's spawn the merchant, the forge and
+    /// the pawn.
+    /// </summary>
     static void ItemsInHub(GameObject canvas)
     {
         Text("GoldText", At(canvas, "HUDPanel/NumberPanel/GoldPanel"));
         Make("GoldController").AddComponent<GoldController>();
+        var merchant = Board<Merchant>("Merchant", -2.5f);
+        merchant.transform.position = new Vector3(-2.5f, 2.5f);
+        merchant.shopType = ShopType.Item;
+        merchant.shopName = "Merchant";
+        merchant.paymentType = PaymentType.Gold;
+        merchant.shopItemsDB = Resources.Load<ShopDatabaseGO>("DBs/Merchant");
+        merchant.merchantsItemPool = Resources.Load<DatabaseLootDropTableGameObject>("DBs/MerchantItemPool");
+        merchant.minNumItems = 3;
+        merchant.maxNumItems = 6;
+        merchant.rangePricesByItemQuality = PricesByQuality(10f);
         PlaceToDropItems<Forge>("Forge", 0f).OnItemSuccessfullyCraftedEvent = new UnityEvent();
+        PlaceToDropItems<Pawn>("Pawn", 2.5f).priceRangeByItemQuality = PricesByQuality(4f);
+    }
+
+    /// <summary>Price ranges that double with each step of quality, from the poor ones' lowest price.</summary>
+    static Dictionary<ItemQuality, Vector2> PricesByQuality(float poor)
+    {
+        var prices = new Dictionary<ItemQuality, Vector2>();
+        foreach (ItemQuality quality in System.Enum.GetValues(typeof(ItemQuality)))
+        {
+            prices[quality] = new Vector2(poor, poor * 1.5f);
+            poor *= 2f;
+        }
+        return prices;
     }
 
     /// <summary>A trigger that items dropped on it reach (its body meets their colliders), x units beside the spot 2.5 above the spawn.</summary>

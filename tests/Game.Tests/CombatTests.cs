@@ -70,12 +70,28 @@ public class CombatTests
         Assert.DoesNotContain(Engine.Exceptions, e => !e.StackTrace.Contains("DungeonController.BuffEnemies"));
     }
 
+    // A goblin that stands still, x units to the right of the hero.
+    static Character Dummy(float x)
+    {
+        Character goblin = Spawn("Enemies/Goblin", x);
+        goblin.GetComponent<NodeCanvas.BehaviourTrees.BehaviourTreeOwner>().enabled = false;
+        return goblin;
+    }
+
+    // The hero in the hub, turned to the right, with the weapon of that prefab picked up.
+    static GameRun FacingRightWith(string weapon)
+    {
+        GameRun run = HubTests.InHub();
+        run.Run("hold Horizontal 1", "wait 10", "release Horizontal", "wait 1");
+        if (weapon != null) Hero.inventorySystem.AddItem(Resources.Load<Item>("Items/Weapons/" + weapon));
+        return run;
+    }
+
     [Fact]
     public void TheHeroSwingsItsSwordShootsPooledArrowsAndBlowsAHornForCompanions()
     {
-        using GameRun run = HubTests.InHub();
-        run.Run("hold Horizontal 1", "wait 10", "release Horizontal", "wait 1");
-        Character goblin = Spawn("Enemies/Goblin", 1.4f);
+        using GameRun run = FacingRightWith(null);
+        Character goblin = Dummy(1.1f);
         run.Run("wait 30");
         Weapon sword = Hero.attackSystem.equipedMeleeWeapon.GetComponent<Weapon>();
         float durability = sword.currentDurability;
@@ -84,6 +100,8 @@ public class CombatTests
         Assert.Equal(2f, goblin.healthSystem.CurrentHealth);
         Assert.Equal(durability - 1, sword.currentDurability);
         Assert.Equal(29f, Hero.staminaSystem.CurrentStamina);
+        Assert.Equal(sword.currentDurability / sword.maxDurability, HUDController.Instance.meleeWeaponDurabilitySlider.value);
+        Assert.True(HUDController.Instance.meleeWeaponCooldownSlider.value > 0f);
 
         Weapon bow = Hero.attackSystem.equipedRangedWeapon.GetComponent<Weapon>();
         run.Run("wait 30", "press RangedAttack", "wait 5");
@@ -106,10 +124,9 @@ public class CombatTests
     [Fact]
     public void AKilledEnemyCountsAndScoresAndTheHerosDeathEndsTheRun()
     {
-        using GameRun run = HubTests.InHub();
+        using GameRun run = FacingRightWith(null);
         PlayerProfile profile = PlayerProfileController.Instance.currentPlayerProfile;
-        run.Run("hold Horizontal 1", "wait 10", "release Horizontal", "wait 1");
-        Character goblin = Spawn("Enemies/Goblin", 1.4f);
+        Character goblin = Dummy(1.1f);
         run.Run("wait 30", "press MeleeAttack", "wait 30", "press MeleeAttack", "wait 2");
 
         Assert.Equal(0f, goblin.healthSystem.CurrentHealth);
@@ -203,6 +220,179 @@ public class CombatTests
         HealOverTime.CreateHealOverTimeEffect(goblin, 2, 2, false, false);
         run.Run("wait 130");
         Assert.Equal(6f, goblin.healthSystem.CurrentHealth);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void TheBoomerangHitsOnItsWayTheSeekerArrowTurnsToItsTargetTheHookPullsTheHeroAndTheReapersKillRaisesACompanion()
+    {
+        using GameRun run = FacingRightWith("Boomerang");
+        Character goblin = Dummy(3f);
+        run.Run("press RangedAttack", "wait 60");
+
+        Assert.Equal(4f, goblin.healthSystem.CurrentHealth);
+        Assert.True(Hero.attackSystem.equipedRangedWeapon.GetComponent<Boomerang>().isBoomerangReady);
+
+        Object.Destroy(goblin.gameObject);
+        Hero.inventorySystem.AddItem(Resources.Load<Item>("Items/Weapons/SeekerBow"));
+        Character aside = Dummy(4f);
+        aside.transform.position += new Vector3(0f, 2f);
+        run.Run("wait 30", "press RangedAttack", "wait 60");
+        Assert.Equal(5f, aside.healthSystem.CurrentHealth);
+        Object.Destroy(aside.gameObject);
+
+        Hero.inventorySystem.AddItem(Resources.Load<Item>("Items/Weapons/GrapplingHook"));
+        float x = Hero.transform.position.x;
+        run.Run("press RangedAttack", "wait 60");
+        Assert.InRange(Hero.transform.position.x - x, 3f, 4f);
+
+        Hero.inventorySystem.AddItem(Resources.Load<Item>("Items/Weapons/SoulReaper"));
+        Character victim = Dummy(1.1f);
+        run.Run("wait 30", "press MeleeAttack", "wait 30", "press MeleeAttack", "wait 10");
+        Assert.Equal(0f, victim.healthSystem.CurrentHealth);
+        Assert.Single(Hero.companionSystem.currentCompanions);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void TheTripleShotAndTheEntsBowShootSeveralArrowsTheShadowCloakHidesAndTheBombExplodes()
+    {
+        using GameRun run = FacingRightWith("TripleShot");
+        Weapon tripleShot = Hero.attackSystem.equipedSpecialWeapon.GetComponent<Weapon>();
+        run.Run("press SpecialAttack", "wait 3");
+
+        Assert.Equal(3, PoolController.Instance.pools[tripleShot.projectilePoolIdentifier].ObjectList.Count(arrow => arrow.activeSelf));
+
+        Hero.inventorySystem.AddItem(Resources.Load<Item>("Items/Weapons/EntsBow"));
+        Weapon entsBow = Hero.attackSystem.equipedRangedWeapon.GetComponent<Weapon>();
+        entsBow.weaponRunesSlots.Add(entsBow.baseWeaponRunesSlots[0]);
+        run.Run("wait 60", "press RangedAttack", "wait 3");
+        Assert.Equal(2, PoolController.Instance.pools[entsBow.projectilePoolIdentifier].ObjectList.Count(arrow => arrow.activeSelf));
+
+        Hero.inventorySystem.AddItem(Resources.Load<Item>("Items/Weapons/ShadowCloak"));
+        run.Run("press SpecialAttack", "wait 3");
+        Assert.True(Hero.isInvisible);
+        run.Run("press MeleeAttack", "wait 3");
+        Assert.False(Hero.isInvisible);
+
+        Hero.inventorySystem.AddItem(Resources.Load<Item>("Items/Weapons/Bomb"));
+        run.Run("wait 60");
+        Character goblin = Dummy(2.5f);
+        run.Run("press SpecialAttack", "wait 50");
+        Assert.Equal(6f, goblin.healthSystem.CurrentHealth);
+        run.Run("wait 30");
+        Assert.Equal(3f, goblin.healthSystem.CurrentHealth);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void AShamanWalksToADamagedAllyAndHealsItOnceASecond()
+    {
+        using GameRun run = HubTests.InHub();
+        Character goblin = Dummy(30f);
+        goblin.healthSystem.CurrentHealth = 2f;
+        Spawn("Enemies/Shaman", 33f);
+        run.Run("wait 150");
+
+        Assert.InRange(goblin.healthSystem.CurrentHealth, 3f, 4f);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void ABuffedEnemyGainsHealthSpeedAndRegeneration()
+    {
+        using GameRun run = HubTests.InHub();
+        Character goblin = Spawn("Enemies/Goblin", 30f);
+        goblin.GetComponent<EnemyFitness>().enemyBuffs.AddRange(new[] { EnemyBuffType.MaxHealthBuff, EnemyBuffType.MovementSpeedBuff, EnemyBuffType.RegenHealthBuff });
+        run.Run("wait 1");
+
+        Assert.InRange(goblin.healthSystem.MaxHealth, 6f, 7f);
+        Assert.Equal(goblin.healthSystem.MaxHealth, goblin.healthSystem.CurrentHealth);
+        Assert.InRange(goblin.movementSystem.m_moveSpeed, 20f, 21f);
+        Assert.True(goblin.healthSystem.canAutoRegenerateHealth);
+    }
+
+    [Fact]
+    public void TheMirrorsIllusionTauntsEnemiesTheBeltsStonesCircleTheHeroAndTheBeamHitsAlongItsLength()
+    {
+        using GameRun run = FacingRightWith("TauntingMirror");
+        Character goblin = Spawn("Enemies/Goblin", 4f);
+        run.Run("press SpecialAttack", "wait 5");
+
+        GameObject illusion = GameObject.Find("TauntingIllusion(Clone)");
+        Assert.Equal(illusion, goblin.GetComponent<NodeCanvas.Framework.Blackboard>().GetVariable("targetToAttack").value);
+        Object.Destroy(goblin.gameObject);
+
+        Hero.inventorySystem.AddItem(Resources.Load<Item>("Items/Weapons/TitansBelt"));
+        run.Run("wait 1", "press SpecialAttack", "wait 1");
+        Orbit orbit = Object.FindObjectOfType<Orbit>();
+        Assert.Single(orbit.gameObjectsOnOrbit.Where(stone => stone != null));
+        Character dummy = Dummy(-1.5f);
+        run.Run("wait 130");
+        Assert.True(dummy.healthSystem.CurrentHealth < 6f);
+        Object.Destroy(dummy.gameObject);
+
+        Hero.inventorySystem.AddItem(Resources.Load<Item>("Items/Weapons/EnergyBeam"));
+        Character target = Dummy(4f);
+        run.Run("wait 60", "press RangedAttack", "wait 10");
+        Assert.Equal(4f, target.healthSystem.CurrentHealth);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void TheDecoyStaffSpawnsUpToItsLimitTheFlameBootsLeaveABurningTrailAndTheBombBagsBombGoesOff()
+    {
+        using GameRun run = FacingRightWith("DecoyStaff");
+        for (int i = 0; i < 3; i++)
+        {
+            run.Run("press SpecialAttack", "wait 40");
+        }
+
+        Assert.Equal(2, Hero.attackSystem.equipedSpecialWeapon.GetComponent<SpawnOnUseWeapon>().listOfSpawnedObjects.Count);
+
+        Hero.inventorySystem.AddItem(Resources.Load<Item>("Items/Weapons/FlameBoots"));
+        Character goblin = Dummy(-1f);
+        run.Run("press SpecialAttack", "wait 70");
+        Assert.True(goblin.healthSystem.CurrentHealth < 6f);
+
+        Hero.inventorySystem.AddItem(Resources.Load<Item>("Items/Weapons/BombBag"));
+        Object.Destroy(goblin.gameObject);
+        run.Run("wait 120");
+        Character target = Dummy(-1f);
+        run.Run("press SpecialAttack", "wait 90");
+        Assert.Equal(3f, target.healthSystem.CurrentHealth);
+        Assert.Null(Object.FindObjectOfType<SelfDetonateBomb>());
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void HoldingTheMeleeButtonForASecondChargesTheNextHitWhichDealsDouble()
+    {
+        using GameRun run = FacingRightWith(null);
+        run.Run("hold MeleeAttack", "wait 40");
+
+        Assert.False(Hero.attackSystem.IsAttackCharged);
+        run.Run("wait 40", "release MeleeAttack");
+        Assert.True(Hero.attackSystem.IsAttackCharged);
+
+        Character goblin = Dummy(1.1f);
+        run.Run("wait 2");
+        Assert.Equal(2f, goblin.healthSystem.CurrentHealth);
+        Assert.False(Hero.attackSystem.IsAttackCharged);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void ACompanionFightsWhoeverAttacksItsOwner()
+    {
+        using GameRun run = HubTests.InHub();
+        Character squire = Spawn("Companions/Squire", 0f);
+        run.Run("hold Horizontal -1", "wait 10", "release Horizontal", "wait 30");
+        Character goblin = Spawn("Enemies/Goblin", 3f);
+        run.Run("wait 240");
+
+        Assert.Equal(goblin.gameObject, squire.GetComponent<NodeCanvas.Framework.Blackboard>().GetVariable("targetToAttack").value);
+        Assert.True(goblin.healthSystem.CurrentHealth < 6f);
         Assert.Empty(Engine.Exceptions);
     }
 }

@@ -9,11 +9,16 @@ public class InvasionTests
 {
     // A profile made in an earlier session, then the invasion entered from the main menu, past its
     // intro messages into the build phase.
-    internal static GameRun InInvasion(int bossesKilled = 0, int gold = 0)
+    internal static GameRun InInvasion(int bossesKilled = 0, int gold = 0, params string[] blueprintsBought)
     {
         GameRun run = HubTests.WithProfile();
-        PlayerProfileController.Instance.currentPlayerProfile.currentBossesKilled = bossesKilled;
-        PlayerProfileController.Instance.currentPlayerProfile.currentGold = gold;
+        PlayerProfile profile = PlayerProfileController.Instance.currentPlayerProfile;
+        profile.currentBossesKilled = bossesKilled;
+        profile.currentGold = gold;
+        foreach (ShopItem blueprint in Resources.Load<ShopDatabaseGO>("DBs/Blueprints").shopItems.Where(item => blueprintsBought.Contains(item.itemName)))
+        {
+            profile.progressByShopItem[blueprint.itemName] = blueprint.unlockPrice;
+        }
         run.Run("call MainMenuController ChangeSceneAsync Invasion", "wait 720");
         return run;
     }
@@ -130,11 +135,12 @@ public class InvasionTests
         Assert.Empty(Engine.Exceptions);
     }
 
-    // Papa John shows himself only to a hero that has killed exactly one boss.
+    // Papa John shows himself only to a hero that has killed exactly one boss, the blueprint machine from three on.
     [Theory]
-    [InlineData(1, "InvasionEasy", BiomeType.Basement, true)]
-    [InlineData(2, "InvasionNormal", BiomeType.Desert, false)]
-    public void BossesKilledPickTheInvasionAndItsBiome(int bossesKilled, string invasion, BiomeType biome, bool papaJohnShown)
+    [InlineData(1, "InvasionEasy", BiomeType.Basement, true, false)]
+    [InlineData(2, "InvasionNormal", BiomeType.Desert, false, false)]
+    [InlineData(3, "InvasionHard", BiomeType.Winter, false, true)]
+    public void BossesKilledPickTheInvasionAndItsBiome(int bossesKilled, string invasion, BiomeType biome, bool papaJohnShown, bool machineShown)
     {
         using GameRun run = InInvasion(bossesKilled);
 
@@ -142,6 +148,7 @@ public class InvasionTests
         Assert.Equal(biome, InvasionController.Instance.biomeType);
         Assert.Equal(InvasionController.Instance.invasionSO.minNumberOfWaves, Fsm.waves.Count);
         Assert.Equal(papaJohnShown, Object.FindObjectOfType<PapaJohn>().GetComponent<SpriteRenderer>().enabled);
+        Assert.Equal(machineShown, HeadlessGame.Find("BlueprintMachine").activeSelf);
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -157,6 +164,8 @@ public class InvasionTests
         Assert.Same(first.adjecentSlotsByDirection[Direction.R], slot);
         Assert.NotSame(first, slot);
         Assert.Contains("text _Canvas/HUDPanel/BuildPanel/BuildingInfoPanel/BuildingInfoPanelText: Turret - 20", run.Output);
+        Assert.True(HeadlessGame.Find("_Canvas/HUDPanel/BuildPanel").activeSelf);
+        Assert.Equal((Vector2)slot.transform.position, CameraController.Instance.cameraTarget);
 
         run.Run("press Dash", "wait 1");
         Assert.Equal("Turret", slot.currentBuiltObject.GetComponent<Building>().characterName);
@@ -169,6 +178,7 @@ public class InvasionTests
 
         run.Run("press ToggleBuildMode", "wait 1");
         Assert.False(BuildController.Instance.isBuildShopOpened);
+        Assert.True(CameraController.Instance.followPlayer);
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -213,6 +223,32 @@ public class InvasionTests
         run.Run("wait 120");
 
         Assert.InRange(invader.CurrentHealth, 0f, invader.MaxHealth - 1f);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void InteractAndCancelBrowseTheBoughtBlueprintsAndTheTrapsThrowInvadersAway()
+    {
+        using GameRun run = InInvasion(0, 100, "Bumper", "Black hole");
+        run.Run("press ToggleBuildMode", "wait 2", "press Interact", "wait 2", "press Dash", "wait 1", "hold Horizontal 1", "wait 1", "release Horizontal",
+            "wait 10", "press Interact", "wait 2", "press Dash", "wait 2", "press Cancel", "wait 2");
+        string info = "text _Canvas/HUDPanel/BuildPanel/BuildingInfoPanel/BuildingInfoPanelText: ";
+        Assert.Equal(new[] { "Turret - 20", "Bumper - 15", "Black hole - 30", "Bumper - 15" },
+            run.Output.Split('\n').Where(line => line.StartsWith(info)).Select(line => line.Substring(info.Length).Trim()));
+        Assert.Equal(55, GoldController.Instance.GetGold());
+        // With the shop open, Cancel browses and the wave waits.
+        Assert.True(In(InvasionState.Build));
+
+        run.Run("press ToggleBuildMode", "wait 2", "press Cancel", "wait 30");
+        GameObject invader = Fsm.waves[0].spawnedEnemies.First();
+        foreach (string trap in new[] { "Bumper", "Black hole" })
+        {
+            Transform trapTransform = Object.FindObjectsOfType<Building>().Single(building => building.characterName == trap).transform;
+            invader.transform.position = trapTransform.position + new Vector3(0.8f, 0f);
+            run.Run("wait 10");
+            Assert.InRange(Vector3.Distance(trapTransform.position, invader.transform.position), 2f, 20f);
+            run.Run("wait 60");
+        }
         Assert.Empty(Engine.Exceptions);
     }
 }
