@@ -5,8 +5,8 @@ using UnityEngine.Events;
 using UnityEngine.UI;
 
 /// <summary>
-/// The items' part of a scene: the inventory panel with its slots, the equipment HUD, and the hub's
-/// forge, pawn and merchant.
+/// The items' part of a scene: the inventory panel with its slots, the equipment HUD, the dialogue box,
+/// and the hub's gold counter, merchant, forge and pawn.
 /// </summary>
 static partial class Scenes
 {
