@@ -112,22 +112,16 @@ public class InvasionTests
     public void EnemiesReachingTheBaseCostLivesAndTheLastLifeLosesTheRun()
     {
         using GameRun run = InInvasion();
-        Vector3 basePosition = GameObject.FindGameObjectWithTag("Base").transform.position;
         // As the level before it left them.
         SaveLoadController.Instance.SaveInvasionScene();
         string savedHealth = PlayerProfileController.Instance.GetSelectedProfileSlot() + "savedHealth";
         Assert.True(SaveGame.Exists(savedHealth));
-        while (Fsm.lifes > 0)
-        {
-            if (In(InvasionState.Build)) run.Run("press Cancel");
-            run.Run("wait 30");
-            GameObject enemy = Fsm.waves[0].spawnedEnemies.FirstOrDefault(spawned => spawned != null);
-            if (enemy != null) enemy.transform.position = basePosition;
-            run.Run("wait 2");
-            Assert.True(enemy == null);
-        }
+        // The first wave's two invaders walk from the spawner across the map into the base.
+        run.Run("press Cancel", "wait 1200");
+        Assert.Equal(1, Fsm.lifes);
+        Assert.True(In(InvasionState.Build));
 
-        run.Run("wait 2");
+        run.Run("press Cancel", "wait 1200");
         Assert.True(In(InvasionState.Loose));
         Assert.Contains("text _Canvas/HUDPanel/NumberPanel/PortalLifePanel/PortalText: 0", run.Output);
         Assert.Contains("text _Canvas/RunEndMenu/MessageText: GAME OVER", run.Output);
