@@ -244,7 +244,9 @@ public class InvasionTests
         foreach (string trap in new[] { "Bumper", "Black hole" })
         {
             Transform trapTransform = Object.FindObjectsOfType<Building>().Single(building => building.characterName == trap).transform;
-            invader.transform.position = trapTransform.position + new Vector3(0.8f, 0f);
+            // From the left: the bumper throws away from its centre, so not into the black hole on the slot to its
+            // right, whose random direction may shoot the invader back onto the bumper.
+            invader.transform.position = trapTransform.position + new Vector3(-0.8f, 0f);
             run.Run("wait 10");
             Assert.InRange(Vector3.Distance(trapTransform.position, invader.transform.position), 2f, 20f);
             run.Run("wait 60");
