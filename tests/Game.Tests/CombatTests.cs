@@ -67,7 +67,7 @@ public class CombatTests
         Assert.Equal(5f, restored.healthSystem.CurrentHealth);
         Assert.True(restored.GetComponent<NodeCanvas.BehaviourTrees.BehaviourTreeOwner>().enabled);
         Assert.Equal("1/3", HeadlessGame.Find("_Canvas/HUDPanel/NumberPanel/CompanionPanel/CompanionText").GetComponent<TMPro.TMP_Text>().text);
-        Assert.DoesNotContain(Engine.Exceptions, e => !e.StackTrace.Contains("DungeonController.BuffEnemies"));
+        Assert.Empty(Engine.Exceptions);
     }
 
     // A goblin that stands still, x units to the right of the hero.

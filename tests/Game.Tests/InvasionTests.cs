@@ -105,7 +105,7 @@ public class InvasionTests
         Assert.Equal("Dungeon", SceneManager.GetActiveScene().name);
         Assert.Equal(1, PlayerProfileController.Instance.currentPlayerProfile.invasionCleared);
         // As after the hub's portal: a floor whose cells hold no enemies fails to pick enemies to buff.
-        Assert.DoesNotContain(Engine.Exceptions, e => !e.StackTrace.Contains("DungeonController.BuffEnemies"));
+        Assert.Empty(Engine.Exceptions);
     }
 
     [Fact]

@@ -17,7 +17,7 @@ public class PerkTests
         string[] items = inventory.inventorySlots.Where(s => s.currentItem != null).Select(s => s.currentItem.itemName).ToArray();
         Assert.Equal(3, items.Count(i => i == "Medium Health Potion"));
         Assert.Contains("Small Health Potion", items);
-        Assert.DoesNotContain(Engine.Exceptions, e => !e.StackTrace.Contains("DungeonController.BuffEnemies"));
+        Assert.Empty(Engine.Exceptions);
     }
 
     [Fact]
