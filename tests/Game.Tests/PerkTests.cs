@@ -1,4 +1,5 @@
 using System.Linq;
+using UnityEngine.EventSystems;
 using UnityEngine.Headless;
 using Xunit;
 
@@ -17,6 +18,24 @@ public class PerkTests
         string[] items = inventory.inventorySlots.Where(s => s.currentItem != null).Select(s => s.currentItem.itemName).ToArray();
         Assert.Equal(3, items.Count(i => i == "Medium Health Potion"));
         Assert.Contains("Small Health Potion", items);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void TheBirdLoverStartsWithChirpysEggAtHalfHealth()
+    {
+        using GameRun run = ShopTests.InHubWithCoins(5);
+        // Opening the shop pays a coin toward the first slot.
+        ShopSystem shop = ShopTests.OpenShop(run, 1);
+        EventSystem.current.SetSelectedGameObject(shop.shopSlots.Single(s => s.shopItem.itemName == "BirdLover").gameObject);
+        run.Run("press Interact", "press Interact", "press Interact", "press Interact", "press Interact", "press RangedAttack", "hold Horizontal -1", "wait 200", "release Horizontal");
+        RunTests.WalkAndInteract(run, "Vertical", 1, 90);
+
+        Assert.IsType<BirdLoverPerk>(PerkController.Instance.activePerk);
+        Character hero = PlayerController.Instance.playerCharacter;
+        Assert.Contains(hero.inventorySystem.inventorySlots, s => s.currentItem is SpawnCompanionWeapon && s.currentItem.itemName == "Chirpy's Egg");
+        Assert.Equal(5f, hero.healthSystem.MaxHealth);
+        Assert.Equal(5f, hero.healthSystem.CurrentHealth);
         Assert.Empty(Engine.Exceptions);
     }
 
