@@ -70,4 +70,16 @@ public class DungeonTrapsTests
         Assert.Equal(enemies + 1, Object.FindObjectsOfType<EnemyFitness>().Length);
         Assert.Empty(Engine.Exceptions);
     }
+
+    [Fact]
+    public void AFloorHidesItsPressurePlatesAmongTheBreakables()
+    {
+        using GameRun run = DungeonTests.InDungeon(7);
+        run.Run("wait 10");
+        PressurePlate[] plates = Object.FindObjectsOfType<PressurePlate>();
+        Assert.InRange(plates.Length, 1, 5);
+        Assert.Equal(plates.Length, plates.Select(plate => plate.pressurePlateType).Distinct().Count());
+        Assert.All(plates, plate => Assert.NotEqual(Vector3.zero, plate.transform.position));
+        Assert.Empty(Engine.Exceptions);
+    }
 }
