@@ -25,7 +25,12 @@ static partial class Scenes
         {
             Text("InfoText", At(shop, "ShopUI/ControlInfo/" + element));
         }
-        At(shop, "ShopUI/Content/ShopItems/ShopItemSlots").AddComponent<RectTransform>();
+        GameObject slots = At(shop, "ShopUI/Content/ShopItems/ShopItemSlots");
+        slots.AddComponent<RectTransform>();
+        // The slots lie in rows of four, the groups ShopController scrolls by.
+        GridLayoutGroup grid = slots.AddComponent<GridLayoutGroup>();
+        grid.constraint = GridLayoutGroup.Constraint.FixedColumnCount;
+        grid.constraintCount = 4;
         At(shop, "ShopUI/Content/Scrollbar").AddComponent<Scrollbar>();
         foreach (string text in new[] { "ItemName/ItemNameText", "ItemDescription/ItemDescriptionText", "ItemPrice/ItemPriceText" })
         {

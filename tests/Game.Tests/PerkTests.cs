@@ -1,5 +1,4 @@
 using System.Linq;
-using UnityEngine.EventSystems;
 using UnityEngine.Headless;
 using Xunit;
 
@@ -27,7 +26,9 @@ public class PerkTests
         using GameRun run = ShopTests.InHubWithCoins(5);
         // Opening the shop pays a coin toward the first slot.
         ShopSystem shop = ShopTests.OpenShop(run, 1);
-        EventSystem.current.SetSelectedGameObject(shop.shopSlots.Single(s => s.shopItem.itemName == "BirdLover").gameObject);
+        // BirdLover is the fourth slot of the first row.
+        run.Run("press Horizontal", "wait 1", "press Horizontal", "wait 1", "press Horizontal");
+        Assert.Equal("BirdLover", shop.currentlySelectedSlot.shopItem.itemName);
         run.Run("press Interact", "press Interact", "press Interact", "press Interact", "press Interact", "press RangedAttack", "hold Horizontal -1", "wait 200", "release Horizontal");
         RunTests.WalkAndInteract(run, "Vertical", 1, 90);
 
