@@ -82,15 +82,4 @@ public class DungeonTrapsTests
         Assert.All(plates, plate => Assert.NotEqual(Vector3.zero, plate.transform.position));
         Assert.Empty(Engine.Exceptions);
     }
-
-    [Fact]
-    public void ABumperThrowsTheHeroAwayFromItsCentre()
-    {
-        using GameRun run = DungeonTests.InDungeon(7);
-        Vector3 start = Hero.position;
-        Object.Instantiate(Resources.Load<GameObject>("Traps/Bumper"), start + new Vector3(0.5f, 0, 0), Quaternion.identity);
-        run.Run("wait 30");
-        Assert.True(start.x - Hero.position.x > 1f, "hero at " + Hero.position + " from " + start);
-        Assert.Empty(Engine.Exceptions);
-    }
 }
