@@ -82,4 +82,21 @@ public class DungeonTrapsTests
         Assert.All(plates, plate => Assert.NotEqual(Vector3.zero, plate.transform.position));
         Assert.Empty(Engine.Exceptions);
     }
+
+    [Fact]
+    public void ACameraZoneBoundsTheCameraAndAChangeOfSightNarrowsTheHerosLight()
+    {
+        using GameRun run = DungeonTests.InDungeon(7);
+        Vector3 at = Hero.position;
+        Object.Instantiate(Resources.Load<GameObject>("Traps/CameraZone"), at, Quaternion.identity);
+        run.Run("wait 2");
+        Assert.Equal(new Vector3(at.x - 8.5f, at.y - 3.5f, 0f), CameraController.Instance.minCameraPos);
+        Assert.Equal(new Vector3(at.x + 8.5f, at.y + 3.5f, 0f), CameraController.Instance.maxCameraPos);
+
+        GameObject light = FogOfWarController.Instance.transform.Find("SmallLightedArea").gameObject;
+        Object.Instantiate(Resources.Load<GameObject>("Traps/ChangeSight"), at, Quaternion.identity);
+        run.Run("wait 2");
+        Assert.True(light.activeSelf);
+        Assert.Empty(Engine.Exceptions);
+    }
 }
