@@ -23,12 +23,7 @@ static partial class Scenes
         }
         Make("HUDController").AddComponent<HUDController>();
         At(canvas, "NotificationPanel");
-        Make("CutsceneController").AddComponent<CutsceneController>();
-        var canvasController = Make("CanvasController").AddComponent<CanvasController>();
-        canvasController.UIHealthPotion = At(canvas, "HUDPanel/PotionHUD/UIHealthPotion");
-        canvasController.UIStaminaPotion = At(canvas, "HUDPanel/PotionHUD/UIStaminaPotion");
-        canvasController.UIEnergyPotion = At(canvas, "HUDPanel/PotionHUD/UIEnergyPotion");
-        Make("PauseController").AddComponent<PauseController>();
+        CanvasControllers(canvas);
         Make("BiomeController").AddComponent<BiomeController>().allBiomeSO = new List<BiomeSO>(Resources.LoadAll<BiomeSO>("Biomes"));
         GameObject goals = Make("RoomGoalController");
         goals.AddComponent<RoomGoalController>().killAllEnemiesRoomGoal = goals.AddComponent<KillAllEnemiesRoomGoal>();

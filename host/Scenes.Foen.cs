@@ -39,16 +39,22 @@ static partial class Scenes
         Intro(canvas);
     }
 
-    /// <summary>The controllers of a scene the hero walks in, which wake before the hero's Awake reaches them.</summary>
-    static void HeroControllers(GameObject canvas)
+    /// <summary>The cutscene, canvas and pause controllers of a scene the hero walks in.</summary>
+    static void CanvasControllers(GameObject canvas)
     {
-        Make("AstarPath").AddComponent<AstarPath>();
         Make("CutsceneController").AddComponent<CutsceneController>();
         var canvasController = Make("CanvasController").AddComponent<CanvasController>();
         canvasController.UIHealthPotion = At(canvas, "HUDPanel/PotionHUD/UIHealthPotion");
         canvasController.UIStaminaPotion = At(canvas, "HUDPanel/PotionHUD/UIStaminaPotion");
         canvasController.UIEnergyPotion = At(canvas, "HUDPanel/PotionHUD/UIEnergyPotion");
         Make("PauseController").AddComponent<PauseController>();
+    }
+
+    /// <summary>The controllers of a scene the hero walks in, which wake before the hero's Awake reaches them.</summary>
+    static void HeroControllers(GameObject canvas)
+    {
+        Make("AstarPath").AddComponent<AstarPath>();
+        CanvasControllers(canvas);
         Make("PlayerController").AddComponent<PlayerController>();
         Make("PlayerHealthController").AddComponent<PlayerHealthController>();
         Make("PlayerStaminaController").AddComponent<PlayerStaminaController>();

@@ -23,12 +23,7 @@ static partial class Scenes
         ShopPanel(canvas);
         Shop("BlueprintMachine", 36f, ShopType.Blueprint, "Blueprints");
         Make("HUDController").AddComponent<HUDController>();
-        Make("CutsceneController").AddComponent<CutsceneController>();
-        var canvasController = Make("CanvasController").AddComponent<CanvasController>();
-        canvasController.UIHealthPotion = At(canvas, "HUDPanel/PotionHUD/UIHealthPotion");
-        canvasController.UIStaminaPotion = At(canvas, "HUDPanel/PotionHUD/UIStaminaPotion");
-        canvasController.UIEnergyPotion = At(canvas, "HUDPanel/PotionHUD/UIEnergyPotion");
-        Make("PauseController").AddComponent<PauseController>();
+        CanvasControllers(canvas);
         Make("ScoreController").AddComponent<ScoreController>();
         Make("GoldController").AddComponent<GoldController>();
         Make("TimerController").AddComponent<TimerController>();
