@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.EventSystems.BaseInputModule (Unity UI): the input module on the event system's
 // object, which the event system asks each frame to move its selection and to submit the selected object.
-using System;
 
 namespace UnityEngine.EventSystems
 {
@@ -18,20 +17,8 @@ namespace UnityEngine.EventSystems
         /// <summary>Sends OnSubmit to every enabled submit handler of the selected object.</summary>
         protected static void Submit(EventSystem eventSystem)
         {
-            GameObject selected = eventSystem.currentSelectedGameObject;
             var eventData = new BaseEventData(eventSystem);
-            foreach (ISubmitHandler handler in selected.GetComponents<ISubmitHandler>())
-            {
-                if (handler is Behaviour b && !b.enabled) continue;
-                try
-                {
-                    handler.OnSubmit(eventData);
-                }
-                catch (Exception e)
-                {
-                    Debug.LogException(e);
-                }
-            }
+            EventSystem.Execute<ISubmitHandler>(eventSystem.currentSelectedGameObject, handler => handler.OnSubmit(eventData));
         }
     }
 }

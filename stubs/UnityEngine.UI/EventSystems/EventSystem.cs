@@ -59,23 +59,29 @@ namespace UnityEngine.EventSystems
                 m_CurrentSelected = selected;
                 if (selected == null || !selected.activeInHierarchy) return;
                 var eventData = new BaseEventData(this);
-                foreach (ISelectHandler handler in selected.GetComponents<ISelectHandler>())
-                {
-                    if (handler is Behaviour b && !b.enabled) continue;
-                    try
-                    {
-                        handler.OnSelect(eventData);
-                    }
-                    catch (Exception e)
-                    {
-                        // As Unity's event dispatch does, a failing handler is logged and the others still run.
-                        Debug.LogException(e);
-                    }
-                }
+                Execute<ISelectHandler>(selected, handler => handler.OnSelect(eventData));
             }
             finally
             {
                 m_SelectionGuard = false;
+            }
+        }
+
+        /// <summary>Calls each enabled handler of type T on the object; as Unity's event dispatch does, a failing
+        /// handler is logged and the others still run.</summary>
+        internal static void Execute<T>(GameObject target, Action<T> call)
+        {
+            foreach (T handler in target.GetComponents<T>())
+            {
+                if (handler is Behaviour b && !b.enabled) continue;
+                try
+                {
+                    call(handler);
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                }
             }
         }
     }
