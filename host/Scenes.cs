@@ -42,6 +42,12 @@ public static partial class Scenes
             case "Invasion":
                 Invasion();
                 break;
+            default:
+                if (Object.FindObjectOfType<GameController>().config.gameStateBySceneName.TryGetValue(scene, out GameState state) && state == GameState.Boss)
+                {
+                    Boss(scene);
+                }
+                break;
         }
         RunEnd();
     }

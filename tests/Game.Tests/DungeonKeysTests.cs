@@ -17,22 +17,27 @@ public class DungeonKeysTests
         run.Run("wait 2", "press Interact", "wait 1");
     }
 
-    // Puts the hero in the room in front of a door into the locked room, slays the room's enemies, then walks up to the door.
     static LockedDoor WalkUpToALockedDoor(GameRun run)
     {
-        LockedDoor door = DungeonTests.Rooms.SelectMany(room => room.roomCells).SelectMany(cell => cell.GetComponent<RoomCell>().cellDoors)
-            .Select(d => d.GetComponent<LockedDoor>()).First(d => d != null);
-        Vector3 inward = door.transform.position - door.door.currentRoom.roomCells.First(cell => cell.GetComponent<RoomCell>().cellDoors.Contains(door.gameObject)).GetComponent<RoomCell>().cellCenterPosition;
+        return WalkUpToADoor<LockedDoor>(run);
+    }
+
+    // Puts the hero in the room in front of the first door of that kind, slays the room's enemies, then walks up to the door.
+    internal static T WalkUpToADoor<T>(GameRun run) where T : Component
+    {
+        Door door = DungeonTests.Rooms.SelectMany(room => room.roomCells).SelectMany(cell => cell.GetComponent<RoomCell>().cellDoors)
+            .Where(d => d.GetComponent<T>() != null).Select(d => d.GetComponent<Door>()).First();
+        Vector3 inward = door.transform.position - door.currentRoom.roomCells.First(cell => cell.GetComponent<RoomCell>().cellDoors.Contains(door.gameObject)).GetComponent<RoomCell>().cellCenterPosition;
         inward = inward.normalized;
         Hero.position = door.transform.position - inward * 4f;
         run.Run("wait 70");
         // A slain enemy's body stays 3 s.
-        DungeonRoomClearTests.Kill(DungeonRoomClearTests.Enemies(door.door.currentRoom));
+        DungeonRoomClearTests.Kill(DungeonRoomClearTests.Enemies(door.currentRoom));
         run.Run("wait 200");
         bool vertical = Mathf.Abs(inward.y) > Mathf.Abs(inward.x);
         string axis = vertical ? "Vertical" : "Horizontal";
         run.Run("hold " + axis + " " + (vertical ? System.Math.Sign(inward.y) : System.Math.Sign(inward.x)), "wait 45", "release " + axis, "wait 1");
-        return door;
+        return door.GetComponent<T>();
     }
 
     [Fact]

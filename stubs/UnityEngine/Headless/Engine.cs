@@ -397,9 +397,11 @@ namespace UnityEngine.Headless
         static void LoadNow(string name)
         {
             Scene previous = ActiveScene;
-            foreach (GameObject root in s_objects.Where(go => go.transform.parent == null && go.m_scene != DontDestroyOnLoadScene).ToList())
+            // What the old scene's OnDestroy makes (a singleton looked up again) is cleaned up with it, as Unity does.
+            List<GameObject> roots;
+            while ((roots = s_objects.Where(go => go.transform.parent == null && go.m_scene != DontDestroyOnLoadScene).ToList()).Count > 0)
             {
-                DestroyNow(root);
+                foreach (GameObject root in roots) DestroyNow(root);
             }
             s_scenes.Remove(s_activeScene);
             s_activeScene = s_nextScene++;
