@@ -2,7 +2,7 @@ using System;
 using System.IO;
 
 /// <summary>
-/// The start: dotnet run --project host [--data DIR] [--seed N] [--leaderboard URL]. Reads commands from standard input, one a line.
+/// The start: dotnet run --project host [--data DIR] [--seed N] [--leaderboard URL] [--debug SECONDS]. Reads commands from standard input, one a line.
 /// </summary>
 public static class Program
 {
@@ -19,6 +19,9 @@ public static class Program
                     break;
                 case "--seed":
                     Scenes.DungeonSeed = int.Parse(args[i + 1]);
+                    break;
+                case "--debug":
+                    Scenes.DebugSeconds = int.Parse(args[i + 1]);
                     break;
                 case "--leaderboard":
                     leaderboard = args[i + 1];

@@ -14,6 +14,9 @@ static partial class Scenes
     /// <summary>The seed of the next floors (the DungeonController's inspector seed), or null for a new one each floor.</summary>
     public static int? DungeonSeed;
 
+    /// <summary>The developer tools' setting (--debug): null for none, else the seconds before the floor is remade, 0 for never.</summary>
+    public static int? DebugSeconds;
+
     static void Dungeon()
     {
         GameObject canvas = FoenCanvas();
@@ -67,5 +70,26 @@ static partial class Scenes
         levelInfo.levelName = Text("LevelName", At(canvas, "LevelInfoScreen"));
         levelInfo.roadToGoal = At(canvas, "LevelInfoScreen/RoadToGoal");
         Make("MinimapController").AddComponent<MinimapController>().minimapCamera = Make("MinimapCamera");
+        // Developer tools (J42): the DebugController as set in the inspector and a GIF recorder on the camera.
+        if (DebugSeconds.HasValue)
+        {
+            GameObject panel = At(canvas, "DebugPanel");
+            foreach (string text in new[] { "FPSText", "DungeonSeedText", "CellTemplateText" })
+            {
+                Text(text, panel);
+            }
+            panel.SetActive(false);
+            var debug = Make("DebugController").AddComponent<DebugController>();
+            debug.showFPS = debug.showDungeonInfo = debug.colorRoomsBasedOnRoles = debug.showDungeonGridPoints = true;
+            debug.startingRoomColor = new Color(0f, 1f, 0f);
+            debug.bossRoomColor = new Color(1f, 0f, 0f);
+            debug.puzzleRoomColor = new Color(0f, 0f, 1f);
+            debug.normalRoomColor = new Color(0.5f, 0.5f, 0.5f);
+            debug.roomGenerationTest = DebugSeconds > 0;
+            debug.secondsToRestart = DebugSeconds.Value;
+            debug.dungeonGridCoordinatesParent = Make("DungeonGridCoordinates");
+            debug.dungeonGridCoordinatesPoint = Resources.Load<GameObject>("Debug/DungeonGridPoint");
+            Camera.main.gameObject.AddComponent<Record>();
+        }
     }
 }
