@@ -23,7 +23,7 @@ public class CombatTests
     {
         using GameRun run = HubTests.InHub();
         Character goblin = Spawn("Enemies/Goblin", 3f);
-        Character skeleton = Spawn("Enemies/Skeleton", -6f);
+        Character skeleton = Spawn("Enemies/Skeleton", 6f);
         run.Run("wait 240");
 
         Assert.Equal(Hero.gameObject, goblin.GetComponent<NodeCanvas.Framework.Blackboard>().GetVariable("target").value);
@@ -91,7 +91,7 @@ public class CombatTests
     public void TheHeroSwingsItsSwordShootsPooledArrowsAndBlowsAHornForCompanions()
     {
         using GameRun run = FacingRightWith(null);
-        Character goblin = Dummy(1.1f);
+        Character goblin = Dummy(1.25f);
         run.Run("wait 30");
         Weapon sword = Hero.attackSystem.equipedMeleeWeapon.GetComponent<Weapon>();
         float durability = sword.currentDurability;
@@ -126,7 +126,7 @@ public class CombatTests
     {
         using GameRun run = FacingRightWith(null);
         PlayerProfile profile = PlayerProfileController.Instance.currentPlayerProfile;
-        Character goblin = Dummy(1.1f);
+        Character goblin = Dummy(1.25f);
         run.Run("wait 30", "press MeleeAttack", "wait 30", "press MeleeAttack", "wait 2");
 
         Assert.Equal(0f, goblin.healthSystem.CurrentHealth);
@@ -247,7 +247,7 @@ public class CombatTests
         Assert.InRange(Hero.transform.position.x - x, 3f, 4f);
 
         Hero.inventorySystem.AddItem(Resources.Load<Item>("Items/Weapons/SoulReaper"));
-        Character victim = Dummy(1.1f);
+        Character victim = Dummy(1.25f);
         run.Run("wait 30", "press MeleeAttack", "wait 30", "press MeleeAttack", "wait 10");
         Assert.Equal(0f, victim.healthSystem.CurrentHealth);
         Assert.Single(Hero.companionSystem.currentCompanions);
@@ -351,7 +351,7 @@ public class CombatTests
         Assert.Equal(2, Hero.attackSystem.equipedSpecialWeapon.GetComponent<SpawnOnUseWeapon>().listOfSpawnedObjects.Count);
 
         Hero.inventorySystem.AddItem(Resources.Load<Item>("Items/Weapons/FlameBoots"));
-        Character goblin = Dummy(-1f);
+        Character goblin = Dummy(-1.25f);
         run.Run("press SpecialAttack", "wait 70");
         Assert.True(goblin.healthSystem.CurrentHealth < 6f);
 

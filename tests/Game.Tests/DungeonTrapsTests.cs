@@ -99,4 +99,20 @@ public class DungeonTrapsTests
         Assert.True(light.activeSelf);
         Assert.Empty(Engine.Exceptions);
     }
+
+    [Fact]
+    public void ABumperThrowsTheHeroAwayFromItsCentreAndABlackHoleShootsItOut()
+    {
+        using GameRun run = DungeonTests.InDungeon(7);
+        Vector3 start = Hero.position;
+        Object.Instantiate(Resources.Load<GameObject>("Traps/Bumper"), start + new Vector3(0.5f, 0f), Quaternion.identity);
+        run.Run("wait 30");
+        Assert.True(start.x - Hero.position.x > 1f, "hero at " + Hero.position + " from " + start);
+
+        start = Hero.position;
+        Object.Instantiate(Resources.Load<GameObject>("Traps/BlackHole"), start, Quaternion.identity);
+        run.Run("wait 30");
+        Assert.True(Vector3.Distance(start, Hero.position) > 1f, "hero at " + Hero.position + " from " + start);
+        Assert.Empty(Engine.Exceptions);
+    }
 }
