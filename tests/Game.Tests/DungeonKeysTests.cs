@@ -34,6 +34,8 @@ public class DungeonKeysTests
         // A slain enemy's body stays 3 s.
         DungeonRoomClearTests.Kill(DungeonRoomClearTests.Enemies(door.currentRoom));
         run.Run("wait 200");
+        // The room's enemies may have knocked the hero about.
+        Hero.position = door.transform.position - inward * 4f;
         bool vertical = Mathf.Abs(inward.y) > Mathf.Abs(inward.x);
         string axis = vertical ? "Vertical" : "Horizontal";
         run.Run("hold " + axis + " " + (vertical ? System.Math.Sign(inward.y) : System.Math.Sign(inward.x)), "wait 45", "release " + axis, "wait 1");

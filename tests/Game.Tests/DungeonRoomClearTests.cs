@@ -20,7 +20,8 @@ public class DungeonRoomClearTests
     {
         foreach (GameObject enemy in enemies.ToList())
         {
-            enemy.GetComponent<HealthSystem>().TakeDamage(1000f, DamageType.Normal);
+            // Flat damage: an enemy just hit (by a trap or another's claws) is immortal for a moment.
+            enemy.GetComponent<HealthSystem>().TakeFlatDamage(1000f);
         }
     }
 
