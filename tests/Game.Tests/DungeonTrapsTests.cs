@@ -115,4 +115,20 @@ public class DungeonTrapsTests
         Assert.True(Vector3.Distance(start, Hero.position) > 1f, "hero at " + Hero.position + " from " + start);
         Assert.Empty(Engine.Exceptions);
     }
+
+    [Fact]
+    public void AFloorHidesThePassageToItsSuperSecretRoomUnderABreakable()
+    {
+        using GameRun run = DungeonTests.InDungeon(7);
+        run.Run("wait 10");
+        SuperSecretRoom room = DungeonController.Instance.generatedSuperSecretRooms.Single().GetComponent<SuperSecretRoom>();
+        Teleporter passage = Object.FindObjectsOfType<Teleporter>().Single();
+        Assert.Contains(GameObject.FindGameObjectsWithTag("Destroyable"), pot => pot.transform.position == passage.transform.position);
+
+        Hero.position = passage.transform.position;
+        run.Run("wait 2", "press Interact", "wait 120");
+        Assert.Same(room, PlayerLocationController.Instance.CurrentRoom);
+        Assert.True(room.GetComponent<BoxCollider2D>().bounds.Contains(Hero.position));
+        Assert.Empty(Engine.Exceptions);
+    }
 }
