@@ -129,6 +129,7 @@ public class DungeonTrapsTests
         run.Run("wait 2", "press Interact", "wait 120");
         Assert.Same(room, PlayerLocationController.Instance.CurrentRoom);
         Assert.True(room.GetComponent<BoxCollider2D>().bounds.Contains(Hero.position));
+        Assert.Equal(room.maxCameraPosition, CameraController.Instance.maxCameraPos);
         Assert.Empty(Engine.Exceptions);
     }
 }
