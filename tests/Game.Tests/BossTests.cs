@@ -54,4 +54,70 @@ public class BossTests
         Assert.Equal("Dungeon", SceneManager.GetActiveScene().name);
         Assert.Empty(Engine.Exceptions);
     }
+
+    // Christmas in the hub: the portal among the decorations leads to Santa's stage.
+    static void ToSanta(GameRun run)
+    {
+        run.Run("hold Horizontal -1", "wait 150", "release Horizontal", "press Interact", "wait 10");
+        Assert.Equal("Santa", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void SantasFallWakesTheTreeAndOnlyTheFirstWinOverBothPaysACoinAndOpensTheWayHome()
+    {
+        using GameRun run = HubTests.WithProfile();
+        string today = DateTime.Today.ToString("MM/dd", System.Globalization.CultureInfo.InvariantCulture);
+        EnableOnDate christmas = Resources.Load<GameObject>("Foen/FoenEvents").transform.Find("ChristmasDecorations").GetComponent<EnableOnDate>();
+        (christmas.from, christmas.to) = (today, today);
+        run.Run(HubTests.EnterHub);
+        ToSanta(run);
+
+        SantaEvents events = UnityEngine.Object.FindObjectOfType<SantaEvents>();
+        Character tree = events.christmasTree;
+        Assert.False(events.christmasTreeBehaviour.enabled);
+        tree.healthSystem.TakeDamage(1000f, DamageType.Normal);
+        Assert.Equal(tree.healthSystem.MaxHealth, tree.healthSystem.CurrentHealth);
+        events.santa.healthSystem.TakeDamage(1000f, DamageType.Normal);
+        run.Run("wait 30");
+
+        Assert.True(events.christmasTreeBehaviour.enabled);
+        Assert.Equal(0, BossCoinController.Instance.BossCoins);
+        Assert.True(events.blockadeToFoen.activeSelf);
+        tree.healthSystem.TakeDamage(1000f, DamageType.Normal);
+        run.Run("wait 30");
+
+        Assert.False(events.blockadeToFoen.activeSelf);
+        Assert.Equal(1, BossCoinController.Instance.BossCoins);
+        Assert.True(Profile.santaDefeated);
+        PlayerController.Instance.playerGO.transform.position = HeadlessGame.Find("Exit").transform.position;
+        run.Run("wait 2", "press Interact", "wait 10");
+        Assert.Equal("Foen", SceneManager.GetActiveScene().name);
+
+        ToSanta(run);
+        events = UnityEngine.Object.FindObjectOfType<SantaEvents>();
+        events.santa.healthSystem.TakeDamage(1000f, DamageType.Normal);
+        run.Run("wait 30");
+        events.christmasTree.healthSystem.TakeDamage(1000f, DamageType.Normal);
+        run.Run("wait 30");
+
+        Assert.False(events.blockadeToFoen.activeSelf);
+        Assert.Equal(1, BossCoinController.Instance.BossCoins);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void WizcosPortalIsTheVictory()
+    {
+        using GameRun run = HubTests.WithProfile();
+        run.Run("call MainMenuController ChangeSceneAsync Wizco", "wait 10");
+        GameObject.FindGameObjectWithTag("Boss").GetComponent<HealthSystem>().TakeDamage(1000f, DamageType.Normal);
+        run.Run("wait 30");
+        PlayerController.Instance.playerGO.transform.position = HeadlessGame.Find("Exit").transform.position;
+        run.Run("wait 2", "press Interact", "wait 1");
+
+        Assert.Contains("text _Canvas/RunEndMenu/MessageText: YOU WON!!!", run.Output);
+        Assert.Equal(1, Profile.wins);
+        Assert.Equal(1, Profile.achievements.Single(a => a.name == "Red Cape").currentPoints);
+        Assert.Empty(Engine.Exceptions);
+    }
 }
