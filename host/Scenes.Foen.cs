@@ -36,6 +36,8 @@ static partial class Scenes
         HubEconomy(canvas);
         // Items (gold, forge, pawn, merchant): host/Scenes.Items.cs
         ItemsInHub(canvas);
+        // Dialogue: the elder below the stats board, who sets the difficulty and the hero's costume.
+        Object.Instantiate(Resources.Load<GameObject>("NPCs/Elder")).transform.position = new Vector3(-2f, -2f);
         Intro(canvas);
     }
 

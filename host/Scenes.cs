@@ -42,6 +42,9 @@ public static partial class Scenes
             case "Invasion":
                 Invasion();
                 break;
+            case "Credits":
+                Credits();
+                break;
         }
         RunEnd();
     }
