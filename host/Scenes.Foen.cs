@@ -37,7 +37,9 @@ static partial class Scenes
         // Items (gold, forge, pawn, merchant): host/Scenes.Items.cs
         ItemsInHub(canvas);
         // Dialogue: the elder below the stats board, who sets the difficulty and the hero's costume.
-        Object.Instantiate(Resources.Load<GameObject>("NPCs/Elder")).transform.position = new Vector3(-2f, -2f);
+        GameObject elder = Object.Instantiate(Resources.Load<GameObject>("NPCs/Elder"));
+        elder.name = "Elder";
+        elder.transform.position = new Vector3(-2f, -2f);
         Intro(canvas);
     }
 
