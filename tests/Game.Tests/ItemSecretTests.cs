@@ -22,7 +22,7 @@ public class ItemSecretTests
         }
         run.Run("hold Horizontal -1", "wait 100");
         Assert.Equal(new[] { true, true, false }, Object.FindObjectsOfType<PressurePlate>().OrderByDescending(p => p.transform.position.x).Select(p => p.IsActivated));
-        Assert.Empty(Object.FindObjectsOfType<Chat>().Where(c => c.name != "Elder"));
+        Assert.DoesNotContain(Object.FindObjectsOfType<Chat>(), c => c.name != "Elder");
         run.Run("wait 150", "release Horizontal", "wait 1");
         Chat zoe = Object.FindObjectsOfType<Chat>().Single(c => c.name != "Elder");
         Assert.Equal(-5.5f, zoe.transform.position.x);
