@@ -45,6 +45,12 @@ public static partial class Scenes
             case "Credits":
                 Credits();
                 break;
+            default:
+                if (Object.FindObjectOfType<GameController>().config.gameStateBySceneName.TryGetValue(scene, out GameState state) && state == GameState.Boss)
+                {
+                    Boss(scene);
+                }
+                break;
         }
         RunEnd();
     }
