@@ -36,6 +36,10 @@ static partial class Scenes
         HubEconomy(canvas);
         // Items (gold, forge, pawn, merchant): host/Scenes.Items.cs
         ItemsInHub(canvas);
+        // Dialogue: the elder below the stats board, who sets the difficulty and the hero's costume.
+        GameObject elder = Object.Instantiate(Resources.Load<GameObject>("NPCs/Elder"));
+        elder.name = "Elder";
+        elder.transform.position = new Vector3(-2f, -2f);
         Intro(canvas);
     }
 
