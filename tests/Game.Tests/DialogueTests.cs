@@ -72,6 +72,8 @@ public class DialogueTests
         run.Run("press Interact");
         run.Run(NextLine);
 
+        // An NPC wears the skin of its own texture.
+        Assert.Same(Resources.Load<Sprite>("Skins/NPCSkins/Elder/Villager"), HeadlessGame.Find("Elder").GetComponent<SpriteRenderer>().sprite);
         Sprite santa = Resources.Load<Sprite>("Skins/Santa/Idle");
         Assert.Same(santa, PlayerController.Instance.playerCharacter.GetComponent<SpriteRenderer>().sprite);
         run.Run("call PauseController QuitToMainMenu", "wait 5");
