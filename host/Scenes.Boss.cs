@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using DG.Tweening;
 using NodeCanvas.BehaviourTrees;
+using NodeCanvas.Framework;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -9,7 +10,8 @@ using UnityEngine.UI;
 /// A boss stage (GameState.Boss), one builder for every boss scene: the HUD with the boss's health bar and
 /// the timer, the hero's controllers, the hero at the bottom of the arena facing up, the boss from
 /// Resources "Bosses/Boss" above it (named after the scene), the extra foes a harder run meets, and the way
-/// on, shown once the boss is defeated. Santa's stage adds the christmas tree and the blockade to the hub.
+/// on, shown once the boss is defeated. Wilson's stage adds Willy, Santa's the christmas tree and the blockade
+/// to the hub.
 /// </summary>
 static partial class Scenes
 {
@@ -56,7 +58,15 @@ static partial class Scenes
         exit.SetActive(false);
         bossHealth.OnBossDefeated.AddListener(() => exit.SetActive(true));
 
-        if (scene == "Wizco")
+        if (scene == "Wilson")
+        {
+            // Willy follows Wilson until Wilson is hurt, then roams and shoots.
+            var willy = Object.Instantiate(Resources.Load<GameObject>("Bosses/Willy"), new Vector3(2f, 8f), Quaternion.identity).GetComponent<Willy>();
+            willy.name = "Willy";
+            willy.GetComponent<Blackboard>().SetValue("wilson", boss.gameObject);
+            boss.healthSystem.OnDamageTakenAction.AddListener(willy.RoamFreelyAndShoot);
+        }
+        else if (scene == "Wizco")
         {
             Make("WizcoEvents").AddComponent<WizcoEvents>().OnGameAlreadyWon = new UnityEvent();
         }

@@ -120,4 +120,21 @@ public class BossTests
         Assert.Equal(1, Profile.achievements.Single(a => a.name == "Red Cape").currentPoints);
         Assert.Empty(Engine.Exceptions);
     }
+
+    [Fact]
+    public void WillyFollowsWilsonUntilWilsonIsHurtThenShootsTheHero()
+    {
+        using GameRun run = HubTests.WithProfile();
+        run.Run("call MainMenuController ChangeSceneAsync Wilson", "wait 90");
+        Character wilson = GameObject.FindGameObjectWithTag("Boss").GetComponent<Character>();
+        Character willy = HeadlessGame.Find("Willy").GetComponent<Character>();
+
+        Assert.InRange(Vector3.Distance(wilson.transform.position, willy.transform.position), 0f, 2f);
+        wilson.healthSystem.TakeDamage(1f, DamageType.Normal);
+        run.Run("wait 120");
+
+        Assert.Equal((int)BehaviourState.Shoot, willy.GetComponent<NodeCanvas.Framework.Blackboard>().GetVariable("behaviourState").value);
+        Assert.StartsWith("Arrow", willy.lastUsedWeapon.name);
+        Assert.Empty(Engine.Exceptions);
+    }
 }
