@@ -137,4 +137,20 @@ public class BossTests
         Assert.StartsWith("Arrow", willy.lastUsedWeapon.name);
         Assert.Empty(Engine.Exceptions);
     }
+
+    [Fact]
+    public void GuardsJoinTheBossOnHardAndOnNormalAfterABossButNeverOnEasy()
+    {
+        using GameRun run = HubTests.WithProfile();
+        foreach (var (difficulty, killed, guarded) in new[] { ("Easy", 3, false), ("Normal", 0, false), ("Normal", 1, true), ("Hard", 0, true) })
+        {
+            // From the menu: leaving a stage while its boss stands counts as a kill.
+            run.Run("call SceneController ChangeSceneAsync MainMenu", "wait 10");
+            Profile.currentBossesKilled = killed;
+            run.Run("call OptionsController SetGameDifficulty " + difficulty, "call SceneController ChangeSceneAsync Dexter", "wait 10");
+
+            Assert.Equal(guarded, HeadlessGame.Find("BossLevelEnhancer/Guards").activeSelf);
+        }
+        Assert.Empty(Engine.Exceptions);
+    }
 }
