@@ -8,7 +8,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// A boss stage (GameState.Boss), one builder for every boss scene: the HUD with the boss's health bar and
-/// the timer, the hero's controllers, the hero at the bottom of the arena facing up, the boss from
+/// the timer, the level's name, the hero's controllers, the hero at the bottom of the arena facing up, the boss from
 /// Resources "Bosses/Boss" above it (named after the scene), the extra foes a harder run meets, and the way
 /// on, shown once the boss is defeated. Wilson's stage adds Willy, Santa's the christmas tree and the blockade
 /// to the hub.
@@ -28,6 +28,7 @@ static partial class Scenes
         Make("ScoreController").AddComponent<ScoreController>();
         Make("BossCoinController").AddComponent<BossCoinController>();
         Make("TimerController").AddComponent<TimerController>().timerActive = true;
+        LevelInfo(canvas);
         Object.Instantiate(Resources.Load<GameObject>("Player")).name = "Hero";
         var cameraController = CameraParent().AddComponent<AreaCameraController>();
         cameraController.minCameraPos = new Vector3(-10f, -10f);
@@ -50,11 +51,12 @@ static partial class Scenes
         enhancer.OnConditionMet.AddListener(() => guards.SetActive(true));
         enhancer.OnConditionNotMet = new UnityEvent();
 
-        // The way on: back to the hub from Santa, the victory in Wizco, else the next floor.
-        GameObject exit = Object.Instantiate(Resources.Load<GameObject>("Portal"));
-        exit.name = "Exit";
+        // The way on: back to the hub from Santa, the victory in Wizco, else the stairs down to an invasion.
+        GameObject exit = Make("Exit");
         exit.transform.position = new Vector3(0f, 3f);
-        exit.GetComponent<Portal>().nextScene = scene == "Santa" ? "Foen" : "Dungeon";
+        exit.AddComponent<BoxCollider2D>().isTrigger = true;
+        Portal way = scene == "Santa" || scene == "Wizco" ? exit.AddComponent<Portal>() : exit.AddComponent<StairsToLowerLevel>();
+        way.nextScene = scene == "Santa" ? "Foen" : "Invasion";
         exit.SetActive(false);
         bossHealth.OnBossDefeated.AddListener(() => exit.SetActive(true));
 

@@ -65,10 +65,7 @@ static partial class Scenes
         Camera.main.gameObject.AddComponent<Animator>();
         Camera.main.gameObject.AddComponent<PixelPerfectCamera>();
         cameraParent.AddComponent<DungeonCameraController>();
-        var levelInfo = Make("LevelInfoController").AddComponent<LevelInfoController>();
-        levelInfo.roadToGoalSO = Resources.Load<RoadToGoalSO>("RoadToGoal/RoadToGoal");
-        levelInfo.levelName = Text("LevelName", At(canvas, "LevelInfoScreen"));
-        levelInfo.roadToGoal = At(canvas, "LevelInfoScreen/RoadToGoal");
+        LevelInfo(canvas);
         Make("MinimapController").AddComponent<MinimapController>().minimapCamera = Make("MinimapCamera");
         // Developer tools (J42): the DebugController as set in the inspector and a GIF recorder on the camera.
         if (DebugSeconds.HasValue)
@@ -91,5 +88,14 @@ static partial class Scenes
             debug.dungeonGridCoordinatesPoint = Resources.Load<GameObject>("Debug/DungeonGridPoint");
             Camera.main.gameObject.AddComponent<Record>();
         }
+    }
+
+    /// <summary>The level's name and the road to the goal around it, shown on the level info screen.</summary>
+    static void LevelInfo(GameObject canvas)
+    {
+        var levelInfo = Make("LevelInfoController").AddComponent<LevelInfoController>();
+        levelInfo.roadToGoalSO = Resources.Load<RoadToGoalSO>("RoadToGoal/RoadToGoal");
+        levelInfo.levelName = Text("LevelName", At(canvas, "LevelInfoScreen"));
+        levelInfo.roadToGoal = At(canvas, "LevelInfoScreen/RoadToGoal");
     }
 }

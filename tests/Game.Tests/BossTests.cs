@@ -51,7 +51,7 @@ public class BossTests
 
         PlayerController.Instance.playerGO.transform.position = exit.transform.position;
         run.Run("wait 2", "press Interact", "wait 10");
-        Assert.Equal("Dungeon", SceneManager.GetActiveScene().name);
+        Assert.Equal("Invasion", SceneManager.GetActiveScene().name);
         Assert.Empty(Engine.Exceptions);
     }
 
