@@ -153,4 +153,28 @@ public class BossTests
         }
         Assert.Empty(Engine.Exceptions);
     }
+
+    // Takes the stairs in the floor's boss room.
+    static void TakeTheStairs(GameRun run)
+    {
+        run.Run("wait 2");
+        PlayerController.Instance.playerGO.transform.position = UnityEngine.Object.FindObjectsOfType<Portal>().Single().transform.position;
+        run.Run("wait 2", "press Interact", "wait 10");
+    }
+
+    [Fact]
+    public void TheStairsInTheBossRoomLeadToAnotherFloorThenToABossNotMetBefore()
+    {
+        using GameRun run = DungeonTests.InDungeon(7);
+        TakeTheStairs(run);
+        Assert.Equal("Dungeon", SceneManager.GetActiveScene().name);
+
+        TakeTheStairs(run);
+        string boss = SceneManager.GetActiveScene().name;
+        Assert.Contains(boss, Enum.GetNames(typeof(Boss)));
+        Assert.DoesNotContain(boss, Profile.notDefeatedBosses);
+        Assert.Equal(5, Profile.notDefeatedBosses.Count);
+        Assert.Contains("Defeat the boss!", run.Output);
+        Assert.Empty(Engine.Exceptions);
+    }
 }
