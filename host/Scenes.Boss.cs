@@ -96,6 +96,8 @@ static partial class Scenes
     {
         GameObject foe = Object.Instantiate(Resources.Load<GameObject>("Bosses/Boss"), position, Quaternion.identity);
         foe.name = name;
-        return foe.GetComponent<Character>();
+        Character character = foe.GetComponent<Character>();
+        character.characterName = name;
+        return character;
     }
 }
