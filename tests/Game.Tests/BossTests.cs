@@ -32,6 +32,7 @@ public class BossTests
         Assert.True(HeadlessGame.Find("_Canvas/HUDPanel/NumberPanel/TimerPanel").activeSelf);
         GameObject exit = HeadlessGame.Find("Exit");
         Assert.False(exit.activeSelf);
+        Assert.Equal("bossBackgroundMusic", GameObject.Find("SoundController/BackgroundMusicSource").GetComponent<AudioSource>().clip.name);
 
         // The boss comes down to the hero, who faces up and swings its sword until the boss falls.
         for (int swing = 0; swing < 30 && boss != null; swing++)
@@ -43,6 +44,7 @@ public class BossTests
         run.Run("wait 15");
 
         Assert.True(exit.activeSelf);
+        Assert.Equal("mainMenuBackgroundMusic", GameObject.Find("SoundController/BackgroundMusicSource").GetComponent<AudioSource>().clip.name);
         Assert.Equal(1, BossCoinController.Instance.BossCoins);
         Assert.Equal(1, Profile.currentBossesKilled);
         Assert.Equal(1, Profile.bossesKilled);
