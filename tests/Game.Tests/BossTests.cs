@@ -7,11 +7,6 @@ using Xunit;
 
 public class BossTests
 {
-    static Character Hero
-    {
-        get { return PlayerController.Instance.playerCharacter; }
-    }
-
     static PlayerProfile Profile
     {
         get { return PlayerProfileController.Instance.currentPlayerProfile; }
