@@ -20,7 +20,9 @@ static partial class Scenes
         GameObject canvas = FoenCanvas();
         GameObject healthSlider = At(canvas, "HUDPanel/BossHealthPanel/HealthSlider");
         healthSlider.AddComponent<Slider>();
-        healthSlider.AddComponent<DOTweenAnimation>().autoPlay = false;
+        // The bar punches when the boss is hit.
+        var punch = healthSlider.AddComponent<DOTweenAnimation>();
+        (punch.animationType, punch.endValueV3, punch.duration, punch.autoPlay) = (DOTweenAnimation.AnimationType.PunchScale, new Vector3(0.1f, 0.1f), 0.2f, false);
         Text("TimerText", At(canvas, "HUDPanel/NumberPanel/TimerPanel"));
         At(canvas, "NotificationPanel");
         HeroControllers(canvas);
