@@ -151,7 +151,7 @@ public class BossTests
         Assert.Empty(Engine.Exceptions);
     }
 
-    // Takes the stairs in the floor's boss room.
+    // Takes the level's stairs down, its only portal.
     static void TakeTheStairs(GameRun run)
     {
         run.Run("wait 2");
@@ -172,6 +172,17 @@ public class BossTests
         Assert.DoesNotContain(boss, Profile.notDefeatedBosses);
         Assert.Equal(5, Profile.notDefeatedBosses.Count);
         Assert.Contains("Defeat the boss!", run.Output);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void AfterThreeBossesTheInvasionsStairsLeadToWizco()
+    {
+        using GameRun run = InvasionTests.InInvasion(bossesKilled: 3);
+        TakeTheStairs(run);
+
+        Assert.Equal("Wizco", SceneManager.GetActiveScene().name);
+        Assert.Contains("Save Prascilla!", run.Output);
         Assert.Empty(Engine.Exceptions);
     }
 }
