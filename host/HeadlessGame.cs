@@ -176,14 +176,12 @@ public class HeadlessGame
 
     static object Convert(string value, Type type)
     {
-        if (type == typeof(string)) return value;
-        if (type.IsEnum) return Enum.Parse(type, value);
         if (type == typeof(GameObject)) return Find(value);
         if (typeof(Component).IsAssignableFrom(type))
         {
             return Find(value).GetComponents<Component>().FirstOrDefault(type.IsInstanceOfType) ?? throw new ArgumentException("no " + type.Name + " at " + value);
         }
-        return System.Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
+        return Assets.FromText(value, type);
     }
 
     void Show(Transform under)

@@ -5,11 +5,11 @@
 // object that has it, then succeeds.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using NodeCanvas.Framework;
 using UnityEngine;
+using UnityEngine.Headless;
 using Object = UnityEngine.Object;
 
 namespace NodeCanvas.Tasks.Actions
@@ -35,8 +35,7 @@ namespace NodeCanvas.Tasks.Actions
                 return;
             }
             ParameterInfo[] parameters = method.GetParameters();
-            object[] values = arguments.Select((a, i) => parameters[i].ParameterType.IsEnum ? Enum.Parse(parameters[i].ParameterType, a)
-                : Convert.ChangeType(a, parameters[i].ParameterType, CultureInfo.InvariantCulture)).ToArray();
+            object[] values = arguments.Select((a, i) => Assets.FromText(a, parameters[i].ParameterType)).ToArray();
             method.Invoke(receiver, values);
             EndAction(true);
         }

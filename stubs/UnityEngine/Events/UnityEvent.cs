@@ -34,14 +34,8 @@ namespace UnityEngine.Events
             MethodInfo m = receiver?.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
                 .FirstOrDefault(x => x.Name == method && x.GetParameters().Length == count);
             if (m == null) return;
-            object[] args = count == 0 ? null : new[] { Convert(argument, m.GetParameters()[0].ParameterType) };
+            object[] args = count == 0 ? null : new[] { Headless.Assets.FromText(argument, m.GetParameters()[0].ParameterType) };
             m.Invoke(receiver, args);
-        }
-
-        static object Convert(string value, Type type)
-        {
-            if (type.IsEnum) return Enum.Parse(type, value);
-            return System.Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
         }
     }
 
