@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
-using UnityEngine.U2D;
 using UnityEngine.UI;
 
 /// <summary>
@@ -53,18 +52,10 @@ static partial class Scenes
         Make("AstarPath").AddComponent<AstarPath>();
         // Walls, obstacles and breakables block the grid.
         Make("NavMeshController").AddComponent<NavMeshController>().obstacleLayers = new LayerMask { value = (1 << 10) | (1 << 12) | (1 << 19) };
-        Make("PlayerController").AddComponent<PlayerController>().playerPrefab = Resources.Load<GameObject>("Player");
-        Make("PlayerHealthController").AddComponent<PlayerHealthController>();
-        Make("PlayerStaminaController").AddComponent<PlayerStaminaController>();
-        Make("PlayerInteractionController").AddComponent<PlayerInteractionController>();
-        Make("InventoryController").AddComponent<InventoryController>();
+        PlayerControllers().playerPrefab = Resources.Load<GameObject>("Player");
         Make("PlayerLocationController").AddComponent<PlayerLocationController>();
 
-        GameObject cameraParent = Make("_CameraParent");
-        Camera.main.transform.SetParent(cameraParent.transform, false);
-        Camera.main.gameObject.AddComponent<Animator>();
-        Camera.main.gameObject.AddComponent<PixelPerfectCamera>();
-        cameraParent.AddComponent<DungeonCameraController>();
+        CameraParent().AddComponent<DungeonCameraController>();
         LevelInfo(canvas);
         Make("MinimapController").AddComponent<MinimapController>().minimapCamera = Make("MinimapCamera");
         // Developer tools (J42): the DebugController as set in the inspector and a GIF recorder on the camera.

@@ -59,13 +59,20 @@ static partial class Scenes
     {
         Make("AstarPath").AddComponent<AstarPath>();
         CanvasControllers(canvas);
-        Make("PlayerController").AddComponent<PlayerController>();
+        PlayerControllers();
+        Make("HUDController").AddComponent<HUDController>();
+        Make("UnlockableController").AddComponent<UnlockableController>();
+    }
+
+    /// <summary>The controllers of the hero's health, stamina, interaction and inventory, after its PlayerController.</summary>
+    static PlayerController PlayerControllers()
+    {
+        var player = Make("PlayerController").AddComponent<PlayerController>();
         Make("PlayerHealthController").AddComponent<PlayerHealthController>();
         Make("PlayerStaminaController").AddComponent<PlayerStaminaController>();
         Make("PlayerInteractionController").AddComponent<PlayerInteractionController>();
         Make("InventoryController").AddComponent<InventoryController>();
-        Make("HUDController").AddComponent<HUDController>();
-        Make("UnlockableController").AddComponent<UnlockableController>();
+        return player;
     }
 
     /// <summary>The main camera under its parent, with the components the camera controllers read.</summary>

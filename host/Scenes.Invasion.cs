@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using IXLANO;
 using UnityEngine;
-using UnityEngine.U2D;
 
 /// <summary>
 /// Invasion mode (GameState.Invasion): the HUD with the portal lives, wave counter, timer and build panel,
@@ -50,18 +49,10 @@ static partial class Scenes
         Make("AstarPath").AddComponent<AstarPath>();
         // Obstacles block the grid.
         Make("NavMeshController").AddComponent<NavMeshController>().obstacleLayers = new LayerMask { value = 1 << 12 };
-        Make("PlayerController").AddComponent<PlayerController>();
-        Make("PlayerHealthController").AddComponent<PlayerHealthController>();
-        Make("PlayerStaminaController").AddComponent<PlayerStaminaController>();
-        Make("PlayerInteractionController").AddComponent<PlayerInteractionController>();
-        Make("InventoryController").AddComponent<InventoryController>();
+        PlayerControllers();
         Object.Instantiate(Resources.Load<GameObject>("Player")).name = "Hero";
 
-        GameObject cameraParent = Make("_CameraParent");
-        Camera.main.transform.SetParent(cameraParent.transform, false);
-        Camera.main.gameObject.AddComponent<Animator>();
-        Camera.main.gameObject.AddComponent<PixelPerfectCamera>();
-        var cameraController = cameraParent.AddComponent<AreaCameraController>();
+        var cameraController = CameraParent().AddComponent<AreaCameraController>();
         cameraController.minCameraPos = new Vector3(-20f, -20f);
         cameraController.maxCameraPos = new Vector3(75f, 31f);
     }
