@@ -118,8 +118,8 @@ static partial class Scenes
         merchant.minNumItems = 3;
         merchant.maxNumItems = 6;
         merchant.rangePricesByItemQuality = PricesByQuality(10f);
-        PlaceToDropItems<Forge>("Forge", 0f).OnItemSuccessfullyCraftedEvent = new UnityEvent();
-        PlaceToDropItems<Pawn>("Pawn", 2.5f).priceRangeByItemQuality = PricesByQuality(4f);
+        PlaceToDropItems<Forge>("Forge", new Vector3(0f, 2.5f)).OnItemSuccessfullyCraftedEvent = new UnityEvent();
+        PlaceToDropItems<Pawn>("Pawn", new Vector3(2.5f, 2.5f)).priceRangeByItemQuality = PricesByQuality(4f);
     }
 
     /// <summary>Price ranges that double with each step of quality, from the poor ones' lowest price.</summary>
@@ -134,11 +134,11 @@ static partial class Scenes
         return prices;
     }
 
-    /// <summary>A trigger that items dropped on it reach (its body meets their colliders), x units beside the spot 2.5 above the spawn.</summary>
-    static T PlaceToDropItems<T>(string name, float x) where T : Component
+    /// <summary>A trigger at position that items dropped on it reach (its body meets their colliders).</summary>
+    static T PlaceToDropItems<T>(string name, Vector3 position) where T : Component
     {
         GameObject place = Make(name);
-        place.transform.position = new Vector3(x, 2.5f);
+        place.transform.position = position;
         place.AddComponent<BoxCollider2D>().isTrigger = true;
         place.AddComponent<Rigidbody2D>();
         return place.AddComponent<T>();

@@ -57,10 +57,7 @@ static partial class Scenes
 
         RoomTrigger("CraftingRoom", 10f, events.OnCraftingRoomEnteredEvent);
         Say(events.OnCraftingRoomEnteredEvent, "Drop two items on the forge to craft, then take the shrine's weapon.");
-        GameObject forge = Make("Forge");
-        forge.transform.position = new Vector3(11f, -2f);
-        forge.AddComponent<BoxCollider2D>().isTrigger = true;
-        events.forge = forge.AddComponent<Forge>();
+        events.forge = PlaceToDropItems<Forge>("Forge", new Vector3(11f, -2f));
         events.forge.OnItemSuccessfullyCraftedEvent = new UnityEvent();
         events.OnCraftingRoomEnteredEvent.AddListener(() => typeof(TutorialEvents).GetMethods().Single(m => m.Name.StartsWith("CheckIf") && m.Name.EndsWith("CraftedAnItem")).Invoke(events, null));
         // The shrine shows its weapon when the hero comes in.
