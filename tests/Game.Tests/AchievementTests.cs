@@ -2,14 +2,10 @@ using System.Linq;
 using Steamworks;
 using UnityEngine.Headless;
 using Xunit;
+using static HubTests;
 
 public class AchievementTests
 {
-    static PlayerProfile Profile
-    {
-        get { return PlayerProfileController.Instance.currentPlayerProfile; }
-    }
-
     static Unlockable Achievement(string name)
     {
         return Profile.achievements.Single(a => a.name == name);

@@ -4,14 +4,10 @@ using UnityEngine;
 using UnityEngine.Headless;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static HubTests;
 
 public class BossTests
 {
-    static PlayerProfile Profile
-    {
-        get { return PlayerProfileController.Instance.currentPlayerProfile; }
-    }
-
     [Fact]
     public void ABossDoorLeadsToABossWhoseDefeatPaysACoinCountsTheKillAndOpensTheWayOn()
     {
@@ -46,8 +42,7 @@ public class BossTests
         Assert.Equal(1, Profile.achievements.Single(a => a.name == "Eeny").currentPoints);
         Assert.InRange(BossHealthController.Instance.timeInBossScene, 1f, 60f);
 
-        PlayerController.Instance.playerGO.transform.position = exit.transform.position;
-        run.Run("wait 2", "press Interact", "wait 10");
+        TakeTheOnlyWayOut(run);
         Assert.Equal("Invasion", SceneManager.GetActiveScene().name);
         Assert.Empty(Engine.Exceptions);
     }
@@ -86,8 +81,7 @@ public class BossTests
         Assert.False(events.blockadeToFoen.activeSelf);
         Assert.Equal(1, BossCoinController.Instance.BossCoins);
         Assert.True(Profile.santaDefeated);
-        PlayerController.Instance.playerGO.transform.position = HeadlessGame.Find("Exit").transform.position;
-        run.Run("wait 2", "press Interact", "wait 10");
+        TakeTheOnlyWayOut(run);
         Assert.Equal("Foen", SceneManager.GetActiveScene().name);
 
         ToSanta(run);
@@ -109,8 +103,7 @@ public class BossTests
         run.Run("call MainMenuController ChangeSceneAsync Wizco", "wait 10");
         GameObject.FindGameObjectWithTag("Boss").GetComponent<HealthSystem>().TakeDamage(1000f, DamageType.Normal);
         run.Run("wait 30");
-        PlayerController.Instance.playerGO.transform.position = HeadlessGame.Find("Exit").transform.position;
-        run.Run("wait 2", "press Interact", "wait 1");
+        TakeTheOnlyWayOut(run);
 
         Assert.Contains("text _Canvas/RunEndMenu/MessageText: YOU WON!!!", run.Output);
         Assert.Equal(1, Profile.wins);
@@ -151,8 +144,8 @@ public class BossTests
         Assert.Empty(Engine.Exceptions);
     }
 
-    // Takes the level's stairs down, its only portal.
-    static void TakeTheStairs(GameRun run)
+    // Takes the level's only portal: its stairs down, or a boss stage's way on once the boss falls.
+    static void TakeTheOnlyWayOut(GameRun run)
     {
         run.Run("wait 2");
         PlayerController.Instance.playerGO.transform.position = UnityEngine.Object.FindObjectsOfType<Portal>().Single().transform.position;
@@ -163,10 +156,10 @@ public class BossTests
     public void TheStairsInTheBossRoomLeadToAnotherFloorThenToABossNotMetBefore()
     {
         using GameRun run = DungeonTests.InDungeon(7);
-        TakeTheStairs(run);
+        TakeTheOnlyWayOut(run);
         Assert.Equal("Dungeon", SceneManager.GetActiveScene().name);
 
-        TakeTheStairs(run);
+        TakeTheOnlyWayOut(run);
         string boss = SceneManager.GetActiveScene().name;
         Assert.Contains(boss, Enum.GetNames(typeof(Boss)));
         Assert.DoesNotContain(boss, Profile.notDefeatedBosses);
@@ -179,7 +172,7 @@ public class BossTests
     public void AfterThreeBossesTheInvasionsStairsLeadToWizco()
     {
         using GameRun run = InvasionTests.InInvasion(bossesKilled: 3);
-        TakeTheStairs(run);
+        TakeTheOnlyWayOut(run);
 
         Assert.Equal("Wizco", SceneManager.GetActiveScene().name);
         Assert.Contains("Save Prascilla!", run.Output);

@@ -2,14 +2,10 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.Headless;
 using Xunit;
+using static HubTests;
 
 public class CombatTests
 {
-    static Character Hero
-    {
-        get { return PlayerController.Instance.playerCharacter; }
-    }
-
     // An enemy from its prefab beside the hero, as the room spawners place one.
     static Character Spawn(string prefab, float x)
     {

@@ -4,6 +4,7 @@ using UnityEngine;
 using UnityEngine.Headless;
 using UnityEngine.Playables;
 using Xunit;
+using static HubTests;
 
 public class DialogueTests
 {
@@ -56,9 +57,8 @@ public class DialogueTests
     public void TheElderOffersTheOwnedCostumesAndTheChosenOneIsWornAgainNextTime()
     {
         using GameRun run = HubTests.WithProfile();
-        PlayerProfile profile = PlayerProfileController.Instance.currentPlayerProfile;
-        profile.santaDefeated = true;
-        Unlockable potHater = profile.achievements.Single(a => a.name == "Pot hater");
+        Profile.santaDefeated = true;
+        Unlockable potHater = Profile.achievements.Single(a => a.name == "Pot hater");
         potHater.currentPoints = potHater.pointsToUnlock;
         run.Run(HubTests.EnterHub);
         run.Run(WalkToTheElder);
@@ -75,10 +75,10 @@ public class DialogueTests
         // An NPC wears the skin of its own texture.
         Assert.Same(Resources.Load<Sprite>("Skins/NPCSkins/Elder/Villager"), HeadlessGame.Find("Elder").GetComponent<SpriteRenderer>().sprite);
         Sprite santa = Resources.Load<Sprite>("Skins/Santa/Idle");
-        Assert.Same(santa, PlayerController.Instance.playerCharacter.GetComponent<SpriteRenderer>().sprite);
+        Assert.Same(santa, Hero.GetComponent<SpriteRenderer>().sprite);
         run.Run("call PauseController QuitToMainMenu", "wait 5");
         run.Run(HubTests.EnterHub);
-        Assert.Same(santa, PlayerController.Instance.playerCharacter.GetComponent<SpriteRenderer>().sprite);
+        Assert.Same(santa, Hero.GetComponent<SpriteRenderer>().sprite);
         Assert.Empty(Engine.Exceptions);
     }
 

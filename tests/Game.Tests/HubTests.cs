@@ -17,7 +17,7 @@ public class HubTests
     {
         var run = new GameRun(leaderboard);
         run.Run("type MainMenuCanvas/NameInput Ada", "call MainMenuController CreatePlayerProfile MainMenuCanvas/NameInput", "wait 1");
-        PlayerProfileController.Instance.currentPlayerProfile.introPlayed = introPlayed;
+        Profile.introPlayed = introPlayed;
         run.Restart();
         return run;
     }
@@ -29,9 +29,14 @@ public class HubTests
         return run;
     }
 
-    static Character Hero
+    internal static Character Hero
     {
         get { return PlayerController.Instance.playerCharacter; }
+    }
+
+    internal static PlayerProfile Profile
+    {
+        get { return PlayerProfileController.Instance.currentPlayerProfile; }
     }
 
     [Fact]
@@ -99,7 +104,7 @@ public class HubTests
     public void TheHubBoardsOpenTheirPanelsFromTheProfile()
     {
         using GameRun run = InHub();
-        PlayerProfileController.Instance.currentPlayerProfile.deaths = 3;
+        Profile.deaths = 3;
         GameObject achievements = HeadlessGame.Find("_Canvas/UnlockablePanel");
         run.Run("hold Horizontal 1", "wait 40", "release Horizontal", "press Interact");
 
@@ -128,7 +133,7 @@ public class HubTests
         Assert.False(HeadlessGame.Find("_Canvas/Intro").activeSelf);
         Assert.False(CutsceneController.Instance.IsPlayingCutscene);
         run.Restart();
-        Assert.True(PlayerProfileController.Instance.currentPlayerProfile.introPlayed);
+        Assert.True(Profile.introPlayed);
         run.Run(EnterHub);
         Assert.False(HeadlessGame.Find("_Canvas/Intro/Texts/Page1").activeSelf);
         Assert.Empty(Engine.Exceptions);

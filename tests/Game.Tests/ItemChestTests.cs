@@ -2,14 +2,10 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.Headless;
 using Xunit;
+using static HubTests;
 
 public class ItemChestTests
 {
-    static Character Hero
-    {
-        get { return PlayerController.Instance.playerCharacter; }
-    }
-
     /// <summary>A chest from Resources put at the hero's spot, as the dungeon places them.</summary>
     static T Spawn<T>(string path) where T : Component
     {

@@ -2,14 +2,10 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.Headless;
 using Xunit;
+using static HubTests;
 
 public class ItemForgeTests
 {
-    static Character Hero
-    {
-        get { return PlayerController.Instance.playerCharacter; }
-    }
-
     /// <summary>The hub with the hero standing on the forge, carrying items.</summary>
     static GameRun OnTheForge(params string[] items)
     {

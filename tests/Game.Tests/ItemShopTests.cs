@@ -2,14 +2,10 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.Headless;
 using Xunit;
+using static HubTests;
 
 public class ItemShopTests
 {
-    static Character Hero
-    {
-        get { return PlayerController.Instance.playerCharacter; }
-    }
-
     [Fact]
     public void AMiniShopShowsItsPriceRefusesTooLittleGoldAndSellsForItsPrice()
     {

@@ -1,13 +1,9 @@
 using System.Linq;
 using Xunit;
+using static HubTests;
 
 public class ProfileTests
 {
-    static PlayerProfile Profile
-    {
-        get { return PlayerProfileController.Instance.currentPlayerProfile; }
-    }
-
     static void CreateProfile(GameRun run, string name)
     {
         run.Run("type MainMenuCanvas/NameInput " + name, "call MainMenuController CreatePlayerProfile MainMenuCanvas/NameInput");

@@ -8,11 +8,6 @@ using static HubTests;
 
 public class RunTests
 {
-    static Character Hero
-    {
-        get { return PlayerController.Instance.playerCharacter; }
-    }
-
     // Walks the hero from its spawn to what stands at the end of the walk and interacts with it, on floors of a
     // fixed seed.
     internal static void WalkAndInteract(GameRun run, string axis, float value, int frames)

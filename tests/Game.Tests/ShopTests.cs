@@ -1,14 +1,10 @@
 using System.Linq;
 using UnityEngine.Headless;
 using Xunit;
+using static HubTests;
 
 public class ShopTests
 {
-    static PlayerProfile Profile
-    {
-        get { return PlayerProfileController.Instance.currentPlayerProfile; }
-    }
-
     // The hub with boss coins to spend.
     internal static GameRun InHubWithCoins(int coins)
     {
