@@ -149,7 +149,8 @@ public class BossTests
     {
         run.Run("wait 2");
         PlayerController.Instance.playerGO.transform.position = UnityEngine.Object.FindObjectsOfType<Portal>().Single().transform.position;
-        run.Run("wait 2", "press Interact", "wait 10");
+        // Soon: the room's wind may blow the hero off the stairs.
+        run.Run("wait 1", "press Interact", "wait 10");
     }
 
     [Fact]

@@ -32,19 +32,50 @@ public class CombatTests
     }
 
     [Fact]
-    public void TouchingATiedAllyCutsItsRopeAndTheCompanionFollowsTheHero()
+    public void OnAFloorTheTreasureRoomsSkeletonShootsTheHeroAndItsShamanHealsTheSkeleton()
     {
-        using GameRun run = HubTests.InHub();
-        Character squire = Spawn("Companions/Squire", 3f);
-        run.Run("wait 70", "hold Horizontal 1", "wait 60", "release Horizontal", "wait 60");
+        Room Treasure()
+        {
+            return DungeonTests.Rooms.Single(room => room.roomRole == RoomRole.TreasureRoom);
+        }
+        // Wind beside the room reaches the shaman's sight and would blow it about.
+        using GameRun run = DungeonTests.InDungeonWhere(() => DungeonTests.WayTo(Treasure().roomsCenterInWorldPosition) != null
+            && Object.FindObjectsOfType<WindyArea>().All(wind => Vector3.Distance(wind.transform.position, Treasure().roomsCenterInWorldPosition) > 30f));
+        DungeonTests.WalkTo(run, Treasure().roomsCenterInWorldPosition);
+        Character[] foes = DungeonRoomClearTests.Enemies(Treasure()).Select(enemy => enemy.GetComponent<Character>()).ToArray();
+        Character skeleton = foes.Single(foe => foe.characterName == "Skeleton");
+        Assert.Contains(foes, foe => foe.characterName == "Shaman");
+        Hero.transform.position = Treasure().roomsCenterInWorldPosition;
+        run.Run("wait 120");
 
-        Assert.Equal(new[] { squire.gameObject }, Hero.companionSystem.currentCompanions);
-        Assert.Null(squire.GetComponent<Rope>());
+        Assert.True(Hero.healthSystem.CurrentHealth < Hero.healthSystem.MaxHealth);
+        Assert.Equal(skeleton.gameObject, Hero.healthSystem.lastAttacker);
+        // The hero's blow.
+        skeleton.healthSystem.TakeFlatDamage(3f);
+        run.Run("wait 200");
+        Assert.InRange(skeleton.healthSystem.CurrentHealth, 4f, 6f);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void OnAFloorTouchingATiedAllyCutsItsRopeAndTheCompanionFollowsTheHero()
+    {
+        using GameRun run = DungeonTests.InDungeonWhere(() => DungeonTests.WayTo(Object.FindObjectOfType<Rope>().transform.position) != null);
+        Character ally = Object.FindObjectOfType<Rope>().GetComponent<Character>();
+        Assert.Equal("Squire", ally.characterName);
+        DungeonTests.WalkTo(run, ally.transform.position);
+        DungeonRoomClearTests.Kill(DungeonRoomClearTests.Enemies(PlayerLocationController.Instance.CurrentRoom));
+        // An ally freed in its rope's first second is not counted as rescued.
+        run.Run("wait 60");
+        int toward = DungeonTests.WalkUpTo(run, ally.transform.position, 60);
+
+        Assert.Equal(new[] { ally.gameObject }, Hero.companionSystem.currentCompanions);
+        Assert.Null(ally.GetComponent<Rope>());
         Assert.Equal("1/3", HeadlessGame.Find("_Canvas/HUDPanel/NumberPanel/CompanionPanel/CompanionText").GetComponent<TMPro.TMP_Text>().text);
         Assert.Equal(1, PlayerProfileController.Instance.currentPlayerProfile.totalAlliesRescued);
-        run.Run("hold Horizontal -1", "wait 60", "release Horizontal", "wait 90");
+        run.Run("hold Horizontal " + -toward, "wait 90", "release Horizontal", "wait 90");
 
-        Assert.True(Vector3.Distance(squire.transform.position, Hero.transform.position) < 2f);
+        Assert.True(Vector3.Distance(ally.transform.position, Hero.transform.position) < 2f);
         Assert.Empty(Engine.Exceptions);
     }
 

@@ -90,11 +90,14 @@ public class DungeonTests
         Assert.Empty(Engine.Exceptions);
     }
 
-    // Holds the stick towards a door of the starting room until the hero is in another room or has reached the door.
-    internal static DoorTransitioner WalkThroughADoor(GameRun run)
+    // From the middle of the door's cell, holds the stick towards a door of the hero's room (the first one unless given)
+    // until the hero is in another room or has reached the door.
+    internal static DoorTransitioner WalkThroughADoor(GameRun run, Door through = null)
     {
-        Room start = Rooms[0];
-        DoorTransitioner door = start.roomCells.SelectMany(cell => cell.GetComponent<RoomCell>().cellDoors).First().GetComponent<DoorTransitioner>();
+        Room start = PlayerLocationController.Instance.CurrentRoom;
+        RoomCell cell = start.roomCells.Select(c => c.GetComponent<RoomCell>()).First(c => through == null || c.cellDoors.Contains(through.gameObject));
+        DoorTransitioner door = (through != null ? through.gameObject : cell.cellDoors.First()).GetComponent<DoorTransitioner>();
+        PlayerController.Instance.playerGO.transform.position = cell.cellCenterPosition;
         bool vertical = door.doorTransitionDirection == DoorTransitionDirection.Up || door.doorTransitionDirection == DoorTransitionDirection.Down;
         int sign = door.doorTransitionDirection == DoorTransitionDirection.Up || door.doorTransitionDirection == DoorTransitionDirection.Right ? 1 : -1;
         string axis = vertical ? "Vertical" : "Horizontal";
@@ -110,6 +113,75 @@ public class DungeonTests
         }
         run.Run("wait 2", "release " + axis);
         return door;
+    }
+
+    // The room cell that holds a place, if a room of the floor has one there.
+    internal static RoomCell CellAt(Vector3 place)
+    {
+        return Rooms.SelectMany(room => room.roomCells).Select(cell => cell.GetComponent<RoomCell>()).FirstOrDefault(cell =>
+        {
+            Bounds bounds = cell.GetComponent<BoxCollider2D>().bounds;
+            return place.x >= bounds.min.x && place.x <= bounds.max.x && place.y >= bounds.min.y && place.y <= bounds.max.y;
+        });
+    }
+
+    // The doors that lead from the hero's room to the room at a place, none of them locked or a boss's and none into a room
+    // whose wind would blow the hero back through the door; null where none do.
+    internal static Stack<Door> WayTo(Vector3 place)
+    {
+        Room target = CellAt(place)?.parentRoom;
+        var cameThrough = new Dictionary<Room, Door> { [PlayerLocationController.Instance.CurrentRoom] = null };
+        var open = new Queue<Room>(cameThrough.Keys);
+        while (open.Count > 0)
+        {
+            foreach (Door door in open.Dequeue().roomCells.SelectMany(cell => cell.GetComponent<RoomCell>().cellDoors).Select(door => door.GetComponent<Door>()))
+            {
+                if (door.doorType == DoorType.NORMAL && door.targetRoom.roomCells.All(cell => cell.GetComponent<RoomCell>().windyArea == null)
+                    && cameThrough.TryAdd(door.targetRoom, door)) open.Enqueue(door.targetRoom);
+            }
+        }
+        if (target == null || !cameThrough.ContainsKey(target)) return null;
+        var way = new Stack<Door>();
+        for (Room room = target; cameThrough[room] != null; room = cameThrough[room].currentRoom) way.Push(cameThrough[room]);
+        return way;
+    }
+
+    // Enters floors seed after seed until one fits: what a floor places may lie behind a locked door or the boss's.
+    internal static GameRun InDungeonWhere(System.Func<bool> fits)
+    {
+        for (int seed = 1; ; seed++)
+        {
+            GameRun run = InDungeon(seed);
+            run.Run("wait 10");
+            if (fits()) return run;
+            run.Dispose();
+        }
+    }
+
+    // Walks from the hero's room to the room at a place through open doors, slaying the enemies of each room it leaves.
+    internal static void WalkTo(GameRun run, Vector3 place)
+    {
+        foreach (Door door in WayTo(place))
+        {
+            List<GameObject> enemies = DungeonRoomClearTests.Enemies(door.currentRoom);
+            if (enemies.Count > 0)
+            {
+                DungeonRoomClearTests.Kill(enemies);
+                run.Run("wait 200");
+            }
+            WalkThroughADoor(run, door);
+            run.Run("wait 60");
+        }
+    }
+
+    // Puts the hero two units beside a place in its room, on the side of its cell's middle, and holds the stick towards the
+    // place (-1 or 1, which it returns) for some frames (60 reach it).
+    internal static int WalkUpTo(GameRun run, Vector3 place, int frames)
+    {
+        int toward = place.x < PlayerLocationController.Instance.CurrentCell.cellCenterPosition.x ? -1 : 1;
+        PlayerController.Instance.playerGO.transform.position = place - new Vector3(2f * toward, 0f);
+        run.Run("hold Horizontal " + toward, "wait " + frames, "release Horizontal", "wait 1");
+        return toward;
     }
 
     [Fact]

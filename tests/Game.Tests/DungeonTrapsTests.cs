@@ -52,21 +52,30 @@ public class DungeonTrapsTests
     }
 
     [Fact]
-    public void ATrappedBreakableReleasesEnemiesWhereItBroke()
+    public void ATrappedBreakableTheHeroBreaksReleasesAnEnemyInAZoneTheHeroStandsIn()
     {
-        using GameRun run = DungeonTests.InDungeon(7);
-        int enemies = Object.FindObjectsOfType<EnemyFitness>().Length;
-        foreach (GameObject pot in GameObject.FindGameObjectsWithTag("Destroyable"))
+        // The trapped breakable keeps its place among the taken ones, where no passage or plate lies.
+        static GameObject TrappedPot()
         {
-            pot.GetComponent<HealthSystem>().TakeDamage(10f, DamageType.Normal);
+            return GameObject.FindGameObjectsWithTag("Destroyable").Single(pot => DungeonController.Instance.takenPositions.Contains(pot.transform.position)
+                && !Object.FindObjectsOfType<Teleporter>().Concat<Component>(Object.FindObjectsOfType<PressurePlate>()).Any(c => c.transform.position == pot.transform.position));
         }
-        run.Run("wait 60");
-        GameObject zone = Object.FindObjectsOfType<EffectZone>().Single().gameObject;
-        Assert.Empty(GameObject.FindGameObjectsWithTag("Destroyable"));
-        run.Run("wait 90");
+        using GameRun run = DungeonTests.InDungeonWhere(() => DungeonTests.WayTo(TrappedPot().transform.position) != null);
+        Vector3 at = TrappedPot().transform.position;
+        DungeonTests.WalkTo(run, at);
+        DungeonRoomClearTests.Kill(DungeonRoomClearTests.Enemies(PlayerLocationController.Instance.CurrentRoom));
+        run.Run("wait 200");
+        int enemies = Object.FindObjectsOfType<EnemyFitness>().Length;
+        DungeonTests.WalkUpTo(run, at, 30);
+        run.Run("press MeleeAttack", "wait 10");
 
-        Assert.False(zone.activeSelf);
-        Assert.Single(Object.FindObjectsOfType<EnemyFitness>(), enemy => Vector2.Distance(enemy.transform.position, zone.transform.position) < 2f);
+        EffectZone zone = Object.FindObjectsOfType<EffectZone>().Single();
+        Assert.Equal(at, zone.transform.position);
+        // The hero, beside the breakable, stands in the zone.
+        Assert.InRange(Vector2.Distance(Hero.position, at), 0.5f, 1.5f);
+        run.Run("wait 150");
+        Assert.False(zone.gameObject.activeSelf);
+        Assert.Single(Object.FindObjectsOfType<EnemyFitness>(), enemy => Vector2.Distance(enemy.transform.position, at) < 2f);
         Assert.Equal(enemies + 1, Object.FindObjectsOfType<EnemyFitness>().Length);
         Assert.Empty(Engine.Exceptions);
     }
@@ -84,20 +93,34 @@ public class DungeonTrapsTests
     }
 
     [Fact]
-    public void ACameraZoneBoundsTheCameraAndAChangeOfSightNarrowsTheHerosLight()
+    public void InTheSuperSecretRoomAChangeOfSightNarrowsTheHerosLightAndACameraZoneHoldsTheCamera()
     {
-        using GameRun run = DungeonTests.InDungeon(7);
-        Vector3 at = Hero.position;
-        Object.Instantiate(Resources.Load<GameObject>("Traps/CameraZone"), at, Quaternion.identity);
-        run.Run("wait 2");
-        Assert.Equal(new Vector3(at.x - 8.5f, at.y - 3.5f, 0f), CameraController.Instance.minCameraPos);
-        Assert.Equal(new Vector3(at.x + 8.5f, at.y + 3.5f, 0f), CameraController.Instance.maxCameraPos);
-
+        using GameRun run = InTheSuperSecretRoom();
+        SuperSecretRoom room = DungeonController.Instance.generatedSuperSecretRooms.Single().GetComponent<SuperSecretRoom>();
         GameObject light = FogOfWarController.Instance.transform.Find("SmallLightedArea").gameObject;
-        Object.Instantiate(Resources.Load<GameObject>("Traps/ChangeSight"), at, Quaternion.identity);
-        run.Run("wait 2");
+        Bounds sight = room.GetComponentInChildren<ChangeSight>().GetComponent<Collider2D>().bounds;
+        Bounds zone = room.GetComponentInChildren<CameraZone>().GetComponent<Collider2D>().bounds;
+        Assert.False(light.activeSelf);
+        Assert.True(Hero.position.x < sight.min.x && sight.max.x < zone.min.x);
+
+        run.Run("hold Horizontal 1");
+        WaitUntil(run, () => Hero.position.x > sight.max.x);
         Assert.True(light.activeSelf);
+        WaitUntil(run, () => Hero.position.x > zone.min.x + 1f);
+        run.Run("release Horizontal", "wait 60");
+        Assert.False(light.activeSelf);
+        Assert.Equal(new Vector3(zone.center.x, zone.center.y, 0f), CameraController.Instance.minCameraPos);
+        Assert.Equal(CameraController.Instance.minCameraPos, CameraController.Instance.maxCameraPos);
+        Assert.Equal((Vector2)zone.center, (Vector2)CameraController.Instance.cameraParent.transform.position);
         Assert.Empty(Engine.Exceptions);
+    }
+
+    static void WaitUntil(GameRun run, System.Func<bool> condition)
+    {
+        for (int frame = 0; frame < 900 && !condition(); frame++)
+        {
+            run.Run("wait 1");
+        }
     }
 
     [Fact]
@@ -116,20 +139,34 @@ public class DungeonTrapsTests
         Assert.Empty(Engine.Exceptions);
     }
 
-    [Fact]
-    public void AFloorHidesThePassageToItsSuperSecretRoomUnderABreakable()
+    // Enters a floor whose passage to the super secret room lies in a room that open doors lead to, walks there and takes it.
+    static GameRun InTheSuperSecretRoom()
     {
-        using GameRun run = DungeonTests.InDungeon(7);
-        run.Run("wait 10");
-        SuperSecretRoom room = DungeonController.Instance.generatedSuperSecretRooms.Single().GetComponent<SuperSecretRoom>();
+        GameRun run = DungeonTests.InDungeonWhere(() => DungeonTests.WayTo(Object.FindObjectOfType<Teleporter>().transform.position) != null);
         Teleporter passage = Object.FindObjectsOfType<Teleporter>().Single();
         Assert.Contains(GameObject.FindGameObjectsWithTag("Destroyable"), pot => pot.transform.position == passage.transform.position);
-
+        DungeonTests.WalkTo(run, passage.transform.position);
+        DungeonRoomClearTests.Kill(DungeonRoomClearTests.Enemies(PlayerLocationController.Instance.CurrentRoom));
         Hero.position = passage.transform.position;
         run.Run("wait 2", "press Interact", "wait 120");
+        return run;
+    }
+
+    [Fact]
+    public void APassageUnderABreakableLeadsIntoTheSuperSecretRoomWhereTheSecretStatueStands()
+    {
+        using GameRun run = InTheSuperSecretRoom();
+        SuperSecretRoom room = DungeonController.Instance.generatedSuperSecretRooms.Single().GetComponent<SuperSecretRoom>();
         Assert.Same(room, PlayerLocationController.Instance.CurrentRoom);
         Assert.True(room.GetComponent<BoxCollider2D>().bounds.Contains(Hero.position));
         Assert.Equal(room.maxCameraPosition, CameraController.Instance.maxCameraPos);
+
+        Secret statue = room.GetComponentInChildren<Secret>();
+        DungeonTests.WalkUpTo(run, statue.transform.position, 40);
+        run.Run("press Interact", "wait 40");
+        // With no starting perk of its kind the statue opens as a chest.
+        Assert.True(statue.GetComponent<Chest>().chestOpened);
+        Assert.False(statue.transform.Find("Reward").gameObject.activeSelf);
         Assert.Empty(Engine.Exceptions);
     }
 }

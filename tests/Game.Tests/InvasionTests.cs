@@ -19,6 +19,8 @@ public class InvasionTests
         {
             profile.progressByShopItem[blueprint.itemName] = blueprint.unlockPrice;
         }
+        // The same waves each time: their invaders are drawn at random from goblins, skeletons and shamans.
+        Random.InitState(1);
         run.Run("call MainMenuController ChangeSceneAsync Invasion", "wait 720");
         return run;
     }

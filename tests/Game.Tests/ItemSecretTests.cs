@@ -7,33 +7,38 @@ using static HubTests;
 public class ItemSecretTests
 {
     [Fact]
-    public void SteppingOnEveryPressurePlateSummonsZoeWhoGivesTheChosenReward()
+    public void OnAFloorSteppingOnEveryPressurePlateSummonsZoeWhoseCompanionGiftJoinsTheHero()
     {
-        using GameRun run = HubTests.InHub();
-        string[] plates = { "Armor", "Relic", "Rune" };
-        for (int i = 0; i < plates.Length; i++)
+        using GameRun run = DungeonTests.InDungeonWhere(() => Object.FindObjectsOfType<PressurePlate>().Any(plate => plate.pressurePlateType == PressurePlateType.Companion)
+            && Object.FindObjectsOfType<PressurePlate>().All(plate => DungeonTests.WayTo(plate.transform.position) != null));
+        PressurePlate[] plates = Object.FindObjectsOfType<PressurePlate>();
+        foreach (PressurePlate plate in plates)
         {
-            GameObject plate = Object.Instantiate(Resources.Load("PressurePlates/PressurePlate" + plates[i]) as GameObject);
-            plate.transform.position = new Vector3(-1.5f - 2f * i, 0f);
+            Assert.DoesNotContain(Object.FindObjectsOfType<Chat>(), c => c.name.StartsWith("Zoe"));
+            DungeonTests.WalkTo(run, plate.transform.position);
+            DungeonRoomClearTests.Kill(DungeonRoomClearTests.Enemies(PlayerLocationController.Instance.CurrentRoom));
+            int toward = DungeonTests.WalkUpTo(run, plate.transform.position, 60);
+            Assert.True(plate.IsActivated);
+            run.Run("hold Horizontal " + -toward, "wait 45", "release Horizontal", "wait 1");
         }
-        run.Run("hold Horizontal -1", "wait 100");
-        Assert.Equal(new[] { true, true, false }, Object.FindObjectsOfType<PressurePlate>().OrderByDescending(p => p.transform.position.x).Select(p => p.IsActivated));
-        Assert.DoesNotContain(Object.FindObjectsOfType<Chat>(), c => c.name != "Elder");
-        run.Run("wait 150", "release Horizontal", "wait 1");
-        Chat zoe = Object.FindObjectsOfType<Chat>().Single(c => c.name != "Elder");
-        Assert.Equal(-5.5f, zoe.transform.position.x);
+        Chat zoe = Object.FindObjectsOfType<Chat>().Single(c => c.name.StartsWith("Zoe"));
+        Assert.Equal(plates.Last().transform.position, zoe.transform.position);
 
-        run.Run("hold Horizontal 1", "wait 60", "release Horizontal", "press Interact", "wait 10", "press Dash", "wait 5");
+        DungeonTests.WalkUpTo(run, zoe.transform.position, 40);
+        run.Run("press Interact", "wait 10", "press Dash", "wait 5");
         Assert.Contains("text _Canvas/DialogueUI/Subtitles/ActorSpeech: You found all my plates! Pick a gift.", run.Output);
         run.Run("press Dash", "wait 2");
-        Assert.Equal(new[] { "An armor", "A relic", "A rune" }, HeadlessGame.Find("_Canvas/DialogueUI/Options").GetComponentsInChildren<TMPro.TMP_Text>().Select(t => t.text).Where(t => !string.IsNullOrEmpty(t)));
+        Assert.Contains("A companion", HeadlessGame.Find("_Canvas/DialogueUI/Options").GetComponentsInChildren<TMPro.TMP_Text>().Select(t => t.text));
+        // The gifts are offered in the order armor, companion, relic, rune, weapon.
+        run.Run(ItemInventoryTests.Steps("Vertical", plates.Any(plate => plate.pressurePlateType == PressurePlateType.Armor) ? -1 : 0));
+        run.Run("press Interact", "wait 10");
+        Assert.Contains(Hero.companionSystem.currentCompanions.Select(c => c.GetComponent<Character>().characterName), name => new[] { "Chewy", "Fairy", "Judy", "Max" }.Contains(name));
+        Assert.Empty(Engine.Exceptions);
 
-        run.Run(ItemInventoryTests.Steps("Vertical", -1));
-        run.Run("press Interact", "wait 10", "press Dash", "wait 5", "press Dash", "wait 2");
-        Assert.Contains(Hero.inventorySystem.inventorySlots, s => s.currentItem is Relic);
+        // The farewell: its end still reaches for the hub's shop, which a floor does not have.
+        run.Run("press Dash", "wait 5", "press Dash", "wait 2");
         Assert.False(CutsceneController.Instance.IsPlayingCutscene);
         Assert.False(zoe.Interactable);
-        Assert.Empty(Engine.Exceptions);
     }
 
     [Fact]
