@@ -2,7 +2,8 @@
 // Editor): a grid of cells, one packed TileData uint each (see TileData.cs), read and rewritten by the game.
 // There is no mesh to build: UpdateMesh and Refresh keep the tile prefab objects in step with the cells,
 // placing each tile's prefab at its cell and sending it OnTilePrefabCreation as the library's chunks do
-// (a live tilemap makes them on Awake, so a prefab's JSON does not list them).
+// (a live tilemap makes them on Awake, so a prefab's JSON does not list them), and keep the tilemap's solid
+// colliders on the cells whose tile has a collider (collData other than None), as the chunks' colliders.
 // Cells in asset JSON: "m_cells": [ [x, y, data], ... ] (or { "x": 0, "y": 0, "data": 1 }); the cell size
 // is one unit, cell (x, y) spans x..x+1, y..y+1 in the tilemap's local space.
 using System;
@@ -33,6 +34,7 @@ namespace CreativeSpore.SuperTilemapEditor
         readonly Dictionary<(int, int), (GameObject prefab, GameObject instance)> m_tileObjects = new Dictionary<(int, int), (GameObject, GameObject)>();
         readonly HashSet<(int, int)> m_dirty = new HashSet<(int, int)>();
         bool m_allDirty = true;
+        readonly List<BoxCollider2D> m_colliders = new List<BoxCollider2D>();
 
         public Tileset Tileset
         {
@@ -204,6 +206,55 @@ namespace CreativeSpore.SuperTilemapEditor
                 }
                 if (prefab != null) CreateTileObject(prefab, cell.Item1, cell.Item2);
             }
+            if (cells.Count > 0) UpdateColliders();
+        }
+
+        /// <summary>
+        /// One solid box for each run of colliding cells along a row, grown over the same run in the rows above,
+        /// so a wall is a few boxes; the tilemap's boxes are reused and the ones left over destroyed.
+        /// </summary>
+        void UpdateColliders()
+        {
+            var boxes = new List<(int x, int y, int width, int height)>();
+            var below = new Dictionary<(int, int), int>();
+            for (int y = MinGridY; y <= MaxGridY && Index.Count > 0; y++)
+            {
+                var row = new Dictionary<(int, int), int>();
+                for (int x = MinGridX; x <= MaxGridX; x++)
+                {
+                    if (!HasCollider(x, y)) continue;
+                    int start = x;
+                    while (x < MaxGridX && HasCollider(x + 1, y)) x++;
+                    if (below.TryGetValue((start, x), out int box))
+                    {
+                        boxes[box] = (start, boxes[box].y, x - start + 1, boxes[box].height + 1);
+                    }
+                    else
+                    {
+                        box = boxes.Count;
+                        boxes.Add((start, y, x - start + 1, 1));
+                    }
+                    row[(start, x)] = box;
+                }
+                below = row;
+            }
+            for (int i = 0; i < boxes.Count; i++)
+            {
+                if (i == m_colliders.Count) m_colliders.Add(gameObject.AddComponent<BoxCollider2D>());
+                m_colliders[i].size = new Vector2(boxes[i].width, boxes[i].height);
+                m_colliders[i].offset = new Vector2(boxes[i].x + boxes[i].width / 2f, boxes[i].y + boxes[i].height / 2f);
+            }
+            while (m_colliders.Count > boxes.Count)
+            {
+                Destroy(m_colliders[m_colliders.Count - 1]);
+                m_colliders.RemoveAt(m_colliders.Count - 1);
+            }
+        }
+
+        bool HasCollider(int gridX, int gridY)
+        {
+            Tile tile = GetTile(gridX, gridY);
+            return tile != null && tile.collData.type != eTileCollider.None;
         }
 
         void CreateTileObject(GameObject prefab, int gridX, int gridY)

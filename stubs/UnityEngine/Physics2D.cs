@@ -1,7 +1,8 @@
-// Stand-in for Unity's 2D physics (Unity engine): rigidbodies move by their velocity each fixed step;
-// overlapping colliders raise OnTriggerEnter2D/Stay2D/Exit2D and OnCollisionEnter2D/Exit2D as Unity does
-// (at least one of the pair has a Rigidbody2D), and a collider that is disabled leaves its contacts; box overlaps
-// and raycasts answer the queries. Shapes are axis-aligned boxes; there is no collision response (no solver).
+// Stand-in for Unity's 2D physics (Unity engine): rigidbodies move by their velocity each fixed step, and a
+// dynamic body stops, axis by axis, at a solid (non-trigger) collider of another body that it would enter (no
+// bounce, mass or rotation); overlapping colliders raise OnTriggerEnter2D/Stay2D/Exit2D, and solid ones that
+// touch OnCollisionEnter2D/Exit2D, as Unity does (at least one of the pair has a Rigidbody2D), and a collider
+// that is disabled leaves its contacts; box overlaps and raycasts answer the queries. Shapes are axis-aligned boxes.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -84,17 +85,18 @@ namespace UnityEngine
             m_movePosition = position;
         }
 
-        internal void Simulate(float dt)
+        /// <summary>Takes the body to its MovePosition target at once, else gives how far its velocity carries it.</summary>
+        internal Vector2 Simulate(float dt)
         {
-            if (m_BodyType == RigidbodyType2D.Static) return;
+            if (m_BodyType == RigidbodyType2D.Static) return Vector2.zero;
             if (m_movePosition.HasValue)
             {
                 transform.position = new Vector3(m_movePosition.Value.x, m_movePosition.Value.y, transform.position.z);
                 m_movePosition = null;
-                return;
+                return Vector2.zero;
             }
             if (m_BodyType == RigidbodyType2D.Dynamic && m_LinearDrag > 0f) m_velocity = m_velocity * (1f / (1f + m_LinearDrag * dt));
-            transform.position += (Vector3)(m_velocity * dt);
+            return m_velocity * dt;
         }
     }
 
@@ -232,24 +234,43 @@ namespace UnityEngine
             return Engine.SceneObjects(false).SelectMany(go => go.GetComponents<Collider2D>()).Where(c => c.enabled).ToList();
         }
 
-        static bool Overlaps(Bounds a, Bounds b)
+        // Unity's default contact offset: solid colliders this close touch, so a body stopped flush is in contact.
+        const float ContactOffset = 0.01f;
+        // A solid that a body is inside by more than this does not hold it, so a body placed inside can leave.
+        const float Penetration = 0.001f;
+
+        // Boxes grown on each side by margin overlap.
+        static bool Overlaps(Bounds a, Bounds b, float margin = 0f)
         {
-            return a.min.x < b.max.x && b.min.x < a.max.x && a.min.y < b.max.y && b.min.y < a.max.y;
+            return a.min.x < b.max.x + margin && b.min.x < a.max.x + margin && a.min.y < b.max.y + margin && b.min.y < a.max.y + margin;
         }
 
         internal static void Step(float dt)
         {
             List<Rigidbody2D> bodies = Engine.SceneObjects(false).SelectMany(go => go.GetComponents<Rigidbody2D>()).ToList();
             ApplyAreaEffectors(bodies);
-            foreach (Rigidbody2D rb in bodies)
-            {
-                rb.Simulate(dt);
-            }
 
             List<Collider2D> colliders = Colliders();
-            // Each collider's body and bounds are read once a step, not once a pair.
+            // Each collider's body and bounds are read once a step, not once a pair; a body's own are read again
+            // when it moves.
             Rigidbody2D[] colliderBodies = colliders.Select(c => c.attachedRigidbody).ToArray();
             Bounds[] bounds = colliders.Select(c => c.bounds).ToArray();
+            List<int> solids = Enumerable.Range(0, colliders.Count).Where(i => !colliders[i].isTrigger).ToList();
+            ILookup<Rigidbody2D, int> own = Enumerable.Range(0, colliders.Count).Where(i => colliderBodies[i] != null).ToLookup(i => colliderBodies[i]);
+            foreach (Rigidbody2D rb in bodies)
+            {
+                Vector3 before = rb.transform.position;
+                Vector2 move = rb.Simulate(dt);
+                if ((move.x != 0f || move.y != 0f) && rb.bodyType == RigidbodyType2D.Dynamic)
+                {
+                    move = Stop(rb, move, own[rb].Where(i => !colliders[i].isTrigger).ToList(), solids, colliderBodies, bounds);
+                }
+                rb.transform.position += (Vector3)move;
+                // Exact, as Vector3's == lets a small move pass for none.
+                if (rb.transform.position.x == before.x && rb.transform.position.y == before.y) continue;
+                foreach (int i in own[rb]) bounds[i] = colliders[i].bounds;
+            }
+
             var current = new Dictionary<(Collider2D, Collider2D), bool>();
             for (int i = 0; i < colliders.Count; i++)
             {
@@ -260,7 +281,7 @@ namespace UnityEngine
                     if ((ra == null && rb == null) || ra == rb) continue;
                     bool trigger = a.isTrigger || b.isTrigger;
                     if (!trigger && ra?.bodyType != RigidbodyType2D.Dynamic && rb?.bodyType != RigidbodyType2D.Dynamic) continue;
-                    if (!Overlaps(bounds[i], bounds[j])) continue;
+                    if (!Overlaps(bounds[i], bounds[j], trigger ? 0f : ContactOffset)) continue;
                     current[(a, b)] = trigger;
                 }
             }
@@ -275,6 +296,37 @@ namespace UnityEngine
             }
             s_contacts.Clear();
             foreach (var pair in current) s_contacts[pair.Key] = pair.Value;
+        }
+
+        // The body's solid colliders (body) go by move, along x and then y; an axis stops flush at the nearest
+        // solid collider of another body, or of none, that a collider would enter, and the body loses its velocity
+        // along it.
+        static Vector2 Stop(Rigidbody2D rb, Vector2 move, List<int> body, List<int> solids, Rigidbody2D[] colliderBodies, Bounds[] bounds)
+        {
+            Vector2 velocity = rb.velocity;
+            foreach (bool x in new[] { true, false })
+            {
+                float d = x ? move.x : move.y;
+                if (d == 0f) continue;
+                foreach (int i in body)
+                {
+                    Bounds from = bounds[i];
+                    if (!x) from.center += new Vector3(move.x, 0f);
+                    Bounds to = from;
+                    to.center += x ? new Vector3(d, 0f) : new Vector3(0f, d);
+                    foreach (int j in solids)
+                    {
+                        if (colliderBodies[j] == rb || !Overlaps(to, bounds[j], -Penetration) || Overlaps(from, bounds[j], -Penetration)) continue;
+                        Vector3 near = d > 0f ? bounds[j].min - from.max : bounds[j].max - from.min;
+                        d = d > 0f ? Math.Min(d, x ? near.x : near.y) : Math.Max(d, x ? near.x : near.y);
+                    }
+                }
+                if (d == (x ? move.x : move.y)) continue;
+                if (x) (move.x, velocity.x) = (d, 0f);
+                else (move.y, velocity.y) = (d, 0f);
+            }
+            rb.velocity = velocity;
+            return move;
         }
 
         /// <summary>A disabled or deactivated collider leaves its contacts at once (with their exit messages), so

@@ -75,13 +75,18 @@ public class BossTests
         Assert.True(events.christmasTreeBehaviour.enabled);
         Assert.Equal(0, BossCoinController.Instance.BossCoins);
         Assert.True(events.blockadeToFoen.activeSelf);
+        // The blockade stands between the hero and the way home.
+        Vector3 wayHome = HeadlessGame.Find("Exit").transform.position;
+        WalkTo(run, wayHome);
+        Assert.Equal(events.blockadeToFoen.GetComponent<Collider2D>().bounds.min.y - 0.5f, Hero.transform.position.y, 0.01);
         tree.healthSystem.TakeDamage(1000f, DamageType.Normal);
         run.Run("wait 30");
 
         Assert.False(events.blockadeToFoen.activeSelf);
         Assert.Equal(1, BossCoinController.Instance.BossCoins);
         Assert.True(Profile.santaDefeated);
-        TakeTheOnlyWayOut(run);
+        WalkTo(run, wayHome);
+        run.Run("wait 2", "press Interact", "wait 10");
         Assert.Equal("Foen", SceneManager.GetActiveScene().name);
 
         ToSanta(run);
@@ -153,10 +158,16 @@ public class BossTests
     }
 
     [Fact]
-    public void TheStairsInTheBossRoomLeadToAnotherFloorThenToABossNotMetBefore()
+    public void TheBossRoomIsEnteredByItsDoorAndItsStairsLeadToAnotherFloorThenToABossNotMetBefore()
     {
         using GameRun run = DungeonTests.InDungeon(7);
-        TakeTheOnlyWayOut(run);
+        // Once the room before it is cleared, its boss door opens too.
+        Door door = DungeonKeysTests.WalkUpToADoor<BossDoor>(run).door;
+        DungeonTests.WalkThroughADoor(run, door.GetComponent<DoorTransitioner>());
+        run.Run("wait 60");
+        Assert.Same(door.targetRoom, PlayerLocationController.Instance.CurrentRoom);
+        WalkTo(run, UnityEngine.Object.FindObjectsOfType<Portal>().Single().transform.position);
+        run.Run("wait 2", "press Interact", "wait 10");
         Assert.Equal("Dungeon", SceneManager.GetActiveScene().name);
 
         TakeTheOnlyWayOut(run);

@@ -31,15 +31,21 @@ public class DungeonRoomClearTests
         using GameRun run = DungeonTests.InDungeon(7);
         DoorTransitioner door = DungeonTests.WalkThroughADoor(run);
         Room room = door.door.targetRoom;
+        DoorTransitioner back = Doors(room).First(d => d.targetRoom == door.door.currentRoom).GetComponent<DoorTransitioner>();
         int cleared = 0;
         room.OnRoomClearedEvent.AddListener(() => cleared++);
         run.Run("wait 60");
+        Vector3 entered = PlayerController.Instance.playerGO.transform.position;
 
         List<GameObject> enemies = Enemies(room);
         Assert.NotEmpty(enemies);
         Assert.All(enemies, enemy => Assert.True(enemy.activeInHierarchy));
         Assert.All(Doors(room), d => Assert.False(d.Passable));
         Assert.Equal(0, cleared);
+        DungeonTests.WalkThroughADoor(run, back);
+        Assert.Same(room, PlayerLocationController.Instance.CurrentRoom);
+        // A step back from the shut door, to walk into it again once it opens.
+        HubTests.WalkTo(run, entered);
 
         Kill(enemies);
         run.Run("wait 200");
@@ -47,6 +53,8 @@ public class DungeonRoomClearTests
         Assert.Equal(0, room.numOfAliveEnemiesInRoom);
         Assert.All(Doors(room), d => Assert.True(d.Passable));
         Assert.Equal(1, cleared);
+        DungeonTests.WalkThroughADoor(run, back);
+        Assert.Same(door.door.currentRoom, PlayerLocationController.Instance.CurrentRoom);
         Assert.Empty(Engine.Exceptions);
     }
 

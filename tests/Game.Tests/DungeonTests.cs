@@ -90,25 +90,14 @@ public class DungeonTests
         Assert.Empty(Engine.Exceptions);
     }
 
-    // Holds the stick towards a door of the starting room until the hero is in another room or has reached the door.
-    internal static DoorTransitioner WalkThroughADoor(GameRun run)
+    // Holds the stick towards a door (the starting room's first unless given) until the hero is through it or stopped.
+    internal static DoorTransitioner WalkThroughADoor(GameRun run, DoorTransitioner door = null)
     {
-        Room start = Rooms[0];
-        DoorTransitioner door = start.roomCells.SelectMany(cell => cell.GetComponent<RoomCell>().cellDoors).First().GetComponent<DoorTransitioner>();
+        door ??= Rooms[0].roomCells.SelectMany(cell => cell.GetComponent<RoomCell>().cellDoors).First().GetComponent<DoorTransitioner>();
         bool vertical = door.doorTransitionDirection == DoorTransitionDirection.Up || door.doorTransitionDirection == DoorTransitionDirection.Down;
-        int sign = door.doorTransitionDirection == DoorTransitionDirection.Up || door.doorTransitionDirection == DoorTransitionDirection.Right ? 1 : -1;
-        string axis = vertical ? "Vertical" : "Horizontal";
-        run.Run("hold " + axis + " " + sign);
         Transform hero = PlayerController.Instance.playerGO.transform;
-        float Ahead()
-        {
-            return sign * (vertical ? door.transform.position.y - hero.position.y : door.transform.position.x - hero.position.x);
-        }
-        for (int frame = 0; frame < 600 && PlayerLocationController.Instance.CurrentRoom == start && Ahead() > 0f; frame++)
-        {
-            run.Run("wait 1");
-        }
-        run.Run("wait 2", "release " + axis);
+        HubTests.Walk(run, vertical ? "Vertical" : "Horizontal", () => vertical ? door.transform.position.y - hero.position.y : door.transform.position.x - hero.position.x);
+        run.Run("wait 2");
         return door;
     }
 
@@ -137,6 +126,19 @@ public class DungeonTests
         Assert.InRange(camera.y, cell.parentRoom.minCameraPosition.y - 0.1f, cell.parentRoom.maxCameraPosition.y + 0.1f);
         Assert.Equal(GameController.Instance.config.clearedRoomMinimapIconColor, start.roomDimensionMinimapIcon.GetComponent<SpriteRenderer>().color);
         Assert.Equal("Terra Dungeon", LevelInfoController.Instance.levelName.text);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void HoldingTheStickAgainstAWallKeepsTheHeroInTheRoom()
+    {
+        using GameRun run = InDungeon(7);
+        Transform cell = Rooms[0].roomCells[0].transform;
+        run.Run("hold Vertical 1", "wait 180");
+
+        // From the middle of the room up to the top wall, the cell's top row.
+        Assert.True(Vector3.Distance(cell.position + new Vector3(11.5f, 11.5f), PlayerController.Instance.playerGO.transform.position) < 0.01f);
+        Assert.Same(Rooms[0], PlayerLocationController.Instance.CurrentRoom);
         Assert.Empty(Engine.Exceptions);
     }
 

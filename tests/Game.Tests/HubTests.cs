@@ -39,6 +39,28 @@ public class HubTests
         get { return PlayerProfileController.Instance.currentPlayerProfile; }
     }
 
+    // Holds the stick along the axis towards a point ahead (ahead() its distance along the axis) until the hero is
+    // there or past it, or stands still at something solid.
+    internal static void Walk(GameRun run, string axis, Func<float> ahead)
+    {
+        int sign = Math.Sign(ahead());
+        run.Run("hold " + axis + " " + sign);
+        for (int frame = 0; frame < 600 && sign * ahead() > 0.1f; frame += 3)
+        {
+            Vector3 from = Hero.transform.position;
+            run.Run("wait 3");
+            if (Hero.transform.position == from) break;
+        }
+        run.Run("release " + axis);
+    }
+
+    // Walks across, then up or down, to the point.
+    internal static void WalkTo(GameRun run, Vector3 point)
+    {
+        Walk(run, "Horizontal", () => point.x - Hero.transform.position.x);
+        Walk(run, "Vertical", () => point.y - Hero.transform.position.y);
+    }
+
     [Fact]
     public void HoldingRightWalksTheHeroAndDashingSpendsStamina()
     {

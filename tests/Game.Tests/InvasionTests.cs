@@ -100,11 +100,23 @@ public class InvasionTests
         Assert.Equal(10, GoldController.Instance.GetGold());
 
         // The stairs behind the blockade lead on to a dungeon floor.
-        PlayerController.Instance.playerGO.transform.position = Object.FindObjectOfType<StairsToLowerLevel>().transform.position;
+        HubTests.WalkTo(run, Object.FindObjectOfType<StairsToLowerLevel>().transform.position);
         run.Run("wait 2", "press Interact", "wait 10");
         Assert.Equal("Dungeon", SceneManager.GetActiveScene().name);
         Assert.Equal(1, PlayerProfileController.Instance.currentPlayerProfile.invasionCleared);
         // As after the hub's portal: a floor whose cells hold no enemies fails to pick enemies to buff.
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void BeforeTheWavesAreWonTheBlockadeStopsTheHeroOnTheWayToTheStairs()
+    {
+        using GameRun run = InInvasion();
+        HubTests.WalkTo(run, Object.FindObjectOfType<StairsToLowerLevel>().transform.position);
+        run.Run("wait 2", "press Interact", "wait 10");
+
+        Assert.Equal("Invasion", SceneManager.GetActiveScene().name);
+        Assert.Equal(GameObject.Find("Blockade").transform.position.x - 1f, HubTests.Hero.transform.position.x, 0.01);
         Assert.Empty(Engine.Exceptions);
     }
 
