@@ -1,6 +1,7 @@
 // Stand-in for the movement components of the A* Pathfinding Project (Pathfinding): AIPath moves its
 // object towards the AIDestinationSetter's target at maxSpeed, through the walkable nodes of a scanned grid
-// graph when one covers both ends (straight otherwise); Seeker is only looked up by the game.
+// graph when one covers both ends (straight otherwise), and a dynamic body stops at solid colliders; Seeker
+// is only looked up by the game.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -76,6 +77,9 @@ namespace Pathfinding
                 if (m_path.Count == 1) break;
                 m_path.RemoveAt(0);
             }
+            // A body stops at solid colliders.
+            Rigidbody2D body = GetComponent<Rigidbody2D>();
+            if (body != null) position = (Vector3)Physics2D.Stop(body, start, position) + new Vector3(0f, 0f, position.z);
             transform.position = position;
             m_steeringTarget = m_path[0];
             m_velocity = Time.deltaTime > 0f ? (position - start) / Time.deltaTime : Vector3.zero;

@@ -85,18 +85,19 @@ namespace UnityEngine
             m_movePosition = position;
         }
 
-        /// <summary>Takes the body to its MovePosition target at once, else gives how far its velocity carries it.</summary>
+        /// <summary>Where the body goes this step: to its MovePosition target, else as far as its velocity carries it.</summary>
         internal Vector2 Simulate(float dt)
         {
-            if (m_BodyType == RigidbodyType2D.Static) return Vector2.zero;
+            Vector2 position = transform.position;
+            if (m_BodyType == RigidbodyType2D.Static) return position;
             if (m_movePosition.HasValue)
             {
-                transform.position = new Vector3(m_movePosition.Value.x, m_movePosition.Value.y, transform.position.z);
+                position = m_movePosition.Value;
                 m_movePosition = null;
-                return Vector2.zero;
+                return position;
             }
             if (m_BodyType == RigidbodyType2D.Dynamic && m_LinearDrag > 0f) m_velocity = m_velocity * (1f / (1f + m_LinearDrag * dt));
-            return m_velocity * dt;
+            return position + m_velocity * dt;
         }
     }
 
@@ -223,10 +224,13 @@ namespace UnityEngine
     public class Physics2D
     {
         static readonly Dictionary<(Collider2D, Collider2D), bool> s_contacts = new Dictionary<(Collider2D, Collider2D), bool>();
+        // The solid colliders of the last step, with their bodies, for bodies that move themselves between steps.
+        static (Rigidbody2D, Bounds)[] s_solids = new (Rigidbody2D, Bounds)[0];
 
         internal static void Reset()
         {
             s_contacts.Clear();
+            s_solids = new (Rigidbody2D, Bounds)[0];
         }
 
         static List<Collider2D> Colliders()
@@ -259,17 +263,18 @@ namespace UnityEngine
             ILookup<Rigidbody2D, int> own = Enumerable.Range(0, colliders.Count).Where(i => colliderBodies[i] != null).ToLookup(i => colliderBodies[i]);
             foreach (Rigidbody2D rb in bodies)
             {
-                Vector3 before = rb.transform.position;
-                Vector2 move = rb.Simulate(dt);
-                if ((move.x != 0f || move.y != 0f) && rb.bodyType == RigidbodyType2D.Dynamic)
+                Vector3 from = rb.transform.position;
+                Vector2 to = rb.Simulate(dt);
+                // Exact, as Vector2's == lets a small move pass for none.
+                if (to.x == from.x && to.y == from.y) continue;
+                if (rb.bodyType == RigidbodyType2D.Dynamic)
                 {
-                    move = Stop(rb, move, own[rb].Where(i => !colliders[i].isTrigger).ToList(), solids, colliderBodies, bounds);
+                    to = Stop(rb, from, to, own[rb].Where(i => !colliders[i].isTrigger).Select(i => bounds[i]).ToList(), solids.Select(j => (colliderBodies[j], bounds[j])));
                 }
-                rb.transform.position += (Vector3)move;
-                // Exact, as Vector3's == lets a small move pass for none.
-                if (rb.transform.position.x == before.x && rb.transform.position.y == before.y) continue;
+                rb.transform.position = new Vector3(to.x, to.y, from.z);
                 foreach (int i in own[rb]) bounds[i] = colliders[i].bounds;
             }
+            s_solids = solids.Select(j => (colliderBodies[j], bounds[j])).ToArray();
 
             var current = new Dictionary<(Collider2D, Collider2D), bool>();
             for (int i = 0; i < colliders.Count; i++)
@@ -298,35 +303,44 @@ namespace UnityEngine
             foreach (var pair in current) s_contacts[pair.Key] = pair.Value;
         }
 
-        // The body's solid colliders (body) go by move, along x and then y; an axis stops flush at the nearest
-        // solid collider of another body, or of none, that a collider would enter, and the body loses its velocity
-        // along it.
-        static Vector2 Stop(Rigidbody2D rb, Vector2 move, List<int> body, List<int> solids, Rigidbody2D[] colliderBodies, Bounds[] bounds)
+        /// <summary>Where a dynamic body that moves itself from from towards to (an agent that sets its position) stops at
+        /// the solid colliders of the last step.</summary>
+        internal static Vector2 Stop(Rigidbody2D rb, Vector2 from, Vector2 to)
+        {
+            if (rb.bodyType != RigidbodyType2D.Dynamic) return to;
+            List<Bounds> body = rb.GetComponentsInChildren<Collider2D>().Where(c => c.enabled && !c.isTrigger && c.attachedRigidbody == rb).Select(c => c.bounds).ToList();
+            return Stop(rb, from, to, body, s_solids);
+        }
+
+        // The body's solid colliders (their bounds, body) go from from to to, along x and then y; an axis stops flush
+        // at the nearest solid collider of another body, or of none, that a collider would enter, and the body loses
+        // its velocity along it.
+        static Vector2 Stop(Rigidbody2D rb, Vector2 from, Vector2 to, List<Bounds> body, IEnumerable<(Rigidbody2D, Bounds)> solids)
         {
             Vector2 velocity = rb.velocity;
             foreach (bool x in new[] { true, false })
             {
-                float d = x ? move.x : move.y;
+                float move = x ? to.x - from.x : to.y - from.y, d = move;
                 if (d == 0f) continue;
-                foreach (int i in body)
+                foreach (Bounds own in body)
                 {
-                    Bounds from = bounds[i];
-                    if (!x) from.center += new Vector3(move.x, 0f);
-                    Bounds to = from;
-                    to.center += x ? new Vector3(d, 0f) : new Vector3(0f, d);
-                    foreach (int j in solids)
+                    Bounds start = own;
+                    if (!x) start.center += new Vector3(to.x - from.x, 0f);
+                    Bounds end = start;
+                    end.center += x ? new Vector3(d, 0f) : new Vector3(0f, d);
+                    foreach ((Rigidbody2D other, Bounds solid) in solids)
                     {
-                        if (colliderBodies[j] == rb || !Overlaps(to, bounds[j], -Penetration) || Overlaps(from, bounds[j], -Penetration)) continue;
-                        Vector3 near = d > 0f ? bounds[j].min - from.max : bounds[j].max - from.min;
-                        d = d > 0f ? Math.Min(d, x ? near.x : near.y) : Math.Max(d, x ? near.x : near.y);
+                        if (other == rb || !Overlaps(end, solid, -Penetration) || Overlaps(start, solid, -Penetration)) continue;
+                        Vector3 gap = d > 0f ? solid.min - start.max : solid.max - start.min;
+                        d = d > 0f ? Math.Min(d, x ? gap.x : gap.y) : Math.Max(d, x ? gap.x : gap.y);
                     }
                 }
-                if (d == (x ? move.x : move.y)) continue;
-                if (x) (move.x, velocity.x) = (d, 0f);
-                else (move.y, velocity.y) = (d, 0f);
+                if (d == move) continue;
+                if (x) (to.x, velocity.x) = (from.x + d, 0f);
+                else (to.y, velocity.y) = (from.y + d, 0f);
             }
             rb.velocity = velocity;
-            return move;
+            return to;
         }
 
         /// <summary>A disabled or deactivated collider leaves its contacts at once (with their exit messages), so
