@@ -198,8 +198,8 @@ public class Character : MonoBehaviour
         OnDisableUpdateTheNavMesh();
 
         // A boss kill is counted only when a profile controller exists and this object is tagged
-        // Boss.
-        if (Singleton<PlayerProfileController>.Instance != null &&
+        // Boss, and not while a scene loads, as the stage being left destroys a boss still alive.
+        if (!SceneController.isLoadingScene && Singleton<PlayerProfileController>.Instance != null &&
             CompareTag("Boss"))
         {
             Singleton<PlayerProfileController>.Instance.currentPlayerProfile.currentBossesKilled++;

@@ -14,7 +14,8 @@ public class ScoreChanger : MonoBehaviour
 
     /// <summary>
     /// Destroying an enemy in a scene mapped to the boss state adds no score; every other object
-    /// with this component adds scoreWorth when destroyed. The active scene name must be in
+    /// with this component adds scoreWorth when destroyed, but not by the scene that unloads while
+    /// SceneController loads the next one. The active scene name must be in
     /// gameStateBySceneName or the lookup throws.
     /// </summary>
     void OnDestroy()
@@ -29,7 +30,7 @@ public class ScoreChanger : MonoBehaviour
             }
         }
 
-        if (ScoreController.Instance != null)
+        if (!SceneController.isLoadingScene && ScoreController.Instance != null)
         {
             ScoreController.Instance.AddScore(scoreWorth);
         }

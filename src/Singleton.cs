@@ -17,8 +17,9 @@ public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
     {
         get
         {
-            // Returns null while a scene loads or the application quits, so callers must handle
-            // null then.
+            // Returns null while the application quits, and SceneController's instance while it
+            // loads a scene (each T has its own flags; only SceneController sets isLoadingScene),
+            // so callers must handle null then.
             if (InTransition()) return null;
 
             if (m_instance == null)

@@ -47,6 +47,18 @@ public class BossTests
         Assert.Empty(Engine.Exceptions);
     }
 
+    [Fact]
+    public void LeavingABossStageByThePauseMenuCountsNoKill()
+    {
+        using GameRun run = DungeonTests.InDungeon(7);
+        DungeonKeysTests.WalkUpToADoor<BossDoor>(run);
+        run.Run("press Interact", "wait 5", "press Pause", "call PauseController RestartGame", "wait 10");
+
+        Assert.Equal("Foen", SceneManager.GetActiveScene().name);
+        Assert.Equal(0, Profile.currentBossesKilled);
+        Assert.Empty(Engine.Exceptions);
+    }
+
     // Christmas in the hub: the portal among the decorations leads to Santa's stage.
     static void ToSanta(GameRun run)
     {
@@ -145,7 +157,7 @@ public class BossTests
     }
 
     // Takes the level's only portal: its stairs down, or a boss stage's way on once the boss falls.
-    static void TakeTheOnlyWayOut(GameRun run)
+    internal static void TakeTheOnlyWayOut(GameRun run)
     {
         run.Run("wait 2");
         PlayerController.Instance.playerGO.transform.position = UnityEngine.Object.FindObjectsOfType<Portal>().Single().transform.position;

@@ -42,4 +42,25 @@ public class RunEndTests
         Assert.Equal(0, profile.runExperience);
         Assert.Empty(Engine.Exceptions);
     }
+
+    [Fact]
+    public void OnlyTheHerosKillsScoreSoTheScoreCarriedDownTheStairsAndShownAtTheRunEndIsTheRunsOwn()
+    {
+        using GameRun run = DungeonTests.InDungeon(7);
+        DoorTransitioner door = DungeonTests.WalkThroughADoor(run);
+        run.Run("wait 60");
+        DungeonRoomClearTests.Kill(DungeonRoomClearTests.Enemies(door.door.targetRoom).Take(1));
+        run.Run("wait 200");
+        Assert.Equal(10, ScoreController.Instance.GetScore());
+
+        // The floor's other enemies, destroyed with it, score nothing.
+        BossTests.TakeTheOnlyWayOut(run);
+        Assert.Equal("Dungeon", SceneManager.GetActiveScene().name);
+        Assert.Equal("10", HeadlessGame.Find("_Canvas/HUDPanel/NumberPanel/ScorePanel/ScoreText").GetComponent<TMP_Text>().text);
+
+        Hero.healthSystem.TakeFlatDamage(1000f);
+        run.Run("wait 300");
+        Assert.Equal((10 + Profile.currentGold).ToString(), Text("StatsPanel/ScoreRow/Value"));
+        Assert.Empty(Engine.Exceptions);
+    }
 }
