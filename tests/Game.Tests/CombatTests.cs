@@ -66,6 +66,24 @@ public class CombatTests
         Assert.Empty(Engine.Exceptions);
     }
 
+    [Fact]
+    public void ACompanionCarriedOutOfABossStageStandsByTheHeroInTheInvasion()
+    {
+        using GameRun run = DungeonTests.InDungeon(7);
+        Spawn("Companions/Squire", 0f);
+        run.Run("wait 2");
+        // The boss room's stairs lead to another floor, whose stairs lead to a boss.
+        BossTests.TakeTheOnlyWayOut(run);
+        BossTests.TakeTheOnlyWayOut(run);
+        DungeonRoomClearTests.Kill(new[] { GameObject.FindGameObjectWithTag("Boss") });
+        run.Run("wait 200");
+        BossTests.TakeTheOnlyWayOut(run);
+
+        Assert.Equal("Invasion", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.True(Vector3.Distance(Hero.companionSystem.currentCompanions.Single().transform.position, Hero.transform.position) < 2f);
+        Assert.Empty(Engine.Exceptions);
+    }
+
     // A goblin that stands still, x units to the right of the hero.
     static Character Dummy(float x)
     {

@@ -377,13 +377,13 @@ namespace UnityEngine.Headless
             s_loads.Add((scene, op));
         }
 
-        // Sync loads take place at the start of the next frame; async ones need a few frames of loading.
-        static void ProcessLoads(bool async)
+        // Loads take place at the start of a frame, sync ones in the next frame, async ones after a few frames of loading,
+        // so the new scene's objects start before its first Update and before coroutines resume, as in Unity.
+        static void ProcessLoads()
         {
             foreach (var load in s_loads.ToList())
             {
-                if ((load.op != null) != async) continue;
-                if (async)
+                if (load.op != null)
                 {
                     load.op.m_progress += 0.3f;
                     if (load.op.m_progress < 0.9f) continue;
@@ -429,7 +429,7 @@ namespace UnityEngine.Headless
             Time.BeginFrame();
             InputState.BeginFrame();
 
-            ProcessLoads(false);
+            ProcessLoads();
             StartNew();
 
             while (Time.NextFixedStep())
@@ -444,7 +444,6 @@ namespace UnityEngine.Headless
             // update phase, as in Unity, so within the frame they were made in.
             StartNew();
             ForEachBehaviour(mb => Messages.Send(mb, "Update"), true);
-            ProcessLoads(true);
             Scheduler.Resume(null);
             Scheduler.RunInvokes();
             foreach (GameObject go in SceneObjects(false).ToList())
