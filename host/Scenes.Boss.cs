@@ -24,9 +24,7 @@ static partial class Scenes
         var punch = healthSlider.AddComponent<DOTweenAnimation>();
         (punch.animationType, punch.endValueV3, punch.duration, punch.autoPlay) = (DOTweenAnimation.AnimationType.PunchScale, new Vector3(0.1f, 0.1f), 0.2f, false);
         Text("TimerText", At(canvas, "HUDPanel/NumberPanel/TimerPanel"));
-        At(canvas, "NotificationPanel");
         HeroControllers(canvas);
-        Make("NotificationController").AddComponent<NotificationController>();
         Make("ScoreController").AddComponent<ScoreController>();
         Make("BossCoinController").AddComponent<BossCoinController>();
         Make("TimerController").AddComponent<TimerController>().timerActive = true;

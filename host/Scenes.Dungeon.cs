@@ -24,7 +24,6 @@ static partial class Scenes
             Text(counter + "Text", At(canvas, "HUDPanel/NumberPanel/" + counter + "Panel"));
         }
         Make("HUDController").AddComponent<HUDController>();
-        At(canvas, "NotificationPanel");
         CanvasControllers(canvas);
         Make("BiomeController").AddComponent<BiomeController>().allBiomeSO = new List<BiomeSO>(Resources.LoadAll<BiomeSO>("Biomes"));
         GameObject goals = Make("RoomGoalController");

@@ -26,9 +26,7 @@ static partial class Scenes
         achievements.unlockableName = "Achievements";
         Board<StatsSystem>("StatsBoard", -2f);
         Object.Instantiate(Resources.Load<GameObject>("Foen/FoenEvents")).name = "FoenEvents";
-        // Combat: the companions' counter, and the panel that shows the rescuer's achievement.
-        At(canvas, "NotificationPanel");
-        Make("NotificationController").AddComponent<NotificationController>();
+        // Combat: the companions' counter.
         Make("CompanionController").AddComponent<CompanionController>();
         // The run (leaderboards, portals): host/Scenes.Run.cs
         RunInHub(canvas);
@@ -104,9 +102,12 @@ static partial class Scenes
         At(canvas, "HUDPanel/BuildPanel/ScrollView").AddComponent<ScrollRect>();
         At(canvas, "HUDPanel/BuildPanel/ScrollView/Buildings").AddComponent<RectTransform>();
         At(canvas, "LevelInfoScreen");
-        At(canvas, "ShopPanel");
+        // The notifications and the shop panel: host/Scenes.HubEconomy.cs
+        ShopPanel(canvas);
         At(canvas, "FadeScreenPanel").AddComponent<Animator>();
         Text("LoadingText", At(canvas, "LoadingScreen"));
+        // The hints the loading screen shows.
+        Object.Instantiate(Resources.Load<GameObject>("Hints")).GetComponent<HintSystem>().hintText = Text("HintText", At(canvas, "LoadingScreen"));
         At(canvas, "LoadingScreen").SetActive(false);
 
         GameObject pause = At(canvas, "PauseMenu");

@@ -3,14 +3,13 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// The hub economy: the notifications and the shared shop panel, with the perk shop right of the hero's
-/// spawn and the blueprint machine left of it.
+/// The hub economy: the notifications and the shop panel shared by every scene's canvas, with the perk shop
+/// right of the hero's spawn and the blueprint machine left of it.
 /// </summary>
 static partial class Scenes
 {
     static void HubEconomy(GameObject canvas)
     {
-        ShopPanel(canvas);
         Shop("PerkShop", 7f, ShopType.Perk, "Perks");
         Shop("BlueprintMachine", -7f, ShopType.Blueprint, "Blueprints");
     }

@@ -19,7 +19,6 @@ static partial class Scenes
         Text("TimerText", At(canvas, "HUDPanel/NumberPanel/TimerPanel"));
         Text("ScoreText", At(canvas, "HUDPanel/NumberPanel/ScorePanel"));
         // The blueprint machine stands in the starting room, below the base.
-        ShopPanel(canvas);
         Shop("BlueprintMachine", 36f, ShopType.Blueprint, "Blueprints");
         Make("HUDController").AddComponent<HUDController>();
         CanvasControllers(canvas);

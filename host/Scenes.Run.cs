@@ -3,8 +3,8 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The run's objects: the HUD counters and run-end screen of the hub's canvas; in the hub, the score and boss
-/// coin counters the run-end screen adds to, the leaderboards board and its panel of top scores, the portals
-/// out of the hub and the loading hints.
+/// coin counters the run-end screen adds to, the leaderboards board and its panel of top scores and the portals
+/// out of the hub.
 /// </summary>
 static partial class Scenes
 {
@@ -49,13 +49,11 @@ static partial class Scenes
         leaderboards.transform.position = new Vector3(0f, -3f);
         leaderboards.OnInteract.AddListener(() => panel.SetActive(true));
 
-        // Travel: the portal to the dungeon above the spawn, the daily run's portal to its right, and the hints
-        // the loading screen shows.
+        // Travel: the portal to the dungeon above the spawn and the daily run's portal to its right.
         GameObject portal = Object.Instantiate(Resources.Load<GameObject>("Portal"));
         portal.name = "DungeonPortal";
         portal.transform.position = new Vector3(0f, 3f);
         portal.GetComponent<Portal>().nextScene = "Dungeon";
         Board<DailyRunPortal>("DailyRunPortal", 4f);
-        Object.Instantiate(Resources.Load<GameObject>("Hints")).GetComponent<HintSystem>().hintText = Text("HintText", At(canvas, "LoadingScreen"));
     }
 }

@@ -37,6 +37,19 @@ public class ItemSecretTests
     }
 
     [Fact]
+    public void ZoesFarewellOnAFloorEndsTheDialogue()
+    {
+        using GameRun run = DungeonTests.InDungeon(7);
+        // As the floor's last plate summons her.
+        Object.Instantiate(Resources.Load<GameObject>("Zoe"), Hero.transform.position, Quaternion.identity);
+        run.Run("wait 2", "press Interact", "wait 10", "press Dash", "wait 5", "press Dash", "wait 2");
+        run.Run("press Interact", "wait 10", "press Dash", "wait 5", "press Dash", "wait 2");
+
+        Assert.False(CutsceneController.Instance.IsPlayingCutscene);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
     public void APassageOnTheFloorTakesTheHeroToItsSafeSpot()
     {
         using GameRun run = HubTests.InHub();

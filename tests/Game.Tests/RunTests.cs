@@ -40,6 +40,15 @@ public class RunTests
     }
 
     [Fact]
+    public void TheStairsOffAFloorShowAHint()
+    {
+        using GameRun run = DungeonTests.InDungeon(7);
+        BossTests.TakeTheOnlyWayOut(run);
+
+        Assert.Contains("text _Canvas/LoadingScreen/HintText: ", run.Output);
+    }
+
+    [Fact]
     public void TravelToAnUnknownSceneIsRefusedWithoutSaving()
     {
         using GameRun run = InHub();
