@@ -44,10 +44,10 @@ static partial class Scenes
         leaderboardPanel.allTimeLoadingIcon = At(panel, "AllTimeLoadingIcon");
         leaderboardPanel.dailyLoadingIcon = At(panel, "DailyLoadingIcon");
         panel.SetActive(false);
-        // As its persistent call in the editor: interacting shows the panel.
-        var leaderboards = Board<LeaderboardsSystem>("LeaderboardsBoard", 0f);
-        leaderboards.transform.position = new Vector3(0f, -3f);
-        leaderboards.OnInteract.AddListener(() => panel.SetActive(true));
+        // The board asks for the difficulty whose lists the panel shows.
+        GameObject board = Object.Instantiate(Resources.Load<GameObject>("LeaderboardsBoard"));
+        board.name = "LeaderboardsBoard";
+        board.transform.position = new Vector3(0f, -3f);
 
         // Travel: the portal to the dungeon above the spawn and the daily run's portal to its right.
         GameObject portal = Object.Instantiate(Resources.Load<GameObject>("Portal"));

@@ -18,9 +18,9 @@ public class ItemSecretTests
         }
         run.Run("hold Horizontal -1", "wait 100");
         Assert.Equal(new[] { true, true, false }, Object.FindObjectsOfType<PressurePlate>().OrderByDescending(p => p.transform.position.x).Select(p => p.IsActivated));
-        Assert.DoesNotContain(Object.FindObjectsOfType<Chat>(), c => c.name != "Elder");
+        Assert.DoesNotContain(Object.FindObjectsOfType<Chat>(), c => c.name.StartsWith("Zoe"));
         run.Run("wait 150", "release Horizontal", "wait 1");
-        Chat zoe = Object.FindObjectsOfType<Chat>().Single(c => c.name != "Elder");
+        Chat zoe = Object.FindObjectsOfType<Chat>().Single(c => c.name.StartsWith("Zoe"));
         Assert.Equal(-5.5f, zoe.transform.position.x);
 
         run.Run("hold Horizontal 1", "wait 60", "release Horizontal", "press Interact", "wait 10", "press Dash", "wait 5");

@@ -35,8 +35,8 @@ public sealed class LeaderboardTests : IDisposable
         return port;
     }
 
-    // Players' daily records, submitted as their games submit them.
-    static void Submit(GameRun run, int seed, params (string name, int score)[] players)
+    // Players' daily records on a difficulty's list, submitted as their games submit them.
+    static void Submit(GameRun run, EnemyAI.Difficulty difficulty, int seed, params (string name, int score)[] players)
     {
         PlayerProfile profile = PlayerProfileController.Instance.currentPlayerProfile;
         (string, int, int) own = (profile.playersName, profile.currentScore, profile.startingRunSeed);
@@ -44,7 +44,7 @@ public sealed class LeaderboardTests : IDisposable
         {
             (profile.playersName, profile.currentScore, profile.startingRunSeed) = (name, score, seed);
             bool done = false;
-            IXLANOServerController.Instance.StartCoroutine(Then(IXLANOServerController.Instance.SubmitDailyRunRoutine(EnemyAI.Difficulty.Normal), () => done = true));
+            IXLANOServerController.Instance.StartCoroutine(Then(IXLANOServerController.Instance.SubmitDailyRunRoutine(difficulty), () => done = true));
             Until(run, () => done);
         }
         (profile.playersName, profile.currentScore, profile.startingRunSeed) = own;
@@ -83,13 +83,17 @@ public sealed class LeaderboardTests : IDisposable
     }
 
     [Fact]
-    public void TheHubBoardShowsTheTopEightOfAllTimeAndOfToday()
+    public void TheHubBoardShowsTheTopEightOfAllTimeAndOfTodayOfTheChosenDifficulty()
     {
         using GameRun run = WithProfile(leaderboard: url);
-        Submit(run, Today - 1, ("Bo", 900), ("Cy", 800), ("Di", 700), ("Ed", 600));
-        Submit(run, Today, ("Fa", 50), ("Gu", 500), ("Hu", 400), ("Ik", 300), ("Jo", 200));
+        Submit(run, EnemyAI.Difficulty.Hard, Today - 1, ("Bo", 900), ("Cy", 800), ("Di", 700), ("Ed", 600));
+        Submit(run, EnemyAI.Difficulty.Hard, Today, ("Fa", 50), ("Gu", 500), ("Hu", 400), ("Ik", 300), ("Jo", 200));
+        Submit(run, EnemyAI.Difficulty.Easy, Today, ("Ka", 10));
         run.Run(EnterHub);
-        run.Run("hold Vertical -1", "wait 90", "release Vertical", "press Interact");
+        // The board asks whose lists to show: Hard, the third choice.
+        run.Run("hold Vertical -1", "wait 90", "release Vertical", "press Interact", "wait 2");
+        run.Run(ItemInventoryTests.Steps("Vertical", -2));
+        run.Run("press Interact");
         Until(run, () => Rows("_Canvas/LeaderboardPanel/Daily").Length == 10);
 
         Assert.Equal(new[] { "1. Bo", "900", "2. Cy", "800", "3. Di", "700", "4. Ed", "600", "5. Gu", "500", "6. Hu", "400", "7. Ik", "300", "8. Jo", "200" },
@@ -98,6 +102,10 @@ public sealed class LeaderboardTests : IDisposable
         Assert.False(HeadlessGame.Find("_Canvas/LeaderboardPanel/DailyLoadingIcon").activeSelf);
         run.Run("press RangedAttack", "wait 1");
         Assert.False(HeadlessGame.Find("_Canvas/LeaderboardPanel").activeSelf);
+
+        run.Run("press Interact", "wait 2", "press Interact");
+        Until(run, () => Rows("_Canvas/LeaderboardPanel/Daily").Length == 2);
+        Assert.Equal(new[] { "1. Ka", "10" }, Rows("_Canvas/LeaderboardPanel/AllTime"));
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -105,8 +113,8 @@ public sealed class LeaderboardTests : IDisposable
     public void ADailyRunEndSubmitsTheScoreAndShowsTheTopFive()
     {
         using GameRun run = WithProfile(leaderboard: url);
-        Submit(run, Today, ("Bo", 500), ("Cy", 400), ("Di", 300), ("Ed", 200), ("Fa", 100));
-        Submit(run, Today - 1, ("Gu", 1000));
+        Submit(run, EnemyAI.Difficulty.Normal, Today, ("Bo", 500), ("Cy", 400), ("Di", 300), ("Ed", 200), ("Fa", 100));
+        Submit(run, EnemyAI.Difficulty.Normal, Today - 1, ("Gu", 1000));
         run.Run(EnterHub);
         EndDailyRun(run, 340);
         Until(run, () => HeadlessGame.Find("_Canvas/RunEndMenu/Panel/Buttons/RestartButton").activeSelf);
@@ -124,7 +132,7 @@ public sealed class LeaderboardTests : IDisposable
         IXLANOServerController server = IXLANOServerController.Instance;
         foreach ((int score, int kept) in new[] { (300, 300), (200, 300), (500, 500) })
         {
-            Submit(run, Today, ("Ada", score));
+            Submit(run, EnemyAI.Difficulty.Normal, Today, ("Ada", score));
             server.topFivePlayersOfDailyRun = null;
             server.StartCoroutine(server.GetTopPlayers(EnemyAI.Difficulty.Normal));
             Until(run, () => server.topFivePlayersOfDailyRun != null);

@@ -1,6 +1,7 @@
 // Stand-in for NodeCanvas's reflected action ExecuteFunction (NodeCanvas.Tasks.Actions), which a graph uses to call
 // a method of an object on its blackboard (or, with no target, of the graph's owner): it calls the public method
-// of that name whose parameters match the arguments (given as text, converted to the parameters' types) on the
+// of that name whose parameters match the arguments (given as text, converted to the parameters' types, or as
+// "$name", bound to the blackboard variable of that name as a NodeCanvas parameter can be) on the
 // target or, as NodeCanvas takes the component of the method's type, on the first component of the target's
 // object that has it, then succeeds.
 using System;
@@ -35,7 +36,7 @@ namespace NodeCanvas.Tasks.Actions
                 return;
             }
             ParameterInfo[] parameters = method.GetParameters();
-            object[] values = arguments.Select((a, i) => Assets.FromText(a, parameters[i].ParameterType)).ToArray();
+            object[] values = arguments.Select((a, i) => a.StartsWith("$") ? blackboard.GetVariable(a.Substring(1))?.value : Assets.FromText(a, parameters[i].ParameterType)).ToArray();
             method.Invoke(receiver, values);
             EndAction(true);
         }
