@@ -43,6 +43,9 @@ public class ItemSecretTests
         // As the floor's last plate summons her.
         Object.Instantiate(Resources.Load<GameObject>("Zoe"), Hero.transform.position, Quaternion.identity);
         run.Run("wait 2", "press Interact", "wait 10", "press Dash", "wait 5", "press Dash", "wait 2");
+        // The gifts are those of the floor's plates; any but a companion (Chewy, Fairy, Judy and Max have no prefab under Companions).
+        string[] gifts = HeadlessGame.Find("_Canvas/DialogueUI/Options").GetComponentsInChildren<TMPro.TMP_Text>().Select(t => t.text).Where(t => !string.IsNullOrEmpty(t)).ToArray();
+        run.Run(ItemInventoryTests.Steps("Vertical", -System.Array.FindIndex(gifts, gift => gift != "A companion")));
         run.Run("press Interact", "wait 10", "press Dash", "wait 5", "press Dash", "wait 2");
 
         Assert.False(CutsceneController.Instance.IsPlayingCutscene);
