@@ -1,8 +1,11 @@
 using System.Collections.Generic;
+using System.Linq;
 using Rewired.Integration.UnityUI;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.Headless;
+using UnityEngine.UI;
 
 /// <summary>
 /// The scenes of the build, made in code: for each scene, its root objects with the controllers it
@@ -53,6 +56,11 @@ public static partial class Scenes
                 break;
         }
         RunEnd();
+        // As in the game's scenes, the sliders and scrollbars only show values: navigation passes them by.
+        foreach (Selectable shown in Engine.Roots().SelectMany(root => root.GetComponentsInChildren<Selectable>(true)).Where(s => s is Slider || s is Scrollbar))
+        {
+            shown.navigation = new Navigation { mode = Navigation.Mode.None };
+        }
     }
 
     /// <summary>

@@ -1,15 +1,40 @@
-// Stand-in for UnityEngine.UI.Selectable and Button (Unity UI): a control the player can select and
-// use; selecting goes through the EventSystem, navigation finds the nearest control in a direction, and
-// a submitted button calls its onClick listeners.
+// Stand-in for UnityEngine.UI.Selectable, Navigation and Button (Unity UI): a control the player can select
+// and use; selecting goes through the EventSystem, navigation finds the nearest control in a direction (passing
+// by those whose navigation mode is None), and a submitted button calls its onClick listeners.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
+    [Serializable]
+    public struct Navigation
+    {
+        public enum Mode
+        {
+            None = 0,
+            Automatic = 3
+        }
+
+        [SerializeField] Mode m_Mode;
+
+        public Mode mode
+        {
+            get { return m_Mode; }
+            set { m_Mode = value; }
+        }
+    }
+
     public class Selectable : MonoBehaviour
     {
         [SerializeField] bool m_Interactable = true;
+        [SerializeField] Navigation m_Navigation = new Navigation { mode = Navigation.Mode.Automatic };
+
+        public Navigation navigation
+        {
+            get { return m_Navigation; }
+            set { m_Navigation = value; }
+        }
 
         public bool interactable
         {
@@ -24,8 +49,8 @@ namespace UnityEngine.UI
         }
 
         /// <summary>
-        /// Automatic navigation: of the other enabled, interactable controls on screen, the one that lies most
-        /// nearly in the direction and closest (the dot product over the squared distance is highest).
+        /// Automatic navigation: of the other enabled, interactable, navigable controls on screen, the one that lies
+        /// most nearly in the direction and closest (the dot product over the squared distance is highest).
         /// </summary>
         public Selectable FindSelectable(Vector3 direction)
         {
@@ -34,7 +59,7 @@ namespace UnityEngine.UI
             float bestScore = float.NegativeInfinity;
             foreach (Selectable other in FindObjectsOfType<Selectable>())
             {
-                if (other == this || !other.enabled || !other.interactable) continue;
+                if (other == this || !other.enabled || !other.interactable || other.navigation.mode == Navigation.Mode.None) continue;
                 Vector3 toOther = other.transform.position - transform.position;
                 float dot = Vector3.Dot(direction, toOther);
                 if (dot <= 0f) continue;

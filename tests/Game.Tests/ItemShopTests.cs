@@ -46,6 +46,9 @@ public class ItemShopTests
         Assert.True(HeadlessGame.Find("_Canvas/ShopPanel").activeSelf);
         ShopItem first = stock.shopItems.OrderBy(i => i.unlockPrice).First();
         Assert.Contains("text _Canvas/ShopPanel/ShopUI/Content/Info/ItemName/ItemNameText: " + first.itemName, run.Output);
+        // Right, then Left back to the first slot: navigation passes the HUD's sliders and the shop's scrollbars by.
+        run.Run(ItemInventoryTests.Steps("Horizontal", 1));
+        run.Run(ItemInventoryTests.Steps("Horizontal", -1));
 
         GoldController.Instance.AddGold(first.purchasePrice + 3, false);
         run.Run("press Interact", "wait 1");
