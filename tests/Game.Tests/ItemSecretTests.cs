@@ -18,9 +18,9 @@ public class ItemSecretTests
         }
         run.Run("hold Horizontal -1", "wait 100");
         Assert.Equal(new[] { true, true, false }, Object.FindObjectsOfType<PressurePlate>().OrderByDescending(p => p.transform.position.x).Select(p => p.IsActivated));
-        Assert.DoesNotContain(Object.FindObjectsOfType<Chat>(), c => c.name != "Elder");
+        Assert.DoesNotContain(Object.FindObjectsOfType<Chat>(), c => c.name.StartsWith("Zoe"));
         run.Run("wait 150", "release Horizontal", "wait 1");
-        Chat zoe = Object.FindObjectsOfType<Chat>().Single(c => c.name != "Elder");
+        Chat zoe = Object.FindObjectsOfType<Chat>().Single(c => c.name.StartsWith("Zoe"));
         Assert.Equal(-5.5f, zoe.transform.position.x);
 
         run.Run("hold Horizontal 1", "wait 60", "release Horizontal", "press Interact", "wait 10", "press Dash", "wait 5");
@@ -33,6 +33,22 @@ public class ItemSecretTests
         Assert.Contains(Hero.inventorySystem.inventorySlots, s => s.currentItem is Relic);
         Assert.False(CutsceneController.Instance.IsPlayingCutscene);
         Assert.False(zoe.Interactable);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void ZoesFarewellOnAFloorEndsTheDialogue()
+    {
+        using GameRun run = DungeonTests.InDungeon(7);
+        // As the floor's last plate summons her.
+        Object.Instantiate(Resources.Load<GameObject>("Zoe"), Hero.transform.position, Quaternion.identity);
+        run.Run("wait 2", "press Interact", "wait 10", "press Dash", "wait 5", "press Dash", "wait 2");
+        // The gifts are those of the floor's plates; any but a companion (Chewy, Fairy, Judy and Max have no prefab under Companions).
+        string[] gifts = HeadlessGame.Find("_Canvas/DialogueUI/Options").GetComponentsInChildren<TMPro.TMP_Text>().Select(t => t.text).Where(t => !string.IsNullOrEmpty(t)).ToArray();
+        run.Run(ItemInventoryTests.Steps("Vertical", -System.Array.FindIndex(gifts, gift => gift != "A companion")));
+        run.Run("press Interact", "wait 10", "press Dash", "wait 5", "press Dash", "wait 2");
+
+        Assert.False(CutsceneController.Instance.IsPlayingCutscene);
         Assert.Empty(Engine.Exceptions);
     }
 
