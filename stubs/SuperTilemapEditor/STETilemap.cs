@@ -217,7 +217,7 @@ namespace CreativeSpore.SuperTilemapEditor
         {
             var boxes = new List<(int x, int y, int width, int height)>();
             var below = new Dictionary<(int, int), int>();
-            for (int y = MinGridY; y <= MaxGridY && Index.Count > 0; y++)
+            for (int y = MinGridY; y <= MaxGridY; y++)
             {
                 var row = new Dictionary<(int, int), int>();
                 for (int x = MinGridX; x <= MaxGridX; x++)

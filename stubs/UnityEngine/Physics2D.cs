@@ -233,9 +233,9 @@ namespace UnityEngine
             s_solids = new (Rigidbody2D, Bounds)[0];
         }
 
-        static List<Collider2D> Colliders()
+        static List<Collider2D> Colliders(IEnumerable<GameObject> objects = null)
         {
-            return Engine.SceneObjects(false).SelectMany(go => go.GetComponents<Collider2D>()).Where(c => c.enabled).ToList();
+            return (objects ?? Engine.SceneObjects(false)).SelectMany(go => go.GetComponents<Collider2D>()).Where(c => c.enabled).ToList();
         }
 
         // Unity's default contact offset: solid colliders this close touch, so a body stopped flush is in contact.
@@ -251,10 +251,11 @@ namespace UnityEngine
 
         internal static void Step(float dt)
         {
-            List<Rigidbody2D> bodies = Engine.SceneObjects(false).SelectMany(go => go.GetComponents<Rigidbody2D>()).ToList();
-            ApplyAreaEffectors(bodies);
+            List<GameObject> objects = Engine.SceneObjects(false).ToList();
+            List<Rigidbody2D> bodies = objects.SelectMany(go => go.GetComponents<Rigidbody2D>()).ToList();
+            ApplyAreaEffectors(objects, bodies);
 
-            List<Collider2D> colliders = Colliders();
+            List<Collider2D> colliders = Colliders(objects);
             // Each collider's body and bounds are read once a step, not once a pair; a body's own are read again
             // when it moves.
             Rigidbody2D[] colliderBodies = colliders.Select(c => c.attachedRigidbody).ToArray();
@@ -277,9 +278,11 @@ namespace UnityEngine
             s_solids = solids.Select(j => (colliderBodies[j], bounds[j])).ToArray();
 
             var current = new Dictionary<(Collider2D, Collider2D), bool>();
+            // A collider with no body is paired only with the colliders that have one (walls with walls never touch).
+            List<int> bodied = Enumerable.Range(0, colliders.Count).Where(i => colliderBodies[i] != null).ToList();
             for (int i = 0; i < colliders.Count; i++)
             {
-                for (int j = i + 1; j < colliders.Count; j++)
+                foreach (int j in colliderBodies[i] != null ? Enumerable.Range(i + 1, colliders.Count - i - 1) : bodied.Where(j => j > i))
                 {
                     Collider2D a = colliders[i], b = colliders[j];
                     Rigidbody2D ra = colliderBodies[i], rb = colliderBodies[j];
@@ -357,9 +360,9 @@ namespace UnityEngine
 
         // An area effector pushes each body whose collider overlaps one of the effector's own colliders
         // that is used by it, with its force at its angle (degrees from +x).
-        static void ApplyAreaEffectors(List<Rigidbody2D> bodies)
+        static void ApplyAreaEffectors(List<GameObject> objects, List<Rigidbody2D> bodies)
         {
-            foreach (AreaEffector2D effector in Engine.SceneObjects(false).SelectMany(go => go.GetComponents<AreaEffector2D>()).Where(e => e.enabled).ToList())
+            foreach (AreaEffector2D effector in objects.SelectMany(go => go.GetComponents<AreaEffector2D>()).Where(e => e.enabled).ToList())
             {
                 List<Collider2D> areas = effector.GetComponents<Collider2D>().Where(c => c.enabled && c.usedByEffector).ToList();
                 double angle = effector.forceAngle * Math.PI / 180.0;
