@@ -1,7 +1,8 @@
-// Stand-in for Unity's 2D physics (Unity engine): rigidbodies move by their velocity each fixed step;
-// overlapping colliders raise OnTriggerEnter2D/Stay2D/Exit2D and OnCollisionEnter2D/Exit2D as Unity does
-// (at least one of the pair has a Rigidbody2D), and a collider that is disabled leaves its contacts; box overlaps
-// and raycasts answer the queries. Shapes are axis-aligned boxes; there is no collision response (no solver).
+// Stand-in for Unity's 2D physics (Unity engine): rigidbodies move by their velocity each fixed step, and a
+// dynamic body stops, axis by axis, at a solid (non-trigger) collider of another body that it would enter (no
+// bounce, mass or rotation); overlapping colliders raise OnTriggerEnter2D/Stay2D/Exit2D, and solid ones that
+// touch OnCollisionEnter2D/Exit2D, as Unity does (at least one of the pair has a Rigidbody2D), and a collider
+// that is disabled leaves its contacts; box overlaps and raycasts answer the queries. Shapes are axis-aligned boxes.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -84,17 +85,19 @@ namespace UnityEngine
             m_movePosition = position;
         }
 
-        internal void Simulate(float dt)
+        /// <summary>Where the body goes this step: to its MovePosition target, else as far as its velocity carries it.</summary>
+        internal Vector2 Simulate(float dt)
         {
-            if (m_BodyType == RigidbodyType2D.Static) return;
+            Vector2 position = transform.position;
+            if (m_BodyType == RigidbodyType2D.Static) return position;
             if (m_movePosition.HasValue)
             {
-                transform.position = new Vector3(m_movePosition.Value.x, m_movePosition.Value.y, transform.position.z);
+                position = m_movePosition.Value;
                 m_movePosition = null;
-                return;
+                return position;
             }
             if (m_BodyType == RigidbodyType2D.Dynamic && m_LinearDrag > 0f) m_velocity = m_velocity * (1f / (1f + m_LinearDrag * dt));
-            transform.position += (Vector3)(m_velocity * dt);
+            return position + m_velocity * dt;
         }
     }
 
@@ -221,46 +224,72 @@ namespace UnityEngine
     public class Physics2D
     {
         static readonly Dictionary<(Collider2D, Collider2D), bool> s_contacts = new Dictionary<(Collider2D, Collider2D), bool>();
+        // The solid colliders of the last step, with their bodies, for bodies that move themselves between steps.
+        static (Rigidbody2D, Bounds)[] s_solids = new (Rigidbody2D, Bounds)[0];
 
         internal static void Reset()
         {
             s_contacts.Clear();
+            s_solids = new (Rigidbody2D, Bounds)[0];
         }
 
-        static List<Collider2D> Colliders()
+        static List<Collider2D> Colliders(IEnumerable<GameObject> objects = null)
         {
-            return Engine.SceneObjects(false).SelectMany(go => go.GetComponents<Collider2D>()).Where(c => c.enabled).ToList();
+            return (objects ?? Engine.SceneObjects(false)).SelectMany(go => go.GetComponents<Collider2D>()).Where(c => c.enabled).ToList();
         }
 
-        static bool Overlaps(Bounds a, Bounds b)
+        // Unity's default contact offset: solid colliders this close touch, so a body stopped flush is in contact.
+        const float ContactOffset = 0.01f;
+        // A solid that a body is inside by more than this does not hold it, so a body placed inside can leave.
+        const float Penetration = 0.001f;
+
+        // Boxes grown on each side by margin overlap.
+        static bool Overlaps(Bounds a, Bounds b, float margin = 0f)
         {
-            return a.min.x < b.max.x && b.min.x < a.max.x && a.min.y < b.max.y && b.min.y < a.max.y;
+            return a.min.x < b.max.x + margin && b.min.x < a.max.x + margin && a.min.y < b.max.y + margin && b.min.y < a.max.y + margin;
         }
 
         internal static void Step(float dt)
         {
-            List<Rigidbody2D> bodies = Engine.SceneObjects(false).SelectMany(go => go.GetComponents<Rigidbody2D>()).ToList();
-            ApplyAreaEffectors(bodies);
-            foreach (Rigidbody2D rb in bodies)
-            {
-                rb.Simulate(dt);
-            }
+            List<GameObject> objects = Engine.SceneObjects(false).ToList();
+            List<Rigidbody2D> bodies = objects.SelectMany(go => go.GetComponents<Rigidbody2D>()).ToList();
+            ApplyAreaEffectors(objects, bodies);
 
-            List<Collider2D> colliders = Colliders();
-            // Each collider's body and bounds are read once a step, not once a pair.
+            List<Collider2D> colliders = Colliders(objects);
+            // Each collider's body and bounds are read once a step, not once a pair; a body's own are read again
+            // when it moves.
             Rigidbody2D[] colliderBodies = colliders.Select(c => c.attachedRigidbody).ToArray();
             Bounds[] bounds = colliders.Select(c => c.bounds).ToArray();
+            List<int> solids = Enumerable.Range(0, colliders.Count).Where(i => !colliders[i].isTrigger).ToList();
+            ILookup<Rigidbody2D, int> own = Enumerable.Range(0, colliders.Count).Where(i => colliderBodies[i] != null).ToLookup(i => colliderBodies[i]);
+            foreach (Rigidbody2D rb in bodies)
+            {
+                Vector3 from = rb.transform.position;
+                Vector2 to = rb.Simulate(dt);
+                // Exact, as Vector2's == lets a small move pass for none.
+                if (to.x == from.x && to.y == from.y) continue;
+                if (rb.bodyType == RigidbodyType2D.Dynamic)
+                {
+                    to = Stop(rb, from, to, own[rb].Where(i => !colliders[i].isTrigger).Select(i => bounds[i]).ToList(), solids.Select(j => (colliderBodies[j], bounds[j])));
+                }
+                rb.transform.position = new Vector3(to.x, to.y, from.z);
+                foreach (int i in own[rb]) bounds[i] = colliders[i].bounds;
+            }
+            s_solids = solids.Select(j => (colliderBodies[j], bounds[j])).ToArray();
+
             var current = new Dictionary<(Collider2D, Collider2D), bool>();
+            // A collider with no body is paired only with the colliders that have one (walls with walls never touch).
+            List<int> bodied = Enumerable.Range(0, colliders.Count).Where(i => colliderBodies[i] != null).ToList();
             for (int i = 0; i < colliders.Count; i++)
             {
-                for (int j = i + 1; j < colliders.Count; j++)
+                foreach (int j in colliderBodies[i] != null ? Enumerable.Range(i + 1, colliders.Count - i - 1) : bodied.Where(j => j > i))
                 {
                     Collider2D a = colliders[i], b = colliders[j];
                     Rigidbody2D ra = colliderBodies[i], rb = colliderBodies[j];
                     if ((ra == null && rb == null) || ra == rb) continue;
                     bool trigger = a.isTrigger || b.isTrigger;
                     if (!trigger && ra?.bodyType != RigidbodyType2D.Dynamic && rb?.bodyType != RigidbodyType2D.Dynamic) continue;
-                    if (!Overlaps(bounds[i], bounds[j])) continue;
+                    if (!Overlaps(bounds[i], bounds[j], trigger ? 0f : ContactOffset)) continue;
                     current[(a, b)] = trigger;
                 }
             }
@@ -277,6 +306,46 @@ namespace UnityEngine
             foreach (var pair in current) s_contacts[pair.Key] = pair.Value;
         }
 
+        /// <summary>Where a dynamic body that moves itself from from towards to (an agent that sets its position) stops at
+        /// the solid colliders of the last step.</summary>
+        internal static Vector2 Stop(Rigidbody2D rb, Vector2 from, Vector2 to)
+        {
+            if (rb.bodyType != RigidbodyType2D.Dynamic) return to;
+            List<Bounds> body = rb.GetComponentsInChildren<Collider2D>().Where(c => c.enabled && !c.isTrigger && c.attachedRigidbody == rb).Select(c => c.bounds).ToList();
+            return Stop(rb, from, to, body, s_solids);
+        }
+
+        // The body's solid colliders (their bounds, body) go from from to to, along x and then y; an axis stops flush
+        // at the nearest solid collider of another body, or of none, that a collider would enter, and the body loses
+        // its velocity along it.
+        static Vector2 Stop(Rigidbody2D rb, Vector2 from, Vector2 to, List<Bounds> body, IEnumerable<(Rigidbody2D, Bounds)> solids)
+        {
+            Vector2 velocity = rb.velocity;
+            foreach (bool x in new[] { true, false })
+            {
+                float move = x ? to.x - from.x : to.y - from.y, d = move;
+                if (d == 0f) continue;
+                foreach (Bounds own in body)
+                {
+                    Bounds start = own;
+                    if (!x) start.center += new Vector3(to.x - from.x, 0f);
+                    Bounds end = start;
+                    end.center += x ? new Vector3(d, 0f) : new Vector3(0f, d);
+                    foreach ((Rigidbody2D other, Bounds solid) in solids)
+                    {
+                        if (other == rb || !Overlaps(end, solid, -Penetration) || Overlaps(start, solid, -Penetration)) continue;
+                        Vector3 gap = d > 0f ? solid.min - start.max : solid.max - start.min;
+                        d = d > 0f ? Math.Min(d, x ? gap.x : gap.y) : Math.Max(d, x ? gap.x : gap.y);
+                    }
+                }
+                if (d == move) continue;
+                if (x) (to.x, velocity.x) = (from.x + d, 0f);
+                else (to.y, velocity.y) = (from.y + d, 0f);
+            }
+            rb.velocity = velocity;
+            return to;
+        }
+
         /// <summary>A disabled or deactivated collider leaves its contacts at once (with their exit messages), so
         /// enabling it again while it overlaps enters them anew, as Unity does.</summary>
         internal static void Forget(Collider2D collider)
@@ -291,9 +360,9 @@ namespace UnityEngine
 
         // An area effector pushes each body whose collider overlaps one of the effector's own colliders
         // that is used by it, with its force at its angle (degrees from +x).
-        static void ApplyAreaEffectors(List<Rigidbody2D> bodies)
+        static void ApplyAreaEffectors(List<GameObject> objects, List<Rigidbody2D> bodies)
         {
-            foreach (AreaEffector2D effector in Engine.SceneObjects(false).SelectMany(go => go.GetComponents<AreaEffector2D>()).Where(e => e.enabled).ToList())
+            foreach (AreaEffector2D effector in objects.SelectMany(go => go.GetComponents<AreaEffector2D>()).Where(e => e.enabled).ToList())
             {
                 List<Collider2D> areas = effector.GetComponents<Collider2D>().Where(c => c.enabled && c.usedByEffector).ToList();
                 double angle = effector.forceAngle * Math.PI / 180.0;

@@ -47,6 +47,18 @@ public class BossTests
         Assert.Empty(Engine.Exceptions);
     }
 
+    [Fact]
+    public void LeavingABossStageByThePauseMenuCountsNoKill()
+    {
+        using GameRun run = DungeonTests.InDungeon(7);
+        DungeonKeysTests.WalkUpToADoor<BossDoor>(run);
+        run.Run("press Interact", "wait 5", "press Pause", "call PauseController RestartGame", "wait 10");
+
+        Assert.Equal("Foen", SceneManager.GetActiveScene().name);
+        Assert.Equal(0, Profile.currentBossesKilled);
+        Assert.Empty(Engine.Exceptions);
+    }
+
     // Christmas in the hub: the portal among the decorations leads to Santa's stage.
     static void ToSanta(GameRun run)
     {
@@ -75,13 +87,18 @@ public class BossTests
         Assert.True(events.christmasTreeBehaviour.enabled);
         Assert.Equal(0, BossCoinController.Instance.BossCoins);
         Assert.True(events.blockadeToFoen.activeSelf);
+        // The blockade stands between the hero and the way home.
+        Vector3 wayHome = HeadlessGame.Find("Exit").transform.position;
+        WalkTo(run, wayHome);
+        Assert.Equal(events.blockadeToFoen.GetComponent<Collider2D>().bounds.min.y - 0.5f, Hero.transform.position.y, 0.01);
         tree.healthSystem.TakeDamage(1000f, DamageType.Normal);
         run.Run("wait 30");
 
         Assert.False(events.blockadeToFoen.activeSelf);
         Assert.Equal(1, BossCoinController.Instance.BossCoins);
         Assert.True(Profile.santaDefeated);
-        TakeTheOnlyWayOut(run);
+        WalkTo(run, wayHome);
+        run.Run("wait 2", "press Interact", "wait 10");
         Assert.Equal("Foen", SceneManager.GetActiveScene().name);
 
         ToSanta(run);
@@ -145,19 +162,36 @@ public class BossTests
     }
 
     // Takes the level's only portal: its stairs down, or a boss stage's way on once the boss falls.
-    static void TakeTheOnlyWayOut(GameRun run)
+    internal static void TakeTheOnlyWayOut(GameRun run)
     {
         run.Run("wait 2");
         PlayerController.Instance.playerGO.transform.position = UnityEngine.Object.FindObjectsOfType<Portal>().Single().transform.position;
-        // Soon: the room's wind may blow the hero off the stairs.
-        run.Run("wait 1", "press Interact", "wait 10");
+        run.Run("wait 2", "press Interact", "wait 10");
     }
 
     [Fact]
-    public void TheStairsInTheBossRoomLeadToAnotherFloorThenToABossNotMetBefore()
+    public void TheBossRoomIsEnteredByItsDoorAndItsStairsLeadToAnotherFloorThenToABossNotMetBefore()
     {
         using GameRun run = DungeonTests.InDungeon(7);
-        TakeTheOnlyWayOut(run);
+        // Once the room before it is cleared, its boss door opens too.
+        Door door = DungeonKeysTests.WalkUpToADoor<BossDoor>(run).door;
+        DungeonTests.WalkThroughADoor(run, door.GetComponent<DoorTransitioner>());
+        run.Run("wait 60");
+        Assert.Same(door.targetRoom, PlayerLocationController.Instance.CurrentRoom);
+        // The room's foes would stand in the way.
+        DungeonRoomClearTests.Kill(DungeonRoomClearTests.Enemies(door.targetRoom));
+        run.Run("wait 200");
+        WalkTo(run, UnityEngine.Object.FindObjectsOfType<Portal>().Single().transform.position);
+        // The next floor is made from the same seed: a floor whose boss room is windy blows the hero off its stairs.
+        Scenes.DungeonSeed = 7;
+        try
+        {
+            run.Run("wait 2", "press Interact", "wait 10");
+        }
+        finally
+        {
+            Scenes.DungeonSeed = null;
+        }
         Assert.Equal("Dungeon", SceneManager.GetActiveScene().name);
 
         TakeTheOnlyWayOut(run);

@@ -41,7 +41,7 @@ public class CombatTests
         // Wind beside the room reaches the shaman's sight and would blow it about.
         using GameRun run = DungeonTests.InDungeonWhere(() => DungeonTests.WayTo(Treasure().roomsCenterInWorldPosition) != null
             && Object.FindObjectsOfType<WindyArea>().All(wind => Vector3.Distance(wind.transform.position, Treasure().roomsCenterInWorldPosition) > 30f));
-        DungeonTests.WalkTo(run, Treasure().roomsCenterInWorldPosition);
+        DungeonTests.WalkIntoTheRoomAt(run, Treasure().roomsCenterInWorldPosition);
         Character[] foes = DungeonRoomClearTests.Enemies(Treasure()).Select(enemy => enemy.GetComponent<Character>()).ToArray();
         Character skeleton = foes.Single(foe => foe.characterName == "Skeleton");
         Assert.Contains(foes, foe => foe.characterName == "Shaman");
@@ -63,7 +63,7 @@ public class CombatTests
         using GameRun run = DungeonTests.InDungeonWhere(() => DungeonTests.WayTo(Object.FindObjectOfType<Rope>().transform.position) != null);
         Character ally = Object.FindObjectOfType<Rope>().GetComponent<Character>();
         Assert.Equal("Squire", ally.characterName);
-        DungeonTests.WalkTo(run, ally.transform.position);
+        DungeonTests.WalkIntoTheRoomAt(run, ally.transform.position);
         DungeonRoomClearTests.Kill(DungeonRoomClearTests.Enemies(PlayerLocationController.Instance.CurrentRoom));
         // An ally freed in its rope's first second is not counted as rescued.
         run.Run("wait 60");
@@ -94,6 +94,24 @@ public class CombatTests
         Assert.Equal(5f, restored.healthSystem.CurrentHealth);
         Assert.True(restored.GetComponent<NodeCanvas.BehaviourTrees.BehaviourTreeOwner>().enabled);
         Assert.Equal("1/3", HeadlessGame.Find("_Canvas/HUDPanel/NumberPanel/CompanionPanel/CompanionText").GetComponent<TMPro.TMP_Text>().text);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void ACompanionCarriedOutOfABossStageStandsByTheHeroInTheInvasion()
+    {
+        using GameRun run = DungeonTests.InDungeon(7);
+        Spawn("Companions/Squire", 0f);
+        run.Run("wait 2");
+        // The boss room's stairs lead to another floor, whose stairs lead to a boss.
+        BossTests.TakeTheOnlyWayOut(run);
+        BossTests.TakeTheOnlyWayOut(run);
+        DungeonRoomClearTests.Kill(new[] { GameObject.FindGameObjectWithTag("Boss") });
+        run.Run("wait 200");
+        BossTests.TakeTheOnlyWayOut(run);
+
+        Assert.Equal("Invasion", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.True(Vector3.Distance(Hero.companionSystem.currentCompanions.Single().transform.position, Hero.transform.position) < 2f);
         Assert.Empty(Engine.Exceptions);
     }
 

@@ -62,7 +62,7 @@ public class DungeonTrapsTests
         }
         using GameRun run = DungeonTests.InDungeonWhere(() => DungeonTests.WayTo(TrappedPot().transform.position) != null);
         Vector3 at = TrappedPot().transform.position;
-        DungeonTests.WalkTo(run, at);
+        DungeonTests.WalkIntoTheRoomAt(run, at);
         DungeonRoomClearTests.Kill(DungeonRoomClearTests.Enemies(PlayerLocationController.Instance.CurrentRoom));
         run.Run("wait 200");
         int enemies = Object.FindObjectsOfType<EnemyFitness>().Length;
@@ -145,7 +145,7 @@ public class DungeonTrapsTests
         GameRun run = DungeonTests.InDungeonWhere(() => DungeonTests.WayTo(Object.FindObjectOfType<Teleporter>().transform.position) != null);
         Teleporter passage = Object.FindObjectsOfType<Teleporter>().Single();
         Assert.Contains(GameObject.FindGameObjectsWithTag("Destroyable"), pot => pot.transform.position == passage.transform.position);
-        DungeonTests.WalkTo(run, passage.transform.position);
+        DungeonTests.WalkIntoTheRoomAt(run, passage.transform.position);
         DungeonRoomClearTests.Kill(DungeonRoomClearTests.Enemies(PlayerLocationController.Instance.CurrentRoom));
         Hero.position = passage.transform.position;
         run.Run("wait 2", "press Interact", "wait 120");

@@ -15,7 +15,7 @@ public class ItemSecretTests
         foreach (PressurePlate plate in plates)
         {
             Assert.DoesNotContain(Object.FindObjectsOfType<Chat>(), c => c.name.StartsWith("Zoe"));
-            DungeonTests.WalkTo(run, plate.transform.position);
+            DungeonTests.WalkIntoTheRoomAt(run, plate.transform.position);
             DungeonRoomClearTests.Kill(DungeonRoomClearTests.Enemies(PlayerLocationController.Instance.CurrentRoom));
             int toward = DungeonTests.WalkUpTo(run, plate.transform.position, 60);
             Assert.True(plate.IsActivated);
@@ -33,12 +33,11 @@ public class ItemSecretTests
         run.Run(ItemInventoryTests.Steps("Vertical", plates.Any(plate => plate.pressurePlateType == PressurePlateType.Armor) ? -1 : 0));
         run.Run("press Interact", "wait 10");
         Assert.Contains(Hero.companionSystem.currentCompanions.Select(c => c.GetComponent<Character>().characterName), name => new[] { "Chewy", "Fairy", "Judy", "Max" }.Contains(name));
-        Assert.Empty(Engine.Exceptions);
-
-        // The farewell: its end still reaches for the hub's shop, which a floor does not have.
         run.Run("press Dash", "wait 5", "press Dash", "wait 2");
+
         Assert.False(CutsceneController.Instance.IsPlayingCutscene);
         Assert.False(zoe.Interactable);
+        Assert.Empty(Engine.Exceptions);
     }
 
     [Fact]
