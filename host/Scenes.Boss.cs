@@ -28,7 +28,6 @@ static partial class Scenes
         HeroControllers(canvas);
         Make("NotificationController").AddComponent<NotificationController>();
         Make("ScoreController").AddComponent<ScoreController>();
-        Make("BossCoinController").AddComponent<BossCoinController>();
         Make("TimerController").AddComponent<TimerController>().timerActive = true;
         LevelInfo(canvas);
         Object.Instantiate(Resources.Load<GameObject>("Player")).name = "Hero";

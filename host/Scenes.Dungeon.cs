@@ -52,7 +52,7 @@ static partial class Scenes
         Make("AstarPath").AddComponent<AstarPath>();
         // Walls, obstacles and breakables block the grid.
         Make("NavMeshController").AddComponent<NavMeshController>().obstacleLayers = new LayerMask { value = (1 << 10) | (1 << 12) | (1 << 19) };
-        PlayerControllers().playerPrefab = Resources.Load<GameObject>("Player");
+        PlayerControllers(canvas).playerPrefab = Resources.Load<GameObject>("Player");
         Make("PlayerLocationController").AddComponent<PlayerLocationController>();
 
         CameraParent().AddComponent<DungeonCameraController>();

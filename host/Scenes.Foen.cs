@@ -59,19 +59,25 @@ static partial class Scenes
     {
         Make("AstarPath").AddComponent<AstarPath>();
         CanvasControllers(canvas);
-        PlayerControllers();
+        PlayerControllers(canvas);
         Make("HUDController").AddComponent<HUDController>();
         Make("UnlockableController").AddComponent<UnlockableController>();
     }
 
-    /// <summary>The controllers of the hero's health, stamina, interaction and inventory, after its PlayerController.</summary>
-    static PlayerController PlayerControllers()
+    /// <summary>
+    /// The controllers of the hero's health, stamina, interaction, inventory, gold (with its counter) and boss coins, after its
+    /// PlayerController.
+    /// </summary>
+    static PlayerController PlayerControllers(GameObject canvas)
     {
         var player = Make("PlayerController").AddComponent<PlayerController>();
         Make("PlayerHealthController").AddComponent<PlayerHealthController>();
         Make("PlayerStaminaController").AddComponent<PlayerStaminaController>();
         Make("PlayerInteractionController").AddComponent<PlayerInteractionController>();
         Make("InventoryController").AddComponent<InventoryController>();
+        Text("GoldText", At(canvas, "HUDPanel/NumberPanel/GoldPanel"));
+        Make("GoldController").AddComponent<GoldController>();
+        Make("BossCoinController").AddComponent<BossCoinController>();
         return player;
     }
 

@@ -13,7 +13,6 @@ static partial class Scenes
     static void Invasion()
     {
         GameObject canvas = FoenCanvas();
-        Text("GoldText", At(canvas, "HUDPanel/NumberPanel/GoldPanel"));
         Text("PortalText", At(canvas, "HUDPanel/NumberPanel/PortalLifePanel"));
         Text("WaveText", At(canvas, "HUDPanel/NumberPanel/WavePanel"));
         Text("TimerText", At(canvas, "HUDPanel/NumberPanel/TimerPanel"));
@@ -24,7 +23,6 @@ static partial class Scenes
         Make("HUDController").AddComponent<HUDController>();
         CanvasControllers(canvas);
         Make("ScoreController").AddComponent<ScoreController>();
-        Make("GoldController").AddComponent<GoldController>();
         Make("TimerController").AddComponent<TimerController>();
         BuildShop();
 
@@ -49,7 +47,7 @@ static partial class Scenes
         Make("AstarPath").AddComponent<AstarPath>();
         // Obstacles block the grid.
         Make("NavMeshController").AddComponent<NavMeshController>().obstacleLayers = new LayerMask { value = 1 << 12 };
-        PlayerControllers();
+        PlayerControllers(canvas);
         Object.Instantiate(Resources.Load<GameObject>("Player")).name = "Hero";
 
         var cameraController = CameraParent().AddComponent<AreaCameraController>();

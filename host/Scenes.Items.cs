@@ -6,7 +6,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The items' part of a scene: the inventory panel with its slots, the equipment HUD, the dialogue box,
-/// and the hub's gold counter, merchant, forge and pawn.
+/// and the hub's merchant, forge and pawn.
 /// </summary>
 static partial class Scenes
 {
@@ -101,13 +101,10 @@ static partial class Scenes
     }
 
     /// <summary>
-    /// The hub's trade: the gold counter, and in a row above the hero's spawn the merchant, the forge and
-    /// the pawn.
+    /// The hub's trade: in a row above the hero's spawn the merchant, the forge and the pawn.
     /// </summary>
     static void ItemsInHub(GameObject canvas)
     {
-        Text("GoldText", At(canvas, "HUDPanel/NumberPanel/GoldPanel"));
-        Make("GoldController").AddComponent<GoldController>();
         var merchant = Board<Merchant>("Merchant", -2.5f);
         merchant.transform.position = new Vector3(-2.5f, 2.5f);
         merchant.shopType = ShopType.Item;

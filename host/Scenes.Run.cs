@@ -2,9 +2,9 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// The run's objects: the HUD counters and run-end screen of the hub's canvas; in the hub, the score and boss
-/// coin counters the run-end screen adds to, the leaderboards board and its panel of top scores, the portals
-/// out of the hub and the loading hints.
+/// The run's objects: the HUD counters and run-end screen of the hub's canvas; in the hub, the score counter
+/// the run-end screen adds to, the leaderboards board and its panel of top scores, the portals out of the hub
+/// and the loading hints.
 /// </summary>
 static partial class Scenes
 {
@@ -36,7 +36,6 @@ static partial class Scenes
     static void RunInHub(GameObject canvas)
     {
         Make("ScoreController").AddComponent<ScoreController>();
-        Make("BossCoinController").AddComponent<BossCoinController>();
         GameObject panel = At(canvas, "LeaderboardPanel");
         var leaderboardPanel = panel.AddComponent<LeaderboardPanel>();
         leaderboardPanel.allTimeLeaderboard = At(panel, "AllTime");
