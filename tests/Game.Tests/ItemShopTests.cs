@@ -73,4 +73,19 @@ public class ItemShopTests
         Assert.Equal(2, PlayerProfileController.Instance.currentPlayerProfile.totalItemsSold);
         Assert.Empty(Engine.Exceptions);
     }
+
+    [Fact]
+    public void TheSwordDroppedFromItsSlotOnThePawnIsSold()
+    {
+        using GameRun run = HubTests.InHub();
+        run.Run("hold Horizontal 1", "hold Vertical 1", "wait 75", "release Horizontal", "release Vertical", "wait 1", "press ToggleInventory");
+        run.Run(ItemInventoryTests.Steps("Horizontal", 6));
+        Assert.Equal("Sword", ItemInventoryTests.Slot(10).currentItem.itemName);
+        run.Run("press Cancel", "wait 2");
+
+        Assert.Null(ItemInventoryTests.Slot(10).currentItem);
+        Assert.InRange(GoldController.Instance.GetGold(), 1, 1000);
+        Assert.Empty(Object.FindObjectsOfType<PickableItem>());
+        Assert.Empty(Engine.Exceptions);
+    }
 }
