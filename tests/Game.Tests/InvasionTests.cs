@@ -109,6 +109,38 @@ public class InvasionTests
     }
 
     [Fact]
+    public void TheGoldTheFirstWavesInvadersDropAtTheBaseBuildsATurret()
+    {
+        using GameRun run = InInvasion();
+        Transform hero = PlayerController.Instance.playerGO.transform;
+        Vector3 post = hero.position;
+        Wave wave = Fsm.waves[0];
+        run.Run("press Cancel");
+        // The hero slays each invader that comes into the base's room, far enough out that its body (which walks on for the
+        // 3 s it stays) falls short of the base.
+        for (int frame = 0; frame < 3000 && !In(InvasionState.Build); frame += 10)
+        {
+            run.Run("wait 10");
+            DungeonRoomClearTests.Kill(wave.spawnedEnemies.Where(enemy => enemy != null && Vector3.Distance(enemy.transform.position, hero.position) < 10f));
+        }
+        Assert.True(In(InvasionState.Build));
+        Assert.Equal(3, Fsm.lifes);
+        foreach (Valuable coin in Object.FindObjectsOfType<Valuable>())
+        {
+            hero.position = coin.transform.position;
+            run.Run("wait 2");
+        }
+        int gold = GoldController.Instance.GetGold();
+        Assert.Equal(10 * wave.subwaves.Sum(subwave => subwave.amount), gold);
+
+        hero.position = post;
+        run.Run("wait 2", "press ToggleBuildMode", "wait 2", "press Dash", "wait 1");
+        Assert.Equal("Turret", BuildController.Instance.buildSlots[0].currentBuiltObject.GetComponent<Building>().characterName);
+        Assert.Equal(gold - 20, GoldController.Instance.GetGold());
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
     public void EnemiesReachingTheBaseCostLivesAndTheLastLifeLosesTheRun()
     {
         using GameRun run = InInvasion();
