@@ -62,6 +62,28 @@ public class DungeonKeysTests
     }
 
     [Fact]
+    public void ThePandoraChestOfTheTreasureRoomHoldsASilverKeyThatOpensTheFloorsLockedChest()
+    {
+        using GameRun run = DungeonTests.InDungeon(16);
+        Room treasureRoom = DungeonTests.Rooms.Single(room => room.roomRole == RoomRole.TreasureRoom);
+        DungeonTests.WalkTo(run, treasureRoom);
+        ItemChestTests.OpenAndTake(run, treasureRoom.GetComponentInChildren<PandoraChest>());
+        run.Run("wait 80");
+        Assert.Equal(1, PlayerKeyController.Instance.NumOfSilverKeys);
+        // What the chest let out.
+        DungeonRoomClearTests.Kill(Object.FindObjectsOfType<EnemyFitness>().Select(enemy => enemy.gameObject));
+
+        LockedChest chest = DungeonController.Instance.lockedChests.Single().GetComponent<LockedChest>();
+        DungeonTests.WalkTo(run, DungeonTests.RoomAt(chest.transform.position));
+        ItemChestTests.OpenAndTake(run, chest);
+
+        Assert.True(chest.chestOpened);
+        Assert.Equal(0, PlayerKeyController.Instance.NumOfSilverKeys);
+        Assert.Equal(1, PlayerKeyController.Instance.NumOfGoldenKeys);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
     public void LockedDoorsAndChestsStayShutWithoutTheirKey()
     {
         using GameRun run = DungeonTests.InDungeon(7);

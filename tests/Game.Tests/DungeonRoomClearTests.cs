@@ -25,6 +25,19 @@ public class DungeonRoomClearTests
         }
     }
 
+    // Once the room's slain enemies are gone and its doors open, stands on each coin and heart they dropped.
+    internal static void TakeTheLoot(GameRun run, Room room)
+    {
+        run.Run("wait 200");
+        Transform hero = PlayerController.Instance.playerGO.transform;
+        foreach (Component loot in Object.FindObjectsOfType<Valuable>().Concat<Component>(Object.FindObjectsOfType<HealingCollectable>())
+            .Where(l => DungeonTests.RoomAt(l.transform.position) == room))
+        {
+            hero.position = loot.transform.position;
+            run.Run("wait 2");
+        }
+    }
+
     [Fact]
     public void EnteringARoomLocksItsDoorsUntilItsEnemiesAreSlain()
     {

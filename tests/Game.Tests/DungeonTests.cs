@@ -30,6 +30,11 @@ public class DungeonTests
         get { return DungeonController.Instance.generatedRooms.Select(room => room.GetComponent<Room>()).ToList(); }
     }
 
+    internal static Room RoomAt(Vector3 position)
+    {
+        return Rooms.Single(room => room.roomCells.Any(cell => cell.GetComponent<BoxCollider2D>().bounds.Contains(position)));
+    }
+
     [Fact]
     public void EnteringTheDungeonBuildsAFloorAroundTheHero()
     {
@@ -90,11 +95,15 @@ public class DungeonTests
         Assert.Empty(Engine.Exceptions);
     }
 
-    // Holds the stick towards a door of the starting room until the hero is in another room or has reached the door.
-    internal static DoorTransitioner WalkThroughADoor(GameRun run)
+    // From the middle of the hero's room, holds the stick towards its first plain door (or the one into room to) until the hero
+    // is in another room or has reached the door.
+    internal static DoorTransitioner WalkThroughADoor(GameRun run, Room to = null)
     {
-        Room start = Rooms[0];
-        DoorTransitioner door = start.roomCells.SelectMany(cell => cell.GetComponent<RoomCell>().cellDoors).First().GetComponent<DoorTransitioner>();
+        Room start = PlayerLocationController.Instance.CurrentRoom;
+        DoorTransitioner door = start.roomCells.SelectMany(cell => cell.GetComponent<RoomCell>().cellDoors).Select(d => d.GetComponent<DoorTransitioner>())
+            .First(d => to == null ? d.door.doorType == DoorType.NORMAL : d.door.targetRoom == to);
+        PlayerController.Instance.playerGO.transform.position = start.roomCells.Select(cell => cell.GetComponent<RoomCell>())
+            .First(cell => cell.cellDoors.Contains(door.gameObject)).cellCenterPosition;
         bool vertical = door.doorTransitionDirection == DoorTransitionDirection.Up || door.doorTransitionDirection == DoorTransitionDirection.Down;
         int sign = door.doorTransitionDirection == DoorTransitionDirection.Up || door.doorTransitionDirection == DoorTransitionDirection.Right ? 1 : -1;
         string axis = vertical ? "Vertical" : "Horizontal";
@@ -110,6 +119,33 @@ public class DungeonTests
         }
         run.Run("wait 2", "release " + axis);
         return door;
+    }
+
+    // Walks room by room through open doors to the room, slaying the enemies of each room on the way as it enters and taking
+    // what they drop.
+    internal static void WalkTo(GameRun run, Room room)
+    {
+        var cameFrom = new Dictionary<Room, Room> { { PlayerLocationController.Instance.CurrentRoom, null } };
+        var open = new Queue<Room>(cameFrom.Keys);
+        while (open.Count > 0)
+        {
+            Room from = open.Dequeue();
+            foreach (Door door in from.roomCells.SelectMany(cell => cell.GetComponent<RoomCell>().cellDoors).Select(d => d.GetComponent<Door>()))
+            {
+                if (door.doorType == DoorType.NORMAL && cameFrom.TryAdd(door.targetRoom, from)) open.Enqueue(door.targetRoom);
+            }
+        }
+        var path = new List<Room>();
+        for (Room at = room; cameFrom[at] != null; at = cameFrom[at])
+        {
+            path.Insert(0, at);
+        }
+        foreach (Room next in path)
+        {
+            WalkThroughADoor(run, next);
+            DungeonRoomClearTests.Kill(DungeonRoomClearTests.Enemies(next));
+            DungeonRoomClearTests.TakeTheLoot(run, next);
+        }
     }
 
     [Fact]

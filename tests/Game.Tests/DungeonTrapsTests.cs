@@ -30,8 +30,9 @@ public class DungeonTrapsTests
         Hero.position = start;
         run.Run("wait 30");
         Vector2 blown = Hero.position - start;
-        Vector2 direction = Utility.GetVectorDirection(wind.direction);
-        Assert.True(blown.x * direction.x + blown.y * direction.y > 1f, "blown " + blown + " towards " + wind.direction);
+        // The wind blows along its effector's force angle (InitArea leaves the area's direction field as it was).
+        double angle = wind.GetComponent<AreaEffector2D>().forceAngle * System.Math.PI / 180;
+        Assert.True(blown.x * System.Math.Cos(angle) + blown.y * System.Math.Sin(angle) > 1f, "blown " + blown + " at " + angle);
         Assert.Empty(Engine.Exceptions);
     }
 

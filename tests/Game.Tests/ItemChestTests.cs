@@ -14,6 +14,16 @@ public class ItemChestTests
         return spawned.GetComponent<T>();
     }
 
+    /// <summary>Stands at the chest, opens it, and takes its item (back at the chest, should the wind have blown the hero off).</summary>
+    internal static void OpenAndTake(GameRun run, Chest chest)
+    {
+        foreach (string press in new[] { "press Interact", "press Interact" })
+        {
+            Hero.transform.position = chest.transform.position;
+            run.Run("wait 2", press, "wait 40");
+        }
+    }
+
     [Fact]
     public void ASpikeChestCostsHalfTheHealthShowsItsItemThenGivesIt()
     {
@@ -46,6 +56,27 @@ public class ItemChestTests
         run.Run("release Horizontal", "wait 150");
         GameObject trap = Object.FindObjectsOfType<SpriteRenderer>().Single(r => r.name.StartsWith("FallingBoulderTrap")).gameObject;
         Assert.Equal(Hero.transform.position.x, trap.transform.position.x, 0.01);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void AFloorHidesASpikeChestThatCostsHalfTheHealthAndAKingsChestThatDropsABoulder()
+    {
+        using GameRun run = DungeonTests.InDungeon(3);
+        var spike = DungeonController.Instance.spikeChests.Single().GetComponent<SpikeChest>();
+        var kings = DungeonController.Instance.kingsChests.Single().GetComponent<KingsChest>();
+        DungeonTests.WalkTo(run, DungeonTests.RoomAt(spike.transform.position));
+        float health = Hero.healthSystem.CurrentHealth;
+        OpenAndTake(run, spike);
+        Assert.Equal(health / 2f, Hero.healthSystem.CurrentHealth);
+        Assert.False(spike.Interactable);
+
+        DungeonTests.WalkTo(run, DungeonTests.RoomAt(kings.transform.position));
+        OpenAndTake(run, kings);
+        Assert.False(kings.Interactable);
+        run.Run("wait 150");
+        Assert.Single(Object.FindObjectsOfType<SpriteRenderer>(), r => r.name.StartsWith("FallingBoulderTrap"));
+        Assert.Equal(2, PlayerProfileController.Instance.currentPlayerProfile.totalItemsCollected);
         Assert.Empty(Engine.Exceptions);
     }
 

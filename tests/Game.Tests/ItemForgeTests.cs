@@ -51,6 +51,26 @@ public class ItemForgeTests
     }
 
     [Fact]
+    public void AFloorsForgeRoomForgesItsTwoRunesIntoAStrongerOne()
+    {
+        using GameRun run = DungeonTests.InDungeon(9);
+        Room forgeRoom = DungeonTests.Rooms.Single(room => room.roomRole == RoomRole.ForgeRoom);
+        DungeonTests.WalkTo(run, forgeRoom);
+        foreach (Chest chest in forgeRoom.GetComponentsInChildren<Chest>())
+        {
+            ItemChestTests.OpenAndTake(run, chest);
+        }
+        Assert.Equal(new[] { "Weapon Rune", "Weapon Rune" }, Bag);
+        Hero.transform.position = forgeRoom.GetComponentInChildren<Forge>().transform.position;
+        run.Run("wait 2");
+        DropFromTheBag(run, 1, 2);
+
+        Assert.Equal("Common Fire Weapon Rune", Assert.Single(Bag));
+        Assert.Equal(1, PlayerProfileController.Instance.currentPlayerProfile.totalItemsCrafted);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
     public void RunesOfAnotherDamageTypeOrQualityOrKindStayOnTheForgeWhileARecipesPairMakesItsProduct()
     {
         using GameRun run = OnTheForge("Items/Consumables/MediumHealthPotion", "Items/Consumables/MediumHealthPotion", "ItemTemplates/WeaponRuneTemplate", "ItemTemplates/ArmorRuneTemplate");

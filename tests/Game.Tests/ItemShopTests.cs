@@ -32,6 +32,32 @@ public class ItemShopTests
     }
 
     [Fact]
+    public void AFloorsEnemiesPayTheGoldThatItsShopRoomsMiniShopAsksAndRefusesWithout()
+    {
+        using GameRun run = DungeonTests.InDungeon(13);
+        Room shopRoom = DungeonTests.Rooms.Single(room => room.roomRole == RoomRole.ShopRoom);
+        MiniShop shop = shopRoom.GetComponentsInChildren<MiniShop>().Single(s => s.paymentType == PaymentType.Gold && !s.randomPaymentType);
+        string item = shop.chestsItem.itemName;
+        DungeonTests.WalkThroughADoor(run, shopRoom);
+        DungeonRoomClearTests.Kill(DungeonRoomClearTests.Enemies(shopRoom));
+        Hero.transform.position = shop.transform.position;
+        run.Run("wait 2", "press Interact", "wait 1");
+        Assert.Equal(0, GoldController.Instance.GetGold());
+        Assert.DoesNotContain(Hero.inventorySystem.inventorySlots, s => s.currentItem != null && s.currentItem.itemName == item);
+
+        DungeonRoomClearTests.TakeTheLoot(run, shopRoom);
+        DungeonTests.WalkTo(run, DungeonTests.Rooms[1]);
+        DungeonTests.WalkTo(run, shopRoom);
+        int gold = GoldController.Instance.GetGold();
+        Hero.transform.position = shop.transform.position;
+        run.Run("wait 2", "press Interact", "wait 1");
+
+        Assert.Equal(gold - shop.itemPrice, GoldController.Instance.GetGold());
+        Assert.Contains(Hero.inventorySystem.inventorySlots, s => s.currentItem != null && s.currentItem.itemName == item);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
     public void TheMerchantRollsItsStockFromItsPoolAndSellsForGold()
     {
         using GameRun run = HubTests.InHub();

@@ -19,7 +19,6 @@ public class RunEndTests
         using GameRun run = InHub();
         PlayerProfile profile = PlayerProfileController.Instance.currentPlayerProfile;
         (profile.remainingExperience, profile.runExperience, profile.currentGold, profile.bestscore) = (1500, 2700, 25, 50);
-        GameController.Instance.config.unlockableWeaponsSO.unlockables.Add(new Unlockable { name = "GoblinClaws", pointsToUnlock = 3 });
         ScoreController.Instance.AddScore(100);
         PlayerController.Instance.playerCharacter.healthSystem.TakeFlatDamage(1000f);
         run.Run("wait 1");
@@ -32,7 +31,7 @@ public class RunEndTests
         Assert.Equal(3, profile.playersLevel);
         Assert.Equal(2, BossCoinController.Instance.BossCoins);
         Assert.Equal(200, profile.remainingExperience);
-        Assert.Single(HeadlessGame.Find("_Canvas/RunEndMenu/Panel/EarnedItemsPanel").GetComponentsInChildren<EarnedItem>());
+        Assert.Equal(new[] { "Triple Shot", "Bomb" }, HeadlessGame.Find("_Canvas/RunEndMenu/Panel/EarnedItemsPanel").GetComponentsInChildren<EarnedItem>().Select(item => item.text.text));
         Assert.True(HeadlessGame.Find("_Canvas/RunEndMenu/Panel/Buttons/QuitButton").activeSelf);
         Assert.Equal(0f, Time.timeScale);
 
@@ -40,6 +39,40 @@ public class RunEndTests
         Assert.Equal("Foen", SceneManager.GetActiveScene().name);
         Assert.Equal(1f, Time.timeScale);
         Assert.Equal(0, profile.runExperience);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void ALevelUpShowsTheWeaponItUnlocksAndALaterFloorsTreasureChestCanHoldIt()
+    {
+        using GameRun run = DungeonTests.InDungeon(37);
+        // Earlier runs left the hero five points short of level 2 (and showed it the hub's intro).
+        (Profile.remainingExperience, Profile.introPlayed) = (1995, true);
+        Room room = DungeonTests.WalkThroughADoor(run).door.targetRoom;
+        // The hero swings its sword at the room's goblin, which comes up to it.
+        for (int swing = 0; swing < 30 && DungeonRoomClearTests.Enemies(room).Any(enemy => enemy.GetComponent<HealthSystem>().CurrentHealth > 0); swing++)
+        {
+            run.Run("press MeleeAttack", "wait 20");
+        }
+        Hero.healthSystem.TakeFlatDamage(1000f);
+        run.Run("wait 400");
+
+        Assert.Equal(2, Profile.playersLevel);
+        EarnedItem earned = Assert.Single(HeadlessGame.Find("_Canvas/RunEndMenu/Panel/EarnedItemsPanel").GetComponentsInChildren<EarnedItem>());
+        Assert.Equal("Triple Shot", earned.text.text);
+
+        run.Run("call PauseController RestartGame", "wait 5");
+        RunTests.WalkAndInteract(run, "Vertical", 1, 90, 37);
+        var unlocked = Resources.Load<DatabaseLootDropTableGameObject>("UnlockedWeapons").lootDropTableGameObject.lootDropItems.Select(i => i.item.GetComponent<Item>().itemName);
+        Assert.Equal(new[] { "Boomerang", "Triple Shot" }, unlocked);
+        Room treasureRoom = DungeonTests.Rooms.Single(r => r.roomRole == RoomRole.TreasureRoom);
+        Chest chest = treasureRoom.GetComponentsInChildren<Chest>().Single(c => c.GetType() == typeof(Chest));
+        string item = chest.chestsItem.itemName;
+        DungeonTests.WalkTo(run, treasureRoom);
+        ItemChestTests.OpenAndTake(run, chest);
+
+        Assert.Contains(item, unlocked);
+        Assert.Contains(Hero.inventorySystem.inventorySlots, s => s.currentItem != null && s.currentItem.itemName == item);
         Assert.Empty(Engine.Exceptions);
     }
 }

@@ -10,9 +10,9 @@ public class RunTests
 {
     // Walks the hero from its spawn to what stands at the end of the walk and interacts with it, on floors of a
     // fixed seed.
-    internal static void WalkAndInteract(GameRun run, string axis, float value, int frames)
+    internal static void WalkAndInteract(GameRun run, string axis, float value, int frames, int seed = 7)
     {
-        Scenes.DungeonSeed = 7;
+        Scenes.DungeonSeed = seed;
         try
         {
             run.Run("hold " + axis + " " + value, "wait " + frames, "release " + axis, "press Interact", "wait 10");
