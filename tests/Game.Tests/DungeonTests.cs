@@ -95,29 +95,17 @@ public class DungeonTests
         Assert.Empty(Engine.Exceptions);
     }
 
-    // From the middle of the hero's room, holds the stick towards its first plain door (or the one into room to) until the hero
-    // is in another room or has reached the door.
-    internal static DoorTransitioner WalkThroughADoor(GameRun run, Room to = null)
+    // From the middle of its cell, holds the stick towards a door of the hero's room (its first plain door unless given) until the
+    // hero is through it or stopped.
+    internal static DoorTransitioner WalkThroughADoor(GameRun run, DoorTransitioner door = null)
     {
         Room start = PlayerLocationController.Instance.CurrentRoom;
-        DoorTransitioner door = start.roomCells.SelectMany(cell => cell.GetComponent<RoomCell>().cellDoors).Select(d => d.GetComponent<DoorTransitioner>())
-            .First(d => to == null ? d.door.doorType == DoorType.NORMAL : d.door.targetRoom == to);
-        PlayerController.Instance.playerGO.transform.position = start.roomCells.Select(cell => cell.GetComponent<RoomCell>())
-            .First(cell => cell.cellDoors.Contains(door.gameObject)).cellCenterPosition;
-        bool vertical = door.doorTransitionDirection == DoorTransitionDirection.Up || door.doorTransitionDirection == DoorTransitionDirection.Down;
-        int sign = door.doorTransitionDirection == DoorTransitionDirection.Up || door.doorTransitionDirection == DoorTransitionDirection.Right ? 1 : -1;
-        string axis = vertical ? "Vertical" : "Horizontal";
-        run.Run("hold " + axis + " " + sign);
+        door ??= DungeonRoomClearTests.Doors(start).First(d => d.doorType == DoorType.NORMAL).GetComponent<DoorTransitioner>();
         Transform hero = PlayerController.Instance.playerGO.transform;
-        float Ahead()
-        {
-            return sign * (vertical ? door.transform.position.y - hero.position.y : door.transform.position.x - hero.position.x);
-        }
-        for (int frame = 0; frame < 600 && PlayerLocationController.Instance.CurrentRoom == start && Ahead() > 0f; frame++)
-        {
-            run.Run("wait 1");
-        }
-        run.Run("wait 2", "release " + axis);
+        hero.position = start.roomCells.Select(cell => cell.GetComponent<RoomCell>()).First(cell => cell.cellDoors.Contains(door.gameObject)).cellCenterPosition;
+        bool vertical = door.doorTransitionDirection == DoorTransitionDirection.Up || door.doorTransitionDirection == DoorTransitionDirection.Down;
+        HubTests.Walk(run, vertical ? "Vertical" : "Horizontal", () => vertical ? door.transform.position.y - hero.position.y : door.transform.position.x - hero.position.x);
+        run.Run("wait 2");
         return door;
     }
 
@@ -125,26 +113,25 @@ public class DungeonTests
     // what they drop.
     internal static void WalkTo(GameRun run, Room room)
     {
-        var cameFrom = new Dictionary<Room, Room> { { PlayerLocationController.Instance.CurrentRoom, null } };
-        var open = new Queue<Room>(cameFrom.Keys);
+        var cameThrough = new Dictionary<Room, Door> { { PlayerLocationController.Instance.CurrentRoom, null } };
+        var open = new Queue<Room>(cameThrough.Keys);
         while (open.Count > 0)
         {
-            Room from = open.Dequeue();
-            foreach (Door door in from.roomCells.SelectMany(cell => cell.GetComponent<RoomCell>().cellDoors).Select(d => d.GetComponent<Door>()))
+            foreach (Door door in DungeonRoomClearTests.Doors(open.Dequeue()))
             {
-                if (door.doorType == DoorType.NORMAL && cameFrom.TryAdd(door.targetRoom, from)) open.Enqueue(door.targetRoom);
+                if (door.doorType == DoorType.NORMAL && cameThrough.TryAdd(door.targetRoom, door)) open.Enqueue(door.targetRoom);
             }
         }
-        var path = new List<Room>();
-        for (Room at = room; cameFrom[at] != null; at = cameFrom[at])
+        var path = new List<Door>();
+        for (Door door = cameThrough[room]; door != null; door = cameThrough[door.currentRoom])
         {
-            path.Insert(0, at);
+            path.Insert(0, door);
         }
-        foreach (Room next in path)
+        foreach (Door door in path)
         {
-            WalkThroughADoor(run, next);
-            DungeonRoomClearTests.Kill(DungeonRoomClearTests.Enemies(next));
-            DungeonRoomClearTests.TakeTheLoot(run, next);
+            WalkThroughADoor(run, door.GetComponent<DoorTransitioner>());
+            DungeonRoomClearTests.Kill(DungeonRoomClearTests.Enemies(door.targetRoom));
+            DungeonRoomClearTests.TakeTheLoot(run, door.targetRoom);
         }
     }
 
@@ -173,6 +160,20 @@ public class DungeonTests
         Assert.InRange(camera.y, cell.parentRoom.minCameraPosition.y - 0.1f, cell.parentRoom.maxCameraPosition.y + 0.1f);
         Assert.Equal(GameController.Instance.config.clearedRoomMinimapIconColor, start.roomDimensionMinimapIcon.GetComponent<SpriteRenderer>().color);
         Assert.Equal("Terra Dungeon", LevelInfoController.Instance.levelName.text);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void HoldingTheStickAgainstAWallKeepsTheHeroInTheRoom()
+    {
+        // A starting room with no door above.
+        using GameRun run = InDungeon(5);
+        Transform cell = Rooms[0].roomCells[0].transform;
+        run.Run("hold Vertical 1", "wait 180");
+
+        // From the middle of the room up to the top wall, the cell's top row.
+        Assert.True(Vector3.Distance(cell.position + new Vector3(11.5f, 11.5f), PlayerController.Instance.playerGO.transform.position) < 0.01f);
+        Assert.Same(Rooms[0], PlayerLocationController.Instance.CurrentRoom);
         Assert.Empty(Engine.Exceptions);
     }
 

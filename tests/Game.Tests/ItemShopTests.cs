@@ -38,7 +38,7 @@ public class ItemShopTests
         Room shopRoom = DungeonTests.Rooms.Single(room => room.roomRole == RoomRole.ShopRoom);
         MiniShop shop = shopRoom.GetComponentsInChildren<MiniShop>().Single(s => s.paymentType == PaymentType.Gold && !s.randomPaymentType);
         string item = shop.chestsItem.itemName;
-        DungeonTests.WalkThroughADoor(run, shopRoom);
+        DungeonTests.WalkThroughADoor(run, DungeonRoomClearTests.Doors(DungeonTests.Rooms[0]).Single(door => door.targetRoom == shopRoom).GetComponent<DoorTransitioner>());
         DungeonRoomClearTests.Kill(DungeonRoomClearTests.Enemies(shopRoom));
         Hero.transform.position = shop.transform.position;
         run.Run("wait 2", "press Interact", "wait 1");
