@@ -42,6 +42,8 @@ static partial class Scenes
         fog.AddComponent<FogOfWarController>();
         Make("TrapController").AddComponent<TrapController>();
         Make("ScoreController").AddComponent<ScoreController>();
+        // The shop room's merchant hides the build shop as it opens.
+        BuildShop();
 
         var dungeon = Make("DungeonController").AddComponent<DungeonController>();
         dungeon.useSeed = DungeonSeed.HasValue;

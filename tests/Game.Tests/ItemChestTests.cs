@@ -62,7 +62,7 @@ public class ItemChestTests
     [Fact]
     public void AFloorHidesASpikeChestThatCostsHalfTheHealthAndAKingsChestThatDropsABoulder()
     {
-        using GameRun run = DungeonTests.InDungeon(3);
+        using GameRun run = DungeonTests.InDungeon(12);
         var spike = DungeonController.Instance.spikeChests.Single().GetComponent<SpikeChest>();
         var kings = DungeonController.Instance.kingsChests.Single().GetComponent<KingsChest>();
         DungeonTests.WalkTo(run, DungeonTests.RoomAt(spike.transform.position));

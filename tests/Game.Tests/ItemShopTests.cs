@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Headless;
@@ -32,7 +33,7 @@ public class ItemShopTests
     }
 
     [Fact]
-    public void AFloorsEnemiesPayTheGoldThatItsShopRoomsMiniShopAsksAndRefusesWithout()
+    public void TheGoldAFloorsEnemiesPayBuysAtItsShopRoomsMiniShopAndMerchantAndTheMiniShopRefusesWithout()
     {
         using GameRun run = DungeonTests.InDungeon(13);
         Room shopRoom = DungeonTests.Rooms.Single(room => room.roomRole == RoomRole.ShopRoom);
@@ -54,6 +55,18 @@ public class ItemShopTests
 
         Assert.Equal(gold - shop.itemPrice, GoldController.Instance.GetGold());
         Assert.Contains(Hero.inventorySystem.inventorySlots, s => s.currentItem != null && s.currentItem.itemName == item);
+
+        // The room's merchant sells for the floor's gold too: the hero goes along its slots to the first item it can pay for.
+        gold = GoldController.Instance.GetGold();
+        List<ShopItem> stock = Resources.Load<ShopDatabaseGO>("DBs/Merchant").shopItems;
+        int slot = stock.FindIndex(i => i.purchasePrice <= gold);
+        Hero.transform.position = shopRoom.GetComponentInChildren<Merchant>().transform.position;
+        run.Run("wait 2", "press Interact", "wait 1");
+        run.Run(ItemInventoryTests.Steps("Horizontal", slot));
+        run.Run("press Interact", "wait 1");
+
+        Assert.Equal(gold - stock[slot].purchasePrice, GoldController.Instance.GetGold());
+        Assert.Contains(Hero.inventorySystem.inventorySlots, s => s.currentItem != null && s.currentItem.itemName == stock[slot].itemName);
         Assert.Empty(Engine.Exceptions);
     }
 
