@@ -26,7 +26,6 @@ static partial class Scenes
         Text("TimerText", At(canvas, "HUDPanel/NumberPanel/TimerPanel"));
         HeroControllers(canvas);
         Make("ScoreController").AddComponent<ScoreController>();
-        Make("BossCoinController").AddComponent<BossCoinController>();
         Make("TimerController").AddComponent<TimerController>().timerActive = true;
         LevelInfo(canvas);
         Object.Instantiate(Resources.Load<GameObject>("Player")).name = "Hero";

@@ -42,6 +42,8 @@ static partial class Scenes
         fog.AddComponent<FogOfWarController>();
         Make("TrapController").AddComponent<TrapController>();
         Make("ScoreController").AddComponent<ScoreController>();
+        // The shop room's merchant hides the build shop as it opens.
+        BuildShop();
 
         var dungeon = Make("DungeonController").AddComponent<DungeonController>();
         dungeon.useSeed = DungeonSeed.HasValue;
@@ -51,7 +53,7 @@ static partial class Scenes
         Make("AstarPath").AddComponent<AstarPath>();
         // Walls, obstacles and breakables block the grid.
         Make("NavMeshController").AddComponent<NavMeshController>().obstacleLayers = new LayerMask { value = (1 << 10) | (1 << 12) | (1 << 19) };
-        PlayerControllers().playerPrefab = Resources.Load<GameObject>("Player");
+        PlayerControllers(canvas).playerPrefab = Resources.Load<GameObject>("Player");
         Make("PlayerLocationController").AddComponent<PlayerLocationController>();
 
         CameraParent().AddComponent<DungeonCameraController>();

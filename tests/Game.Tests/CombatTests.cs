@@ -39,9 +39,9 @@ public class CombatTests
             return DungeonTests.Rooms.Single(room => room.roomRole == RoomRole.TreasureRoom);
         }
         // Wind beside the room reaches the shaman's sight and would blow it about.
-        using GameRun run = DungeonTests.InDungeonWhere(() => DungeonTests.WayTo(Treasure().roomsCenterInWorldPosition) != null
+        using GameRun run = DungeonTests.InDungeonWhere(1, () => DungeonTests.WayTo(Treasure()) != null
             && Object.FindObjectsOfType<WindyArea>().All(wind => Vector3.Distance(wind.transform.position, Treasure().roomsCenterInWorldPosition) > 30f));
-        DungeonTests.WalkIntoTheRoomAt(run, Treasure().roomsCenterInWorldPosition);
+        DungeonTests.WalkTo(run, Treasure(), spareItsEnemies: true);
         Character[] foes = DungeonRoomClearTests.Enemies(Treasure()).Select(enemy => enemy.GetComponent<Character>()).ToArray();
         Character skeleton = foes.Single(foe => foe.characterName == "Skeleton");
         Assert.Contains(foes, foe => foe.characterName == "Shaman");
@@ -60,11 +60,10 @@ public class CombatTests
     [Fact]
     public void OnAFloorTouchingATiedAllyCutsItsRopeAndTheCompanionFollowsTheHero()
     {
-        using GameRun run = DungeonTests.InDungeonWhere(() => DungeonTests.WayTo(Object.FindObjectOfType<Rope>().transform.position) != null);
+        using GameRun run = DungeonTests.InDungeonWhere(3, () => DungeonTests.WayTo(DungeonTests.RoomAt(Object.FindObjectOfType<Rope>().transform.position)) != null);
         Character ally = Object.FindObjectOfType<Rope>().GetComponent<Character>();
         Assert.Equal("Squire", ally.characterName);
-        DungeonTests.WalkIntoTheRoomAt(run, ally.transform.position);
-        DungeonRoomClearTests.Kill(DungeonRoomClearTests.Enemies(PlayerLocationController.Instance.CurrentRoom));
+        DungeonTests.WalkTo(run, DungeonTests.RoomAt(ally.transform.position));
         // An ally freed in its rope's first second is not counted as rescued.
         run.Run("wait 60");
         int toward = DungeonTests.WalkUpTo(run, ally.transform.position, 60);

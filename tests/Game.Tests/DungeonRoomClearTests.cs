@@ -11,7 +11,7 @@ public class DungeonRoomClearTests
         return room.roomCells.SelectMany(cell => cell.GetComponent<RoomCell>().spawnedEnemies).Where(enemy => enemy != null).ToList();
     }
 
-    static IEnumerable<Door> Doors(Room room)
+    internal static IEnumerable<Door> Doors(Room room)
     {
         return room.roomCells.SelectMany(cell => cell.GetComponent<RoomCell>().cellDoors).Select(door => door.GetComponent<Door>());
     }
@@ -22,6 +22,19 @@ public class DungeonRoomClearTests
         {
             // Flat damage: an enemy just hit (by a trap or another's claws) is immortal for a moment.
             enemy.GetComponent<HealthSystem>().TakeFlatDamage(1000f);
+        }
+    }
+
+    // Once the room's slain enemies are gone and its doors open, stands on each coin and heart they dropped.
+    internal static void TakeTheLoot(GameRun run, Room room)
+    {
+        run.Run("wait 200");
+        Transform hero = PlayerController.Instance.playerGO.transform;
+        foreach (Component loot in Object.FindObjectsOfType<Valuable>().Concat<Component>(Object.FindObjectsOfType<HealingCollectable>())
+            .Where(l => DungeonTests.RoomAt(l.transform.position) == room))
+        {
+            hero.position = loot.transform.position;
+            run.Run("wait 2");
         }
     }
 

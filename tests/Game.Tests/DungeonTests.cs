@@ -30,6 +30,16 @@ public class DungeonTests
         get { return DungeonController.Instance.generatedRooms.Select(room => room.GetComponent<Room>()).ToList(); }
     }
 
+    // The room that holds a place on the floor's plane, if any does.
+    internal static Room RoomAt(Vector3 place)
+    {
+        return Rooms.FirstOrDefault(room => room.roomCells.Any(cell =>
+        {
+            Bounds bounds = cell.GetComponent<BoxCollider2D>().bounds;
+            return bounds.Contains(new Vector3(place.x, place.y, bounds.center.z));
+        }));
+    }
+
     [Fact]
     public void EnteringTheDungeonBuildsAFloorAroundTheHero()
     {
@@ -90,77 +100,72 @@ public class DungeonTests
         Assert.Empty(Engine.Exceptions);
     }
 
-    // Holds the stick towards a door (the starting room's first unless given) until the hero is through it or stopped.
+    // From the middle of its cell, holds the stick towards a door of the hero's room (its first plain door unless given) until the
+    // hero is through it or stopped.
     internal static DoorTransitioner WalkThroughADoor(GameRun run, DoorTransitioner door = null)
     {
-        door ??= Rooms[0].roomCells.SelectMany(cell => cell.GetComponent<RoomCell>().cellDoors).First().GetComponent<DoorTransitioner>();
-        bool vertical = door.doorTransitionDirection == DoorTransitionDirection.Up || door.doorTransitionDirection == DoorTransitionDirection.Down;
+        Room start = PlayerLocationController.Instance.CurrentRoom;
+        door ??= DungeonRoomClearTests.Doors(start).First(d => d.doorType == DoorType.NORMAL).GetComponent<DoorTransitioner>();
         Transform hero = PlayerController.Instance.playerGO.transform;
+        hero.position = start.roomCells.Select(cell => cell.GetComponent<RoomCell>()).First(cell => cell.cellDoors.Contains(door.gameObject)).cellCenterPosition;
+        bool vertical = door.doorTransitionDirection == DoorTransitionDirection.Up || door.doorTransitionDirection == DoorTransitionDirection.Down;
         HubTests.Walk(run, vertical ? "Vertical" : "Horizontal", () => vertical ? door.transform.position.y - hero.position.y : door.transform.position.x - hero.position.x);
         run.Run("wait 2");
         return door;
     }
 
-    // The room cell that holds a place, if a room of the floor has one there.
-    internal static RoomCell CellAt(Vector3 place)
+    // The doors that lead from the hero's room to a room, none of them locked or a boss's and none into a room whose wind would
+    // blow the hero back through the door; null where none do.
+    internal static List<Door> WayTo(Room room)
     {
-        return Rooms.SelectMany(room => room.roomCells).Select(cell => cell.GetComponent<RoomCell>()).FirstOrDefault(cell =>
-        {
-            Bounds bounds = cell.GetComponent<BoxCollider2D>().bounds;
-            return place.x >= bounds.min.x && place.x <= bounds.max.x && place.y >= bounds.min.y && place.y <= bounds.max.y;
-        });
-    }
-
-    // The doors that lead from the hero's room to the room at a place, none of them locked or a boss's and none into a room
-    // whose wind would blow the hero back through the door; null where none do.
-    internal static Stack<Door> WayTo(Vector3 place)
-    {
-        Room target = CellAt(place)?.parentRoom;
-        var cameThrough = new Dictionary<Room, Door> { [PlayerLocationController.Instance.CurrentRoom] = null };
+        var cameThrough = new Dictionary<Room, Door> { { PlayerLocationController.Instance.CurrentRoom, null } };
         var open = new Queue<Room>(cameThrough.Keys);
         while (open.Count > 0)
         {
-            foreach (Door door in open.Dequeue().roomCells.SelectMany(cell => cell.GetComponent<RoomCell>().cellDoors).Select(door => door.GetComponent<Door>()))
+            foreach (Door door in DungeonRoomClearTests.Doors(open.Dequeue()))
             {
                 if (door.doorType == DoorType.NORMAL && door.targetRoom.roomCells.All(cell => cell.GetComponent<RoomCell>().windyArea == null)
                     && cameThrough.TryAdd(door.targetRoom, door)) open.Enqueue(door.targetRoom);
             }
         }
-        if (target == null || !cameThrough.ContainsKey(target)) return null;
-        var way = new Stack<Door>();
-        for (Room room = target; cameThrough[room] != null; room = cameThrough[room].currentRoom) way.Push(cameThrough[room]);
+        if (room == null || !cameThrough.ContainsKey(room)) return null;
+        var way = new List<Door>();
+        for (Door door = cameThrough[room]; door != null; door = cameThrough[door.currentRoom])
+        {
+            way.Insert(0, door);
+        }
         return way;
     }
 
-    // Enters floors seed after seed until one fits: what a floor places may lie behind a locked door or the boss's.
-    internal static GameRun InDungeonWhere(System.Func<bool> fits)
+    // Walks room by room through open doors to the room, slaying the enemies of each room on the way as it enters and taking what
+    // they drop; the room's own enemies may be spared, and the hero then only waits until it is through the door.
+    internal static void WalkTo(GameRun run, Room room, bool spareItsEnemies = false)
     {
-        for (int seed = 1; ; seed++)
+        foreach (Door door in WayTo(room))
+        {
+            WalkThroughADoor(run, door.GetComponent<DoorTransitioner>());
+            if (spareItsEnemies && door.targetRoom == room)
+            {
+                run.Run("wait 60");
+                break;
+            }
+            DungeonRoomClearTests.Kill(DungeonRoomClearTests.Enemies(door.targetRoom));
+            DungeonRoomClearTests.TakeTheLoot(run, door.targetRoom);
+        }
+    }
+
+    // Enters floors seed after seed, from the first given, until one fits (what a floor places may lie behind a locked door or the
+    // boss's); the first seed is one known to fit, so that a test builds one floor while the data stays as it is.
+    internal static GameRun InDungeonWhere(int firstSeed, System.Func<bool> fits)
+    {
+        for (int seed = firstSeed; seed < firstSeed + 40; seed++)
         {
             GameRun run = InDungeon(seed);
             run.Run("wait 10");
             if (fits()) return run;
             run.Dispose();
         }
-    }
-
-    // Walks from the hero's room to the room at a place through open doors, from the middle of each door's cell, slaying the
-    // enemies of each room it leaves.
-    internal static void WalkIntoTheRoomAt(GameRun run, Vector3 place)
-    {
-        foreach (Door door in WayTo(place))
-        {
-            List<GameObject> enemies = DungeonRoomClearTests.Enemies(door.currentRoom);
-            if (enemies.Count > 0)
-            {
-                DungeonRoomClearTests.Kill(enemies);
-                run.Run("wait 200");
-            }
-            PlayerController.Instance.playerGO.transform.position = door.currentRoom.roomCells.Select(cell => cell.GetComponent<RoomCell>())
-                .First(cell => cell.cellDoors.Contains(door.gameObject)).cellCenterPosition;
-            WalkThroughADoor(run, door.GetComponent<DoorTransitioner>());
-            run.Run("wait 60");
-        }
+        throw new Xunit.Sdk.XunitException("No floor of seeds " + firstSeed + " to " + (firstSeed + 39) + " fits");
     }
 
     // Puts the hero two units beside a place in its room, on the side of its cell's middle, and holds the stick towards the
@@ -204,7 +209,8 @@ public class DungeonTests
     [Fact]
     public void HoldingTheStickAgainstAWallKeepsTheHeroInTheRoom()
     {
-        using GameRun run = InDungeon(7);
+        // A starting room with no door above.
+        using GameRun run = InDungeonWhere(2, () => DungeonRoomClearTests.Doors(Rooms[0]).All(door => door.GetComponent<DoorTransitioner>().doorTransitionDirection != DoorTransitionDirection.Up));
         Transform cell = Rooms[0].roomCells[0].transform;
         run.Run("hold Vertical 1", "wait 180");
 

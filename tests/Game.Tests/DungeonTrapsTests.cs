@@ -30,8 +30,9 @@ public class DungeonTrapsTests
         Hero.position = start;
         run.Run("wait 30");
         Vector2 blown = Hero.position - start;
-        Vector2 direction = Utility.GetVectorDirection(wind.direction);
-        Assert.True(blown.x * direction.x + blown.y * direction.y > 1f, "blown " + blown + " towards " + wind.direction);
+        // The wind blows along its effector's force angle (InitArea leaves the area's direction field as it was).
+        double angle = wind.GetComponent<AreaEffector2D>().forceAngle * System.Math.PI / 180;
+        Assert.True(blown.x * System.Math.Cos(angle) + blown.y * System.Math.Sin(angle) > 1f, "blown " + blown + " at " + angle);
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -60,11 +61,9 @@ public class DungeonTrapsTests
             return GameObject.FindGameObjectsWithTag("Destroyable").Single(pot => DungeonController.Instance.takenPositions.Contains(pot.transform.position)
                 && !Object.FindObjectsOfType<Teleporter>().Concat<Component>(Object.FindObjectsOfType<PressurePlate>()).Any(c => c.transform.position == pot.transform.position));
         }
-        using GameRun run = DungeonTests.InDungeonWhere(() => DungeonTests.WayTo(TrappedPot().transform.position) != null);
+        using GameRun run = DungeonTests.InDungeonWhere(4, () => DungeonTests.WayTo(DungeonTests.RoomAt(TrappedPot().transform.position)) != null);
         Vector3 at = TrappedPot().transform.position;
-        DungeonTests.WalkIntoTheRoomAt(run, at);
-        DungeonRoomClearTests.Kill(DungeonRoomClearTests.Enemies(PlayerLocationController.Instance.CurrentRoom));
-        run.Run("wait 200");
+        DungeonTests.WalkTo(run, DungeonTests.RoomAt(at));
         int enemies = Object.FindObjectsOfType<EnemyFitness>().Length;
         DungeonTests.WalkUpTo(run, at, 30);
         run.Run("press MeleeAttack", "wait 10");
@@ -142,11 +141,10 @@ public class DungeonTrapsTests
     // Enters a floor whose passage to the super secret room lies in a room that open doors lead to, walks there and takes it.
     static GameRun InTheSuperSecretRoom()
     {
-        GameRun run = DungeonTests.InDungeonWhere(() => DungeonTests.WayTo(Object.FindObjectOfType<Teleporter>().transform.position) != null);
+        GameRun run = DungeonTests.InDungeonWhere(1, () => DungeonTests.WayTo(DungeonTests.RoomAt(Object.FindObjectOfType<Teleporter>().transform.position)) != null);
         Teleporter passage = Object.FindObjectsOfType<Teleporter>().Single();
         Assert.Contains(GameObject.FindGameObjectsWithTag("Destroyable"), pot => pot.transform.position == passage.transform.position);
-        DungeonTests.WalkIntoTheRoomAt(run, passage.transform.position);
-        DungeonRoomClearTests.Kill(DungeonRoomClearTests.Enemies(PlayerLocationController.Instance.CurrentRoom));
+        DungeonTests.WalkTo(run, DungeonTests.RoomAt(passage.transform.position));
         Hero.position = passage.transform.position;
         run.Run("wait 2", "press Interact", "wait 120");
         return run;

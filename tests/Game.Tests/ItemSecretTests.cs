@@ -9,14 +9,14 @@ public class ItemSecretTests
     [Fact]
     public void OnAFloorSteppingOnEveryPressurePlateSummonsZoeWhoseCompanionGiftJoinsTheHero()
     {
-        using GameRun run = DungeonTests.InDungeonWhere(() => Object.FindObjectsOfType<PressurePlate>().Any(plate => plate.pressurePlateType == PressurePlateType.Companion)
-            && Object.FindObjectsOfType<PressurePlate>().All(plate => DungeonTests.WayTo(plate.transform.position) != null));
+        // The plates' kinds are drawn by an unseeded shuffle (Utility.Shuffle), so a floor of the first seed may lack the companion's.
+        using GameRun run = DungeonTests.InDungeonWhere(13, () => Object.FindObjectsOfType<PressurePlate>().Any(plate => plate.pressurePlateType == PressurePlateType.Companion)
+            && Object.FindObjectsOfType<PressurePlate>().All(plate => DungeonTests.WayTo(DungeonTests.RoomAt(plate.transform.position)) != null));
         PressurePlate[] plates = Object.FindObjectsOfType<PressurePlate>();
         foreach (PressurePlate plate in plates)
         {
             Assert.DoesNotContain(Object.FindObjectsOfType<Chat>(), c => c.name.StartsWith("Zoe"));
-            DungeonTests.WalkIntoTheRoomAt(run, plate.transform.position);
-            DungeonRoomClearTests.Kill(DungeonRoomClearTests.Enemies(PlayerLocationController.Instance.CurrentRoom));
+            DungeonTests.WalkTo(run, DungeonTests.RoomAt(plate.transform.position));
             int toward = DungeonTests.WalkUpTo(run, plate.transform.position, 60);
             Assert.True(plate.IsActivated);
             run.Run("hold Horizontal " + -toward, "wait 45", "release Horizontal", "wait 1");

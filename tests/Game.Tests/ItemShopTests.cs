@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Headless;
@@ -28,6 +29,49 @@ public class ItemShopTests
         Assert.Equal(10, GoldController.Instance.GetGold());
         Assert.Contains(Hero.inventorySystem.inventorySlots, s => s.currentItem != null && s.currentItem.itemName == item);
         Assert.False(shop.Interactable);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void TheGoldAFloorsEnemiesPayBuysAtItsShopRoomsMiniShopAndMerchantAndTheMiniShopRefusesWithout()
+    {
+        Room ShopRoom()
+        {
+            return DungeonTests.Rooms.Single(room => room.roomRole == RoomRole.ShopRoom);
+        }
+        // A shop room beside the starting room.
+        using GameRun run = DungeonTests.InDungeonWhere(8, () => DungeonTests.WayTo(ShopRoom())?.Count == 1 && DungeonTests.WayTo(DungeonTests.Rooms[1]) != null);
+        Room shopRoom = ShopRoom();
+        MiniShop shop = shopRoom.GetComponentsInChildren<MiniShop>().Single(s => s.paymentType == PaymentType.Gold && !s.randomPaymentType);
+        string item = shop.chestsItem.itemName;
+        DungeonTests.WalkThroughADoor(run, DungeonRoomClearTests.Doors(DungeonTests.Rooms[0]).Single(door => door.targetRoom == shopRoom).GetComponent<DoorTransitioner>());
+        DungeonRoomClearTests.Kill(DungeonRoomClearTests.Enemies(shopRoom));
+        Hero.transform.position = shop.transform.position;
+        run.Run("wait 2", "press Interact", "wait 1");
+        Assert.Equal(0, GoldController.Instance.GetGold());
+        Assert.DoesNotContain(Hero.inventorySystem.inventorySlots, s => s.currentItem != null && s.currentItem.itemName == item);
+
+        DungeonRoomClearTests.TakeTheLoot(run, shopRoom);
+        DungeonTests.WalkTo(run, DungeonTests.Rooms[1]);
+        DungeonTests.WalkTo(run, shopRoom);
+        int gold = GoldController.Instance.GetGold();
+        Hero.transform.position = shop.transform.position;
+        run.Run("wait 2", "press Interact", "wait 1");
+
+        Assert.Equal(gold - shop.itemPrice, GoldController.Instance.GetGold());
+        Assert.Contains(Hero.inventorySystem.inventorySlots, s => s.currentItem != null && s.currentItem.itemName == item);
+
+        // The room's merchant sells for the floor's gold too: the hero goes along its slots to the first item it can pay for.
+        gold = GoldController.Instance.GetGold();
+        List<ShopItem> stock = Resources.Load<ShopDatabaseGO>("DBs/Merchant").shopItems;
+        int slot = stock.FindIndex(i => i.purchasePrice <= gold);
+        Hero.transform.position = shopRoom.GetComponentInChildren<Merchant>().transform.position;
+        run.Run("wait 2", "press Interact", "wait 1");
+        run.Run(ItemInventoryTests.Steps("Horizontal", slot));
+        run.Run("press Interact", "wait 1");
+
+        Assert.Equal(gold - stock[slot].purchasePrice, GoldController.Instance.GetGold());
+        Assert.Contains(Hero.inventorySystem.inventorySlots, s => s.currentItem != null && s.currentItem.itemName == stock[slot].itemName);
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -74,6 +118,21 @@ public class ItemShopTests
         Assert.InRange(rare, 16, 24);
         Assert.Empty(Object.FindObjectsOfType<PickableItem>());
         Assert.Equal(2, PlayerProfileController.Instance.currentPlayerProfile.totalItemsSold);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void TheSwordDroppedFromItsSlotOnThePawnIsSold()
+    {
+        using GameRun run = HubTests.InHub();
+        run.Run("hold Horizontal 1", "hold Vertical 1", "wait 75", "release Horizontal", "release Vertical", "wait 1", "press ToggleInventory");
+        run.Run(ItemInventoryTests.Steps("Horizontal", 6));
+        Assert.Equal("Sword", ItemInventoryTests.Slot(10).currentItem.itemName);
+        run.Run("press Cancel", "wait 2");
+
+        Assert.Null(ItemInventoryTests.Slot(10).currentItem);
+        Assert.InRange(GoldController.Instance.GetGold(), 1, 1000);
+        Assert.Empty(Object.FindObjectsOfType<PickableItem>());
         Assert.Empty(Engine.Exceptions);
     }
 }
