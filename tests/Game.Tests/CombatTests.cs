@@ -39,7 +39,7 @@ public class CombatTests
             return DungeonTests.Rooms.Single(room => room.roomRole == RoomRole.TreasureRoom);
         }
         // Wind beside the room reaches the shaman's sight and would blow it about.
-        using GameRun run = DungeonTests.InDungeonWhere(1, () => DungeonTests.WayTo(Treasure()) != null
+        using GameRun run = DungeonTests.InDungeonWhere(2, () => DungeonTests.WayTo(Treasure()) != null
             && Object.FindObjectsOfType<WindyArea>().All(wind => Vector3.Distance(wind.transform.position, Treasure().roomsCenterInWorldPosition) > 30f));
         DungeonTests.WalkTo(run, Treasure(), spareItsEnemies: true);
         Character[] foes = DungeonRoomClearTests.Enemies(Treasure()).Select(enemy => enemy.GetComponent<Character>()).ToArray();

@@ -138,18 +138,19 @@ public class DungeonTests
     }
 
     // Walks room by room through open doors to the room, slaying the enemies of each room on the way as it enters and taking what
-    // they drop; the room's own enemies may be spared, and the hero then only waits until it is through the door.
+    // they drop (the room's own enemies may be spared); through a room with none, it only waits until it is through the door.
     internal static void WalkTo(GameRun run, Room room, bool spareItsEnemies = false)
     {
         foreach (Door door in WayTo(room))
         {
             WalkThroughADoor(run, door.GetComponent<DoorTransitioner>());
-            if (spareItsEnemies && door.targetRoom == room)
+            List<GameObject> enemies = DungeonRoomClearTests.Enemies(door.targetRoom);
+            if (enemies.Count == 0 || spareItsEnemies && door.targetRoom == room)
             {
                 run.Run("wait 60");
-                break;
+                continue;
             }
-            DungeonRoomClearTests.Kill(DungeonRoomClearTests.Enemies(door.targetRoom));
+            DungeonRoomClearTests.Kill(enemies);
             DungeonRoomClearTests.TakeTheLoot(run, door.targetRoom);
         }
     }

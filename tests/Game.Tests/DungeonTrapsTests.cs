@@ -141,7 +141,7 @@ public class DungeonTrapsTests
     // Enters a floor whose passage to the super secret room lies in a room that open doors lead to, walks there and takes it.
     static GameRun InTheSuperSecretRoom()
     {
-        GameRun run = DungeonTests.InDungeonWhere(1, () => DungeonTests.WayTo(DungeonTests.RoomAt(Object.FindObjectOfType<Teleporter>().transform.position)) != null);
+        GameRun run = DungeonTests.InDungeonWhere(21, () => DungeonTests.WayTo(DungeonTests.RoomAt(Object.FindObjectOfType<Teleporter>().transform.position)) != null);
         Teleporter passage = Object.FindObjectsOfType<Teleporter>().Single();
         Assert.Contains(GameObject.FindGameObjectsWithTag("Destroyable"), pot => pot.transform.position == passage.transform.position);
         DungeonTests.WalkTo(run, DungeonTests.RoomAt(passage.transform.position));

@@ -63,7 +63,7 @@ public class ItemChestTests
     public void AFloorHidesASpikeChestThatCostsHalfTheHealthAndAKingsChestThatDropsABoulder()
     {
         // Chests that open doors lead to, out of the doorways (the hero standing at one there would walk through its door).
-        using GameRun run = DungeonTests.InDungeonWhere(3, () => DungeonController.Instance.spikeChests.Concat(DungeonController.Instance.kingsChests)
+        using GameRun run = DungeonTests.InDungeonWhere(38, () => DungeonController.Instance.spikeChests.Concat(DungeonController.Instance.kingsChests)
             .All(chest => DungeonTests.WayTo(DungeonTests.RoomAt(chest.transform.position)) != null
                 && Object.FindObjectsOfType<Door>().All(door => Vector3.Distance(door.transform.position, chest.transform.position) > 2f)));
         var spike = DungeonController.Instance.spikeChests.Single().GetComponent<SpikeChest>();

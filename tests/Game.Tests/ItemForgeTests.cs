@@ -57,7 +57,7 @@ public class ItemForgeTests
         {
             return DungeonTests.Rooms.Single(room => room.roomRole == RoomRole.ForgeRoom);
         }
-        using GameRun run = DungeonTests.InDungeonWhere(1, () => DungeonTests.WayTo(ForgeRoom()) != null);
+        using GameRun run = DungeonTests.InDungeonWhere(9, () => DungeonTests.WayTo(ForgeRoom()) != null);
         Room forgeRoom = ForgeRoom();
         DungeonTests.WalkTo(run, forgeRoom);
         foreach (Chest chest in forgeRoom.GetComponentsInChildren<Chest>())

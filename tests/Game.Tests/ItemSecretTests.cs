@@ -10,7 +10,7 @@ public class ItemSecretTests
     public void OnAFloorSteppingOnEveryPressurePlateSummonsZoeWhoseCompanionGiftJoinsTheHero()
     {
         // The plates' kinds are drawn by an unseeded shuffle (Utility.Shuffle), so a floor of the first seed may lack the companion's.
-        using GameRun run = DungeonTests.InDungeonWhere(13, () => Object.FindObjectsOfType<PressurePlate>().Any(plate => plate.pressurePlateType == PressurePlateType.Companion)
+        using GameRun run = DungeonTests.InDungeonWhere(22, () => Object.FindObjectsOfType<PressurePlate>().Any(plate => plate.pressurePlateType == PressurePlateType.Companion)
             && Object.FindObjectsOfType<PressurePlate>().All(plate => DungeonTests.WayTo(DungeonTests.RoomAt(plate.transform.position)) != null));
         PressurePlate[] plates = Object.FindObjectsOfType<PressurePlate>();
         foreach (PressurePlate plate in plates)

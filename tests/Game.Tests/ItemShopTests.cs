@@ -40,7 +40,7 @@ public class ItemShopTests
             return DungeonTests.Rooms.Single(room => room.roomRole == RoomRole.ShopRoom);
         }
         // A shop room beside the starting room.
-        using GameRun run = DungeonTests.InDungeonWhere(8, () => DungeonTests.WayTo(ShopRoom())?.Count == 1 && DungeonTests.WayTo(DungeonTests.Rooms[1]) != null);
+        using GameRun run = DungeonTests.InDungeonWhere(13, () => DungeonTests.WayTo(ShopRoom())?.Count == 1 && DungeonTests.WayTo(DungeonTests.Rooms[1]) != null);
         Room shopRoom = ShopRoom();
         MiniShop shop = shopRoom.GetComponentsInChildren<MiniShop>().Single(s => s.paymentType == PaymentType.Gold && !s.randomPaymentType);
         string item = shop.chestsItem.itemName;

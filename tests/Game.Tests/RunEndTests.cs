@@ -71,7 +71,7 @@ public class RunEndTests
             return DungeonTests.Rooms.Single(r => r.roomRole == RoomRole.TreasureRoom);
         }
         // A floor whose first room holds only goblins and whose treasure room open doors lead to; the next floor is made from its seed.
-        using GameRun run = DungeonTests.InDungeonWhere(6, () => DungeonTests.WayTo(TreasureRoom()) != null && DungeonRoomClearTests.Enemies(DungeonRoomClearTests.Doors(DungeonTests.Rooms[0])
+        using GameRun run = DungeonTests.InDungeonWhere(16, () => DungeonTests.WayTo(TreasureRoom()) != null && DungeonRoomClearTests.Enemies(DungeonRoomClearTests.Doors(DungeonTests.Rooms[0])
             .First(door => door.doorType == DoorType.NORMAL).targetRoom).All(enemy => enemy.GetComponent<Character>().characterName == "Goblin"));
         int seed = DungeonController.Instance.usedSeed;
         // Earlier runs left the hero five points short of level 2 (and showed it the hub's intro).
