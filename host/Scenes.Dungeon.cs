@@ -19,7 +19,7 @@ static partial class Scenes
     static void Dungeon()
     {
         GameObject canvas = FoenCanvas();
-        foreach (string counter in new[] { "GoldenKey", "SilverKey", "Score" })
+        foreach (string counter in new[] { "GoldenKey", "SilverKey" })
         {
             Text(counter + "Text", At(canvas, "HUDPanel/NumberPanel/" + counter + "Panel"));
         }

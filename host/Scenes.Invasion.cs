@@ -16,7 +16,6 @@ static partial class Scenes
         Text("PortalText", At(canvas, "HUDPanel/NumberPanel/PortalLifePanel"));
         Text("WaveText", At(canvas, "HUDPanel/NumberPanel/WavePanel"));
         Text("TimerText", At(canvas, "HUDPanel/NumberPanel/TimerPanel"));
-        Text("ScoreText", At(canvas, "HUDPanel/NumberPanel/ScorePanel"));
         // The blueprint machine stands in the starting room, below the base.
         Shop("BlueprintMachine", 36f, ShopType.Blueprint, "Blueprints");
         Make("HUDController").AddComponent<HUDController>();
