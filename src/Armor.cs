@@ -237,7 +237,7 @@ public class Armor : Item
     public void AddRune(GameObject armorRuneGO)
     {
         //If there are not too many runes
-        if (armorRunesSlots.Count <= armorRunesLimit)
+        if (armorRunesSlots.Count < armorRunesLimit)
         {
             //Check if the drop is an armor rune
             if (armorRuneGO.GetComponent<ArmorRune>() == null)
