@@ -31,9 +31,9 @@ namespace BayatGames.SaveGamePro.Serialization.Types
         public override void Write(object value, ISaveGameWriter writer)
         {
             WeaponRune conv = (WeaponRune)value;
-            // The sprite's string form is saved from the renderer. This throws if the renderer or
-            // its sprite is null, and it is read back into the sprite field, not the renderer.
-            writer.WriteProperty("sprite", conv.mySpriteRenderer.sprite.ToString());
+            // The sprite's string form is saved from the renderer and read back into the sprite field;
+            // without a renderer or sprite the sprite field is saved as is.
+            writer.WriteProperty("sprite", conv.mySpriteRenderer != null && conv.mySpriteRenderer.sprite != null ? conv.mySpriteRenderer.sprite.ToString() : conv.sprite);
             writer.WriteProperty("damageType", conv.damageType);
             // The backing field m_damage is saved directly, so no property logic runs on save or
             // load.
