@@ -88,9 +88,9 @@ public class Bomb : Weapon
 			// The effect is removed after animationTime, taken from this bomb, not from the clone.
 			Destroy(effect, animationTime);
 		}
-		if (playAnimation && myAnimator != null)
+		if (playAnimation && droppedBomb.myAnimator != null)
 		{
-			myAnimator.SetTrigger(triggerNameForAnimator);
+			droppedBomb.myAnimator.SetTrigger(triggerNameForAnimator);
 			yield return new WaitForSeconds(0.3f);
 		}
 
