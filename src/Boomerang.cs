@@ -50,7 +50,8 @@ public class Boomerang : Weapon
         this.throwedBoomerang = PoolController.Instance.GetFromPool(this.projectileGameObject, projectilePoolIdentifier);
         if (this.throwedBoomerang == null)
         {
-            // Pool exhausted: nothing is thrown, and isBoomerangReady stays false.
+            // Pool exhausted: nothing is thrown, and isBoomerangReady is restored.
+            this.isBoomerangReady = true;
             yield break;
         }
 
@@ -100,14 +101,13 @@ public class Boomerang : Weapon
             checkPositivesList.Add(this.cooldownReached);
         }
 
-        // With hasToHaveEnoughStamina set and too little stamina, nothing is added here, so this
-        // check never blocks on its own.
+        // With hasToHaveEnoughStamina set and too little stamina, false is added here, so this
+        // check blocks use.
         if (this.hasToHaveEnoughStamina
             && this.weaponOwner != null
-            && this.weaponOwner.staminaSystem != null
-            && this.weaponOwner.staminaSystem.CurrentStamina > this.StaminaCost)
+            && this.weaponOwner.staminaSystem != null)
         {
-            checkPositivesList.Add(true);
+            checkPositivesList.Add(this.weaponOwner.staminaSystem.CurrentStamina >= this.StaminaCost);
         }
 
         checkPositivesList.Add(this.isBoomerangReady);
