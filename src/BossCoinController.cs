@@ -24,8 +24,7 @@ public class BossCoinController : Singleton<BossCoinController>
                 Singleton<PlayerProfileController>.Instance.currentPlayerProfile.bossCoinsSpent++;
             }
 
-            //add bonus to start with
-            m_currentBossCoins = value + bonusBossCoin;
+            m_currentBossCoins = value;
             // The profile copy is kept in step with every assignment.
             Singleton<PlayerProfileController>.Instance.currentPlayerProfile.currentNumOfBossCoins = m_currentBossCoins;
 
@@ -69,7 +68,8 @@ public class BossCoinController : Singleton<BossCoinController>
 
     void LoadBossCoins()
     {
-        BossCoins = Singleton<PlayerProfileController>.Instance.currentPlayerProfile.currentNumOfBossCoins;
+        //add bonus to start with
+        BossCoins = Singleton<PlayerProfileController>.Instance.currentPlayerProfile.currentNumOfBossCoins + bonusBossCoin;
     }
 
     void UpdateUI()
