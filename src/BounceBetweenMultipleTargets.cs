@@ -40,7 +40,7 @@ public class BounceBetweenMultipleTargets : MonoBehaviour
     
     void Update()
     {
-        if (Target == null && sensor != null && sensor.currentValidTargets != null && sensor.currentValidTargets.Count > 0)
+        if (Target == null && currentNumOfBounces <= maxNumOfBounces && sensor != null && sensor.currentValidTargets != null && sensor.currentValidTargets.Count > 0)
         {
             // Null once every sensed target has been reached.
             Target = sensor.currentValidTargets.Where(target => target != currentTarget && !reachedTargets.Contains(target)).FirstOrDefault();
@@ -67,10 +67,8 @@ public class BounceBetweenMultipleTargets : MonoBehaviour
                 Singleton<SoundController>.Instance.PlaySFX(bounceSound, true, 0.9f, 1.1f, false, 0f);
             }
 
-            if (currentNumOfBounces < maxNumOfBounces)
-            {
-                Bounce();
-            }
+            // The final target is counted too, so no further target is picked after it.
+            Bounce();
         }
     }
 
