@@ -35,7 +35,7 @@ public class BouncyMaterial : MonoBehaviour
 
     private void Bounce(Collision2D target)
     {
-        Vector3 reflection = Vector3.Reflect(myRigidBody2D.velocity.normalized, target.contacts[0].point);
+        Vector3 reflection = Vector3.Reflect(myRigidBody2D.velocity.normalized, target.contacts[0].normal);
         // The new velocity is rebuilt from a direction times 5 times the multiplier, so incoming
         // speed is not carried over.
         myRigidBody2D.velocity = reflection * (5f * accelerateKoeficient);

@@ -174,6 +174,8 @@ namespace UnityEngine
     public struct ContactPoint2D
     {
         public Vector2 point { get; internal set; }
+
+        public Vector2 normal { get; internal set; }
     }
 
     public class Collision2D
@@ -388,10 +390,19 @@ namespace UnityEngine
             else if (phase != "Stay")
             {
                 Vector3 point = (a.bounds.center + b.bounds.center) / 2f;
-                var contact = new ContactPoint2D { point = point };
-                Deliver(a, "OnCollision" + phase + "2D", new Collision2D { gameObject = b.gameObject, contacts = new[] { contact } });
-                Deliver(b, "OnCollision" + phase + "2D", new Collision2D { gameObject = a.gameObject, contacts = new[] { contact } });
+                Vector2 normal = ContactNormal(a.bounds, b.bounds);
+                Deliver(a, "OnCollision" + phase + "2D", new Collision2D { gameObject = b.gameObject, contacts = new[] { new ContactPoint2D { point = point, normal = normal } } });
+                Deliver(b, "OnCollision" + phase + "2D", new Collision2D { gameObject = a.gameObject, contacts = new[] { new ContactPoint2D { point = point, normal = -normal } } });
             }
+        }
+
+        // The surface normal that a meets on b, pointing from b towards a: along the axis where the boxes overlap least.
+        static Vector2 ContactNormal(Bounds a, Bounds b)
+        {
+            Vector3 offset = a.center - b.center;
+            float overlapX = a.extents.x + b.extents.x - Mathf.Abs(offset.x);
+            float overlapY = a.extents.y + b.extents.y - Mathf.Abs(offset.y);
+            return overlapX < overlapY ? new Vector2(offset.x < 0f ? -1f : 1f, 0f) : new Vector2(0f, offset.y < 0f ? -1f : 1f);
         }
 
         // To the collider's object and to the object of its rigidbody, as Unity sends them.
