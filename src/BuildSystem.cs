@@ -25,7 +25,7 @@ public class BuildSystem : MonoBehaviour
     {
         // Leaving a collider that is not the current slot leaves the selection alone, which
         // matters when slots overlap.
-        if (selectedBuildSlot == target.GetComponent<BuildSlot>())
+        if (selectedBuildSlot != null && selectedBuildSlot == target.GetComponent<BuildSlot>())
         {
             selectedBuildSlot.UnselectSlot();
             selectedBuildSlot = null;
