@@ -59,6 +59,7 @@ public class ChangeMovementSpeed : TimedEffect
         if (target.movementSystem.immuneTo.Contains(movementManipulationType))
         {
             EndEffect();
+            return;
         }
         // A non-stackable effect ends when another effect of the same type already exists.
         if (IsSimilarEffectAlreadyApplied() && stackable == false)
