@@ -55,7 +55,7 @@ public class Countdown : MonoBehaviour
     {
         var timeStarted = Time.time;
         var timeLeft = time;
-        var timeSinceTick = Time.time;
+        var timeSinceTick = 0f;
 
         if (delay > 0)
             yield return new WaitForSeconds(delay);
