@@ -134,16 +134,11 @@ public class DamageOverTime : TimedEffect
             }
             else
             {
-                // One new effect is created per existing effect of a different type, so two such
-                // effects yield two new ones.
-                targetCharacter.healthSystem.currentDOTEffects.ForEach(effect =>
+                // One new effect is created when no existing effect has the same type.
+                if (!targetCharacter.healthSystem.currentDOTEffects.Any(effect => effect.damageType == damageType))
                 {
-                    if (effect.damageType == damageType)
-                    {
-                        return;
-                    }
                     CreateDamageOverTimeEffect(targetCharacter, damageType, damage, duration, spread, stackable);
-                });
+                }
             }
         }
     }
