@@ -298,8 +298,8 @@ public class DialogueUIController : Singleton<DialogueUIController>
 
         if (info.showLastStatement)
         {
-            subtitlesGroup.gameObject.SetActive(false);
-            // Places the hidden subtitles just above the options group: its y plus its height plus
+            subtitlesGroup.gameObject.SetActive(true);
+            // Places the subtitles just above the options group: its y plus its height plus
             // one unit.
             float newSubsPosY = optionsGroup.position.y + optionsGroup.sizeDelta.y + 1f;
             subtitlesGroup.position = new Vector2(subtitlesGroup.position.x, newSubsPosY);
