@@ -17,11 +17,14 @@ public class EnableOnDate : MonoBehaviour
 
         DateTime.TryParse(this.to, out to);
 
-        // An end before the start means the range crosses the new year, so the end moves a year
-        // on.
+        // An end before the start means the range crosses the new year, so the start moves a year
+        // back when today is early in the year, else the end moves a year on.
         if (to < from)
         {
-            to = to.AddYears(1);
+            if (DateTime.Today <= to)
+                from = from.AddYears(-1);
+            else
+                to = to.AddYears(1);
         }
 
         if(DateTime.Today >= from && DateTime.Today <= to)

@@ -174,6 +174,18 @@ public class HubTests
         Assert.False(HeadlessGame.Find("FoenEvents/" + decorations[1].name).activeSelf);
     }
 
+    [Fact]
+    public void ADecorationWhoseDatesCrossTheNewYearShowsUntilItsEnd()
+    {
+        using GameRun run = WithProfile();
+        EnableOnDate christmas = Resources.Load<GameObject>("Foen/FoenEvents").transform.Find("ChristmasDecorations").GetComponent<EnableOnDate>();
+        // From tomorrow round the turn of the year to today, as Christmas runs from 12/15 to 01/06.
+        (christmas.from, christmas.to) = (Day(1), Day(0));
+        run.Run(EnterHub);
+
+        Assert.True(HeadlessGame.Find("FoenEvents/ChristmasDecorations").activeSelf);
+    }
+
     static string Day(int fromToday)
     {
         return DateTime.Today.AddDays(fromToday).ToString("MM/dd", CultureInfo.InvariantCulture);
