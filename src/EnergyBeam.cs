@@ -81,6 +81,10 @@ public class EnergyBeam : Weapon
             projectileDirection = directions[Random.Range(0, directions.Count)];
             beamFromPool.transform.eulerAngles = projectileDirection;
         }
+        else
+        {
+            beamFromPool.transform.right = projectileDirection;
+        }
 
         float timePassed = 0;
         while (timePassed < this.beamDuration)
