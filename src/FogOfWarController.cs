@@ -14,6 +14,7 @@ public class FogOfWarController : Singleton<FogOfWarController>
     bool isDark = false;
     bool cloakRoutineStarted = false;
     float timeToUncloak;
+    Coroutine uncloakRoutine;
 
     void Awake()
     {
@@ -56,6 +57,13 @@ public class FogOfWarController : Singleton<FogOfWarController>
 
         isDark = true;
 
+        if (this.uncloakRoutine != null)
+        {
+            StopCoroutine(this.uncloakRoutine);
+            this.uncloakRoutine = null;
+        }
+        this.timeToUncloak = 0.0f;
+
         foreach (KeyValuePair<LightSize, GameObject> entry in this.lightGOByLightSize)
         {
             if (entry.Value != null)
@@ -92,7 +100,7 @@ public class FogOfWarController : Singleton<FogOfWarController>
         {
             // Fog with a positive duration removes itself by calling DeactivateFogOfWar after that
             // time.
-            StartCoroutine(this.DeactivateFogOfWarRoutine(lightSize, fadeIn, fadeInDuration, duration));
+            this.uncloakRoutine = StartCoroutine(this.DeactivateFogOfWarRoutine(lightSize, fadeIn, fadeInDuration, duration));
         }
     }
 
@@ -136,7 +144,7 @@ public class FogOfWarController : Singleton<FogOfWarController>
 
     public IEnumerator DeactivateFogOfWarRoutine(LightSize lightSize = LightSize.Big, bool fadeIn = false, float fadeOutDuration = 0.0f, float duration = 0.0f)
     {
-        // Adds to the remaining time, so two timed calls stack; after 2 s and 3 s it lasts 5 s.
+        // Adds to the remaining time, which ActivateFogOfWar resets before each new fog.
         this.timeToUncloak += duration;
         while (this.timeToUncloak > 0.0f)
         {
