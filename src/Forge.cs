@@ -182,11 +182,12 @@ public class Forge : MonoBehaviour
         weaponRuneGenerator.runeEffectLDT.lootDropItems.Add(secondItemRuneEffectType);
         weaponRuneGenerator.chanceOfStackable = placedItem.stackable ? 100 : 0;
         weaponRuneGenerator.chanceOfSpread = placedItem.spread? 100 : 0;
+        int burningRuneEffectDuration = 0;
         if (placedItem.effectType == RuneEffect.Burning)
         {
             weaponRuneGenerator.minRuneEffectDuration = Mathf.Max(placedItem.runeEffectDuration, secondItem.runeEffectDuration);
             weaponRuneGenerator.maxRuneEffectDuration = Mathf.Max(placedItem.runeEffectDuration, secondItem.runeEffectDuration) + 1;
-            placedItem.runeEffectDuration = Mathf.Clamp(Random.Range((int)weaponRuneGenerator.minRuneEffectDuration, (int)weaponRuneGenerator.maxRuneEffectDuration + 2), 1, 5);
+            burningRuneEffectDuration = Mathf.Clamp(Random.Range((int)weaponRuneGenerator.minRuneEffectDuration, (int)weaponRuneGenerator.maxRuneEffectDuration + 2), 1, 5);
         }
         else
         {
@@ -220,6 +221,10 @@ public class Forge : MonoBehaviour
         weaponRuneGenerator.maxProjectileRange = Mathf.Max(placedItem.projectileRange, secondItem.projectileRange) * 1.2f;
 
         newPickableItem.chestsItem = weaponRuneGenerator.GenerateItem();
+        if (placedItem.effectType == RuneEffect.Burning)
+        {
+            newPickableItem.chestsItem.GetComponent<WeaponRune>().runeEffectDuration = burningRuneEffectDuration;
+        }
 
         switch(secondItem.itemQuality)
         {
