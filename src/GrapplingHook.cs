@@ -41,6 +41,7 @@ public class GrapplingHook : Weapon
         this.throwedGrapplingHook = PoolController.Instance.GetFromPool(this.projectileGameObject, projectilePoolIdentifier);
         if (this.throwedGrapplingHook == null)
         {
+            this.isGrapplingHookReady = true;
             yield break;
         }
 
