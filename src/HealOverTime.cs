@@ -64,15 +64,11 @@ public class HealOverTime : TimedEffect
             }
             else
             {
-                targetCharacter.healthSystem.currentHOTEffects.ForEach(effect =>
+                // Matching here is by healAmount, not by name.
+                if (!targetCharacter.healthSystem.currentHOTEffects.Any(effect => effect.healAmount == healAmount))
                 {
-                    // Matching here is by healAmount, not by name.
-                    if (effect.healAmount == healAmount)
-                    {
-                        return;
-                    }
                     CreateHealOverTimeEffect(targetCharacter, healAmount, duration, spread, stackable);
-                });
+                }
             }
         });
     }
@@ -89,8 +85,8 @@ public class HealOverTime : TimedEffect
 
     private bool IsSimilarEffectAlreadyApplied()
     {
-        // Names carry the instance id, so each name matches only its own effect.
-        int alreadyApplied = target.healthSystem.currentHOTEffects.Where(effect => effect.name == this.name).Count();
+        // Names carry the instance id, so effects are matched by heal amount and duration.
+        int alreadyApplied = target.healthSystem.currentHOTEffects.Where(effect => effect.healAmount == this.healAmount && effect.duration == this.duration).Count();
         if (alreadyApplied > 1)
         {
             return true;
@@ -104,7 +100,7 @@ public class HealOverTime : TimedEffect
     private bool IsSimilarEffectGonnaLastLonger()
     {
         int alreadyApplied = target.healthSystem.currentHOTEffects.Where(
-                effect => effect != this && effect.name == this.name && effect.timeLeft > this.timeLeft).Count();
+                effect => effect != this && effect.healAmount == this.healAmount && effect.duration == this.duration && effect.timeLeft > this.timeLeft).Count();
         if (alreadyApplied > 0)
         {
             return true;
