@@ -188,10 +188,11 @@ public class HealthSystem : SerializedMonoBehaviour {
     }
 
     /// <summary>
-    /// This runs in Awake, before SetHealthOwnerIfNull in Start, so healthOwner has to be assigned
-    /// in the inspector by this point.
+    /// This runs in Awake, before Start, so healthOwner is resolved here first when it was left
+    /// empty in the inspector.
     /// </summary>
     private void InitData() {
+        SetHealthOwnerIfNull();
         weaknessSystem = Singleton<GameController>.Instance.config.weaknessSystem;
         if (healthOwner.spriteSystem != null) {
             // The shader and color are captured once, so FlashColorRoutine can restore them after
@@ -280,9 +281,8 @@ public class HealthSystem : SerializedMonoBehaviour {
         {
             CurrentHealth = Mathf.Clamp(CurrentHealth + healtPerSecond, 0f, MaxHealth);
             healthHealed += healtPerSecond;
-            // This invoke has no null check, so beingHealedEvent needs at least one subscriber
-            // here.
-            beingHealedEvent.Invoke();
+            // This invoke is skipped when beingHealedEvent has no subscriber.
+            beingHealedEvent?.Invoke();
             yield return new WaitForSeconds(1.0f);
         }
     }
@@ -757,13 +757,20 @@ public class HealthSystem : SerializedMonoBehaviour {
 
     private IEnumerator FlashColorRoutine() {
         // The text shader draws the whole sprite in a solid damageColor for 0.05 seconds.
-        healthOwner.GetComponent<SpriteRenderer>().material.shader = Shader.Find("GUI/Text Shader");
-        healthOwner.GetComponent<SpriteRenderer>().material.color = damageColor;
+        GetFlashRenderer().material.shader = Shader.Find("GUI/Text Shader");
+        GetFlashRenderer().material.color = damageColor;
 
         yield return new WaitForSeconds(0.05f);
 
-        healthOwner.GetComponent<SpriteRenderer>().material.shader = originalShader;
-        healthOwner.GetComponent<SpriteRenderer>().material.color = originalColor;
+        GetFlashRenderer().material.shader = originalShader;
+        GetFlashRenderer().material.color = originalColor;
+    }
+
+    private SpriteRenderer GetFlashRenderer() {
+        if (healthOwner.spriteSystem != null) {
+            return healthOwner.spriteSystem.mySpriteRenderer;
+        }
+        return healthOwner.GetComponent<SpriteRenderer>();
     }
 
     /// <summary>
