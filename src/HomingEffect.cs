@@ -29,6 +29,7 @@ public class HomingEffect : PerceptionSensor
         }
 
         currentTarget = target;
+        StartCoroutine(RotateTowardsTargetRoutine(target));
     }
 
     IEnumerator RotateTowardsTargetRoutine(GameObject target)
