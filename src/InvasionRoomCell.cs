@@ -175,7 +175,7 @@ public class InvasionRoomCell : MonoBehaviour
             }
 
 
-            if (pickedRandomObject == null) { continue; }
+            if (pickedRandomObject == null) { tempLootDropTable.lootDropItems.Clear(); continue; }
             //Means we can place picked fragment and set their position
             placedFragments.Add(fragmentLocation);
 
