@@ -233,14 +233,14 @@ public class InventoryController : Singleton<InventoryController>
 
     /// <summary>
     /// Looks up an item by its itemName in the loot drop table and takes the first match. If
-    /// nothing matches, lootDropItem is null and reading .item throws before the null check runs.
+    /// nothing matches, an empty string is returned.
     /// </summary>
     public string GetItemDescription(string itemName)
     {
         var lootDropItem = Singleton<GameController>.Instance.config.allItems.lootDropTableGameObject.lootDropItems
             .Where(itm => itm.item != null && itm.item.GetComponent<Item>() != null && itm.item.GetComponent<Item>().itemName.Equals(itemName))
             .FirstOrDefault();
-        Item item = lootDropItem.item.GetComponent<Item>();
+        Item item = lootDropItem == null ? null : lootDropItem.item.GetComponent<Item>();
         if(item == null)
         {
             return string.Empty;
@@ -453,7 +453,7 @@ public class InventoryController : Singleton<InventoryController>
 
     /// <summary>
     /// Uses SingleOrDefault, so two loot entries with the same itemName and a SpriteRenderer make
-    /// it throw. If nothing matches, lootDropItem is null and reading .item throws.
+    /// it throw. If nothing matches, null is returned.
     /// </summary>
     public Sprite GetItemSprite(string itemName)
     {
@@ -463,7 +463,7 @@ public class InventoryController : Singleton<InventoryController>
             && s.item.GetComponent<Item>() != null
             && s.item.GetComponent<Item>().itemName == itemName);
 
-        Item item = lootDropItem.item.GetComponent<Item>();
+        Item item = lootDropItem == null ? null : lootDropItem.item.GetComponent<Item>();
 
         if (item == null) return null;
         return item.GetComponent<SpriteRenderer>().sprite;
