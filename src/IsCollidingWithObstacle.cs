@@ -6,6 +6,7 @@ using UnityEngine;
 [Category("✫ IXLANO")]
 public class IsCollidingWithObstacle : ConditionTask
 {
+    [SerializeField]
     BBParameter<Character> character;
     BBParameter<float> rayLength;
     /// <summary>
