@@ -104,11 +104,10 @@ public class ItemPreviewController : Singleton<ItemPreviewController>
                 runeSlotsCount = armor.armorRunesLimit;
                 break;
         }
-        // All rune slots are hidden. runeSlotsCount is computed above, but no rune slot is
-        // switched on here.
+        // The first runeSlotsCount rune slots are shown and the rest are hidden.
         foreach(Transform runeSlot in itemRunes.transform)
         {
-            runeSlot.gameObject.SetActive(false);
+            runeSlot.gameObject.SetActive(runeSlot.GetSiblingIndex() < runeSlotsCount);
         }
         itemNameText.text = itemNameToShow;
         itemDescriptionText.text = itemDescriptionToShow;

@@ -78,6 +78,11 @@ namespace UnityEngine
             get { return m_children.Count; }
         }
 
+        public int GetSiblingIndex()
+        {
+            return m_parent == null ? 0 : m_parent.m_children.IndexOf(this);
+        }
+
         public IEnumerator GetEnumerator()
         {
             return m_children.ToArray().GetEnumerator();
