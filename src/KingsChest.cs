@@ -29,12 +29,16 @@ public class KingsChest : Chest
 
                 if (destroyOnPickup)
                 {
-                    Destroy(gameObject);
+                    GetComponent<SpriteRenderer>().enabled = false;
+                    foreach (Collider2D chestCollider in GetComponents<Collider2D>())
+                    {
+                        chestCollider.enabled = false;
+                    }
                 }
 
                 ItemPreviewController.Instance.HideItemPreview();
-                // This needs a Countdown component, and it runs even when destroyOnPickup has just
-                // queued this object for destruction.
+                // This needs a Countdown component; with destroyOnPickup the chest is only hidden here
+                // and is destroyed once the trap has been spawned.
                 gameObject.GetComponent<Countdown>().StartCountdown();
             }
         }
@@ -44,6 +48,11 @@ public class KingsChest : Chest
     {
         GameObject kingsChestTrap = Instantiate(trapPrefab);
         kingsChestTrap.transform.position = PlayerController.Instance.playerGO.transform.position;
+
+        if (destroyOnPickup)
+        {
+            Destroy(gameObject);
+        }
     }
 
 }
