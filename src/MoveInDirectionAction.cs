@@ -46,9 +46,9 @@ public class MoveInDirectionAction : ActionTask
         {
             UpdateLastMoveParameters();
         }
-        // When moveForCertainAmountOfTime is false the action ends on the first step, so it only
-        // ever moves for a set time.
-        if (moveForCertainAmountOfTime.value && elapsedTime < secondsToMove.value && !IsCollidingWithAnObstacle())
+        // When moveForCertainAmountOfTime is false the action keeps moving until it meets an
+        // obstacle.
+        if ((!moveForCertainAmountOfTime.value || elapsedTime < secondsToMove.value) && !IsCollidingWithAnObstacle())
         {
             Move();
         }
