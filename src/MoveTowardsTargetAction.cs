@@ -68,7 +68,10 @@ public class MoveTowardsTargetAction : ActionTask
         Vector2 distance = new Vector2(target.value.transform.position.x - agent.transform.position.x, target.value.transform.position.y - agent.transform.position.y);
         Vector2 velocityTowardsTarget = distance.normalized * speed.value;
         character.value.movementSystem.isMovingByItsWill = true;
-        UpdateMoveParameters(velocityTowardsTarget.normalized);
+        if (updateAnimatorMoveParameters.value && myAnimator.value != null)
+        {
+            UpdateMoveParameters(velocityTowardsTarget.normalized);
+        }
         myRigidBody2D.value.AddForce(velocityTowardsTarget, ForceMode2D.Impulse);
         // The distance is measured after the impulse, but the body has not moved yet in this step,
         // so it is the distance before moving.
@@ -102,18 +105,17 @@ public class MoveTowardsTargetAction : ActionTask
             return;
         }
 
-        // EndAction does not return here, so a null target still reaches the lines below and
-        // throws.
+        // A null target ends the action and returns before the lines below.
         if (target.value == null)
         {
             EndAction(true);
+            return;
         }
 
         float angle;
-        Vector3 pos = (Vector2)target.value.transform.position;
-        // The angle is taken from the target's world position, not from the offset between agent
-        // and target.
-        angle = Mathf.Atan2(pos.y, target.value.transform.position.x) * Mathf.Rad2Deg;
+        Vector3 pos = (Vector2)(target.value.transform.position - agent.transform.position);
+        // The angle is taken from the offset between agent and target.
+        angle = Mathf.Atan2(pos.y, pos.x) * Mathf.Rad2Deg;
         Quaternion q = Quaternion.AngleAxis(angle, Vector3.forward);
 
         agent.gameObject.transform.rotation = q;
