@@ -83,7 +83,10 @@ public class MoveTowardsTargetViaNavmeshAction : ActionTask
         Vector2 distance = new Vector2(target.value.transform.position.x - agent.transform.position.x, target.value.transform.position.y - agent.transform.position.y);
         Vector2 velocityTowardsTarget = aIPath.velocity;
         character.value.movementSystem.isMovingByItsWill = true;
-        UpdateMoveParameters(velocityTowardsTarget.normalized);
+        if (updateAnimatorMoveParameters.value && myAnimator.value != null)
+        {
+            UpdateMoveParameters(velocityTowardsTarget.normalized);
+        }
         distanceFromTarget.value = Mathf.Abs(Vector3.Distance(agent.transform.position, target.value.transform.position));
         // Facing follows the next path corner, not the target, so the character turns correctly
         // around walls.
