@@ -276,7 +276,7 @@ public class PauseController : Singleton<PauseController>
             // The distance to the next level boundary is lvlXP*(newcoins+1) minus what is already
             // on the bar. With startXP 1500 and no coins yet, the first boundary is 500 experience
             // away.
-            if (changeAmount < (((lvlXP * (newcoins + 1)) - progress) - startXP)) 
+            if (changeAmount < (((lvlXP * (newcoins + 1)) - progress) - startXP) || (newXP - progress) < (((lvlXP * (newcoins + 1)) - progress) - startXP)) 
             {
                 if (changeAmount < (newXP - progress))
                 {

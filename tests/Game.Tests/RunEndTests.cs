@@ -43,6 +43,21 @@ public class RunEndTests
     }
 
     [Fact]
+    public void ARunThatEndsOneShortOfALevelGainsNoLevel()
+    {
+        using GameRun run = InHub();
+        // 1994 carried over and 5 earned end one short of 2000; the bar's third step (3) is bigger than the 2 left to it.
+        (Profile.remainingExperience, Profile.runExperience) = (1994, 5);
+        Hero.healthSystem.TakeFlatDamage(1000f);
+        run.Run("wait 300");
+
+        Assert.Equal(1, Profile.playersLevel);
+        Assert.Equal(0, BossCoinController.Instance.BossCoins);
+        Assert.Equal(1999, Profile.remainingExperience);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
     public void OnlyTheHerosKillsScoreSoTheScoreCarriedDownTheStairsAndShownAtTheRunEndIsTheRunsOwn()
     {
         using GameRun run = DungeonTests.InDungeon(7);
