@@ -33,10 +33,15 @@ public class PlayerAimMoveAction : ActionTask
     void UpdateAnimator(Vector3 velocity)
     {
         velocity = Vector3.Normalize(velocity);
-        // The previous Move values are kept as LastMove before being overwritten, so the idle pose
+        // The previous non-zero Move values are kept as LastMove before being overwritten, so the idle pose
         // faces the last direction.
-        character.value.animationSystem.SetFloat("LastMoveX", character.value.animationSystem.myAnimator.GetFloat("MoveX"));
-        character.value.animationSystem.SetFloat("LastMoveY", character.value.animationSystem.myAnimator.GetFloat("MoveY"));
+        float prevMoveX = character.value.animationSystem.myAnimator.GetFloat("MoveX");
+        float prevMoveY = character.value.animationSystem.myAnimator.GetFloat("MoveY");
+        if (prevMoveX != 0f || prevMoveY != 0f)
+        {
+            character.value.animationSystem.SetFloat("LastMoveX", prevMoveX);
+            character.value.animationSystem.SetFloat("LastMoveY", prevMoveY);
+        }
         character.value.animationSystem.SetFloat("MoveX", velocity.x);
         character.value.animationSystem.SetFloat("MoveY", velocity.y);
     }
