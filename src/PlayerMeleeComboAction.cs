@@ -15,10 +15,13 @@ public class PlayerMeleeComboAction : ActionTask{
     private int comboStage;
 
     protected override void OnUpdate(){
-        // The 0.2 s window is measured from the last attack's time. Before any attack that time is
-        // 0, so the combo can only start in the first 0.2 s of play.
-        if (Time.time < timeLastAttackPerformed + maxComboTime && comboStage < 3){
+        // The 0.2 s window is measured from the last attack's time. The first attack always
+        // starts the combo.
+        if (comboStage == 0 || (Time.time < timeLastAttackPerformed + maxComboTime && comboStage < 3)){
             Attack();
+        } else {
+            comboStage = 0;
+            EndAction(true);
         }
     }
 
