@@ -227,7 +227,7 @@ public class PlayerProfileController : Singleton<PlayerProfileController>
 
 
     /// <summary>
-    /// Champion is kept only while exactly one achievement is still locked; otherwise its progress
+    /// Champion is kept while at most one achievement is still locked; otherwise its progress
     /// is cleared.
     /// </summary>
     private void CorrectlyUpdateChampionAchievement()
@@ -242,7 +242,7 @@ public class PlayerProfileController : Singleton<PlayerProfileController>
             }
         });
         // With 10 achievements and 9 unlocked the difference is 1, so Champion is left alone.
-        if(maxAchivements - unlockedAchivements != 1)
+        if(maxAchivements - unlockedAchivements > 1)
         {
             Unlockable champion = currentPlayerProfile.achievements.Where(ac => ac.name == "Champion").FirstOrDefault();
             if(champion != null)

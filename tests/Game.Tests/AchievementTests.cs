@@ -74,4 +74,16 @@ public class AchievementTests
         Assert.True(achieved);
         Assert.Empty(Engine.Exceptions);
     }
+
+    [Fact]
+    public void AProfileWithEveryAchievementKeepsChampionWhenLoadedAgain()
+    {
+        using GameRun run = HubTests.InHub();
+        Profile.achievements.ForEach(achievement => achievement.unlocked = true);
+        PlayerProfileController.Instance.SavePlayerProfile();
+        PlayerProfileController.Instance.LoadPlayerProfile();
+
+        Assert.True(Achievement("Champion").unlocked);
+        Assert.Empty(Engine.Exceptions);
+    }
 }
