@@ -11,6 +11,7 @@ public class PoolController : Singleton<PoolController>
 
     public void CreatePool(GameObject requestedGO, string poolName = "")
     {
+        poolName = !string.IsNullOrEmpty(poolName) ? poolName : requestedGO.name;
         // A name already present keeps its existing pool; requestedGO is then ignored.
         if (pools.ContainsKey(poolName))
             return;
@@ -25,11 +26,15 @@ public class PoolController : Singleton<PoolController>
     
     public void DeletePool(string poolName)
     {
-        // Expects poolName to exist in both dictionaries; an unknown name throws
+        // Expects poolName to exist in pools; an unknown name throws
         // KeyNotFoundException.
-        Destroy(originalGameobjectByPool[poolName]);
+        GameObject original;
+        if (originalGameobjectByPool.TryGetValue(poolName, out original))
+            Destroy(original);
         pools[poolName].ClearPool();
         pools[poolName].DeletePool(true);
+        pools.Remove(poolName);
+        originalGameobjectByPool.Remove(poolName);
     }
 
     public List<GameObject> GetAllFromPool(GameObject requestedGO, string poolName = "")
