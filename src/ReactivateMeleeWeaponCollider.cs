@@ -18,5 +18,6 @@ public class ReactivateMeleeWeaponCollider : ActionTask{
             character.value.attackSystem.equipedMeleeWeapon.SetActive(false);
             character.value.attackSystem.equipedMeleeWeapon.SetActive(true);
         }
+        EndAction(true);
     }
 }
