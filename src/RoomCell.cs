@@ -210,6 +210,7 @@ public class RoomCell : MonoBehaviour
         for (int i = 0; i < enemiesReadyToSpawn.Count; i++)
         {
             // Every queued prefab must have an EnemyFitness component, or this throws.
+            if (enemiesReadyToSpawn[i] == null) continue;
             combinedSum += enemiesReadyToSpawn[i].GetComponent<EnemyFitness>().GetEnemyDifficulty();
         }
 
@@ -1140,10 +1141,16 @@ public class RoomCell : MonoBehaviour
                     spawnParticles.transform.position = enemy.transform.position;
 
                     Vector3 enemySpawnPos = new Vector3();
+                    Dictionary<DoorTransitionDirection, Vector3> enemySpawnPositionsByDirection;
+                    // Enemies without precomputed spawn positions stay where they are.
+                    if (!enemySpawnPosition.TryGetValue(enemy, out enemySpawnPositionsByDirection))
+                    {
+                        return;
+                    }
                     // If the player's last transition direction has no entry, TryGetValue leaves
                     // enemySpawnPos at its default (the zero vector), and the enemy is moved
                     // there.
-                    enemySpawnPosition[enemy]
+                    enemySpawnPositionsByDirection
                         .TryGetValue(Singleton<PlayerController>.Instance.playerGO.GetComponent<Character>().lastDoorTransitionDirection, out enemySpawnPos);
 
                     enemy.transform.position = enemySpawnPos;
