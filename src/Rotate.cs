@@ -21,11 +21,11 @@ public class Rotate : MonoBehaviour
         if (rotateRight)
         {
             // A negative angle turns clockwise; at 1000 degrees a second, that is about 2.8 turns.
-            transform.Rotate(Vector3.forward * Time.deltaTime * -rotateSpeed);
+            target.transform.Rotate(Vector3.forward * Time.deltaTime * -rotateSpeed);
         }
         else
         {
-            transform.Rotate(Vector3.forward * Time.deltaTime * rotateSpeed);
+            target.transform.Rotate(Vector3.forward * Time.deltaTime * rotateSpeed);
         }
     }
 }
