@@ -121,15 +121,16 @@ public class SceneController : Singleton<SceneController>
 
         }
 
-        // Both lookups use the indexer, so they throw if either scene is missing from
-        // gameStateBySceneName, which the check above does not fully rule out.
-        GameState currentGameState = GameController.Instance.config.gameStateBySceneName[SceneManager.GetActiveScene().name];
+        // Either scene may be missing from gameStateBySceneName, which the check above does not
+        // fully rule out, so each lookup records whether a state was found.
+        bool hasCurrentState = GameController.Instance.config.gameStateBySceneName.TryGetValue(SceneManager.GetActiveScene().name, out GameState currentGameState);
 
-        GameState nextGameState = GameController.Instance.config.gameStateBySceneName[sceneName];
+        bool hasNextState = GameController.Instance.config.gameStateBySceneName.TryGetValue(sceneName, out GameState nextGameState);
 
         // Marked as a cutscene before saving and loading.
         CutsceneController.Instance.IsPlayingCutscene = true;
 
+        if (hasCurrentState)
         switch (currentGameState)
         {
             case GameState.Invasion:
@@ -169,13 +170,13 @@ public class SceneController : Singleton<SceneController>
         }
 
 
-        if (nextGameState == GameState.Boss)
+        if (hasNextState && nextGameState == GameState.Boss)
         {
             // Entering a boss stage grants 500 run experience.
             PlayerProfileController.Instance.currentPlayerProfile.runExperience += 500;
         }
 
-        if (GameController.Instance.config.gameStateBySceneName[sceneName] == GameState.Dungeon)
+        if (hasNextState && nextGameState == GameState.Dungeon)
         {
             PlayerProfileController.Instance.currentPlayerProfile.anyDungeonTimesPlayed += 1;
             PlayerProfileController.Instance.currentPlayerProfile.dungeonsCleared += 1;
@@ -208,7 +209,7 @@ public class SceneController : Singleton<SceneController>
 
             // Uses the scene still active while loading, i.e. the one being left; the HUD exists
             // only outside the menu.
-            if (GameController.Instance.config.gameStateBySceneName[SceneManager.GetActiveScene().name] != GameState.Menu)
+            if (GameController.Instance.config.gameStateBySceneName.TryGetValue(SceneManager.GetActiveScene().name, out GameState leavingState) && leavingState != GameState.Menu)
             {
                 CanvasController.Instance.HUDPanel.SetActive(false);
             }
