@@ -75,9 +75,10 @@ public class ScoreController : Singleton<ScoreController>
     /// </summary>
     public void ResetScore()
     {
-        // Only the local value resets; the profile keeps its old score until the next add or
-        // remove.
+        // Resets the local value and the profile together.
         currentScore = 0;
+
+        PlayerProfileController.Instance.currentPlayerProfile.currentScore = currentScore;
 
         UpdateUI();
     }
