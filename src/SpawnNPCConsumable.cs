@@ -33,9 +33,12 @@ public class SpawnNPCConsumable : Consumable
             switch (spawnTarget)
             {
                 case SpawnTarget.Companion:
-                    // Uses index i into the companion list, so the list needs at least quantity
-                    // entries when spawning at companions.
-                    clone.transform.position = character.companionSystem.currentCompanions[i].transform.position;
+                    // Uses index i into the companion list, wrapping around when the list has
+                    // fewer entries than quantity; with none, the clone stays where it was made.
+                    if (character.companionSystem.currentCompanions.Count > 0)
+                    {
+                        clone.transform.position = character.companionSystem.currentCompanions[i % character.companionSystem.currentCompanions.Count].transform.position;
+                    }
                     break;
                 case SpawnTarget.Player:
                     clone.transform.position = character.transform.position;
