@@ -53,7 +53,7 @@ public class SpawnOnKillCountWeapon : Weapon
                 this.currentKills = 0;
             }
         }
-        else if(this.addToPlayersCompanions == false)
+        else if(this.addToPlayersCompanions == false && this.currentKills >= this.killsNeeded)
         {
             var companionGO = Instantiate(this.companion);
             // Spawned at the victim while an owner exists; this companion is not added to any
