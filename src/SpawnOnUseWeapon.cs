@@ -37,6 +37,12 @@ public class SpawnOnUseWeapon : Weapon
         // Destroyed objects are removed first so only live ones count toward spawnLimit.
         this.listOfSpawnedObjects = this.listOfSpawnedObjects.Where(obj => obj != null).ToList();
 
+        // Only one delayed spawn may be pending at a time.
+        if (this.delay > 0 && this.effectZoneGO != null)
+        {
+            return;
+        }
+
         if (this.spawnFromLDT == false)
         {
             if (this.objectToSpawnPrefab == null || (this.hasCooldown && this.cooldownReached == false) || this.weaponOwner == null 
@@ -63,7 +69,7 @@ public class SpawnOnUseWeapon : Weapon
         if (this.delay > 0)
         {
             // While a delayed spawn is pending, the cooldown has not started yet, so repeated use
-            // can queue more spawns.
+            // is refused until the pending spawn appears.
             this.StartCoroutine(SpawnObjectRoutine());
 
         }
@@ -150,6 +156,7 @@ public class SpawnOnUseWeapon : Weapon
         yield return new WaitForSeconds(this.delay);
 
         this.SpawnObject(effectZoneGO);
+        this.effectZoneGO = null;
 
     }
 
