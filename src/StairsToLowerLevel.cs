@@ -64,11 +64,11 @@ public class StairsToLowerLevel : Portal
             {
                 case Difficulty.Easy:
                     // currentBossesKilled is never negative here, so on Easy any dungeon after the
-                    // first leads to a boss.
-                    if (playerProfile.easyDungeonTimesPlayed >= 1 && playerProfile.currentBossesKilled >= 0)
+                    // first leads to a boss while any boss remains.
+                    if (playerProfile.easyDungeonTimesPlayed >= 1 && playerProfile.currentBossesKilled >= 0 && playerProfile.notDefeatedBosses.Count > 0)
                     {
                         // Random.Range with int bounds excludes the upper value, so any index is
-                        // valid; an empty list would throw here.
+                        // valid; the check above keeps an empty list out.
                         nextScene = Singleton<PlayerProfileController>.Instance.currentPlayerProfile.notDefeatedBosses[Random.Range(0, Singleton<PlayerProfileController>.Instance.currentPlayerProfile.notDefeatedBosses.Count)];
                         // Removing the chosen boss means each boss is offered once per profile.
                         Singleton<PlayerProfileController>.Instance.currentPlayerProfile.notDefeatedBosses.Remove(nextScene);
@@ -84,7 +84,7 @@ public class StairsToLowerLevel : Portal
                     playerProfile.easyDungeonTimesPlayed++;
                     break;
                 case Difficulty.Normal:
-                    if (playerProfile.normalDungeonTimesPlayed >= 1 && playerProfile.currentBossesKilled >= 1)
+                    if (playerProfile.normalDungeonTimesPlayed >= 1 && playerProfile.currentBossesKilled >= 1 && playerProfile.notDefeatedBosses.Count > 0)
                     {
                         nextScene = Singleton<PlayerProfileController>.Instance.currentPlayerProfile.notDefeatedBosses[Random.Range(0, Singleton<PlayerProfileController>.Instance.currentPlayerProfile.notDefeatedBosses.Count)];
                         Singleton<PlayerProfileController>.Instance.currentPlayerProfile.notDefeatedBosses.Remove(nextScene);
@@ -97,7 +97,7 @@ public class StairsToLowerLevel : Portal
                     playerProfile.normalDungeonTimesPlayed++;
                     break;
                 case Difficulty.Hard:
-                    if (playerProfile.hardDungeonTimesPlayed >= 1  && playerProfile.currentBossesKilled >= 2)
+                    if (playerProfile.hardDungeonTimesPlayed >= 1  && playerProfile.currentBossesKilled >= 2 && playerProfile.notDefeatedBosses.Count > 0)
                     {
                         nextScene = Singleton<PlayerProfileController>.Instance.currentPlayerProfile.notDefeatedBosses[Random.Range(0, Singleton<PlayerProfileController>.Instance.currentPlayerProfile.notDefeatedBosses.Count)];
                         Singleton<PlayerProfileController>.Instance.currentPlayerProfile.notDefeatedBosses.Remove(nextScene);

@@ -204,6 +204,19 @@ public class BossTests
     }
 
     [Fact]
+    public void OnceEveryBossWasOfferedAFloorsStairsLeadToAnotherFloor()
+    {
+        using GameRun run = HubTests.WithProfile();
+        // Each floor after the first offers a boss and strikes it from the list, taken or not.
+        Profile.easyDungeonTimesPlayed = 1;
+        Profile.notDefeatedBosses.Clear();
+        run.Run("call MainMenuController ChangeSceneAsync Dungeon", "wait 10");
+
+        Assert.Equal("Dungeon", UnityEngine.Object.FindObjectOfType<StairsToLowerLevel>().nextScene);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
     public void AfterThreeBossesTheInvasionsStairsLeadToWizco()
     {
         using GameRun run = InvasionTests.InInvasion(bossesKilled: 3);
