@@ -49,7 +49,7 @@ public class UnlockableSlot : MonoBehaviour, ISelectHandler
 
     private void UpdateAchivementsUI()
     {
-        if (Singleton<UnlockableController>.Instance.unlockableSystem == null && Singleton<UnlockableController>.Instance.unlockableSystem.unlockableType != UnlockableType.Achievement)
+        if (Singleton<UnlockableController>.Instance.unlockableSystem == null || Singleton<UnlockableController>.Instance.unlockableSystem.unlockableType != UnlockableType.Achievement)
         {
             return;
         }
