@@ -178,9 +178,12 @@ public class UnlockableSystem : InteractItem
         Singleton<CutsceneController>.Instance.IsPlayingCutscene = true;
 
         // Clearing first makes the next call count as a new selection, so OnSelect runs even on
-        // the same object. An empty list throws on FirstOrDefault().gameObject.
+        // the same object. With an empty list nothing is selected.
         EventSystem.current.SetSelectedGameObject(null);
-        EventSystem.current.SetSelectedGameObject(unlockableSlots.FirstOrDefault().gameObject);
+        if (unlockableSlots.Count > 0)
+        {
+            EventSystem.current.SetSelectedGameObject(unlockableSlots[0].gameObject);
+        }
     }
 
     private IEnumerator SelectFirstSlot()
