@@ -58,7 +58,7 @@ public abstract class UpgradeSystem<T> : MonoBehaviour
             return false;
         }
 
-        if (readyForChipInsertion == false && CHIP_INSERTION_LOCKED == false )
+        if (readyForChipInsertion == false)
         {
             return false;
         }
@@ -74,6 +74,11 @@ public abstract class UpgradeSystem<T> : MonoBehaviour
         if (numChipsCurrent >= numChipsToUpgrade)
         {
             StartUpgradeProcess();
+
+            if (upgradeStartEvent != null)
+            {
+                upgradeStartEvent();
+            }
         }
 
         return true;
