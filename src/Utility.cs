@@ -181,8 +181,8 @@ public static class Utility
 	}
 
 	/// <summary>
-	/// distance is positive for items left of the searcher, so with &lt;= and a start of 0 this
-	/// keeps the item with the most negative value, the one furthest to the right.
+	/// distance is positive for items left of the searcher, so with &gt;= and a start of 0 this
+	/// keeps the item with the largest positive value, the one furthest to the left.
 	/// </summary>
 	public static GameObject GetFurthestItemOnLeft(float searcherPositionX, List<GameObject> items)
 	{
@@ -191,7 +191,7 @@ public static class Utility
 		foreach (GameObject item in items)
 		{
 			float distance = searcherPositionX - item.transform.position.x;
-			if (distance <= furthestDistance)
+			if (distance >= furthestDistance)
 			{
 				furthestItem = item;
 				furthestDistance = distance;
@@ -201,8 +201,8 @@ public static class Utility
 	}
 
 	/// <summary>
-	/// With &gt;= and a start of 0 this keeps the largest positive value, the item furthest to the
-	/// left of the searcher.
+	/// With &lt;= and a start of 0 this keeps the most negative value, the item furthest to the
+	/// right of the searcher.
 	/// </summary>
 	public static GameObject GetFurthestItemOnRight(float searcherPositionX, List<GameObject> items)
 	{
@@ -211,7 +211,7 @@ public static class Utility
 		foreach (GameObject item in items)
 		{
 			float distance = searcherPositionX - item.transform.position.x;
-			if (distance >= nearestDistance)
+			if (distance <= nearestDistance)
 			{
 				nearestItem = item;
 				nearestDistance = distance;
@@ -298,13 +298,13 @@ public static class Utility
 
 	/// <summary>
 	/// The clone only records gameObject1's original parent and position before they are
-	/// overwritten. The clone's parent is not taken from gameObject1, so gameObject2 ends up at the
-	/// root.
+	/// overwritten. The clone is created under gameObject1's parent, so gameObject2 takes that
+	/// parent.
 	/// </summary>
 	public static void SwapGameObjects(GameObject gameObject1, GameObject gameObject2)
 	{
 		// Create temporary gameobject for holding the transform
-		var tempGameObject = GameObject.Instantiate(gameObject1);
+		var tempGameObject = GameObject.Instantiate(gameObject1, gameObject1.transform.parent);
 
 		// Disable temporarily
 		gameObject1.SetActive(false);

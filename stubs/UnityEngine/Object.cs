@@ -122,6 +122,23 @@ namespace UnityEngine
             return Cloner.Instantiate(original, (position, rotation));
         }
 
+        // The clone keeps the original's local position and rotation under the given parent.
+        public static Object Instantiate(Object original, Transform parent)
+        {
+            Object clone = Cloner.Instantiate(original, null);
+            Transform source = (original as GameObject)?.transform ?? (original as Component).transform;
+            Transform cloned = (clone as GameObject)?.transform ?? (clone as Component).transform;
+            cloned.SetParent(parent, false);
+            cloned.localPosition = source.localPosition;
+            cloned.localRotation = source.localRotation;
+            return clone;
+        }
+
+        public static T Instantiate<T>(T original, Transform parent) where T : Object
+        {
+            return (T)Instantiate((Object)original, parent);
+        }
+
         public static T Instantiate<T>(T original) where T : Object
         {
             return (T)Instantiate((Object)original);
