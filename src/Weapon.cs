@@ -655,9 +655,9 @@ public class Weapon : Item
 
         // Add conditions to the list
         if (hasCooldown) conditionsToUse.Add(cooldownReached);
-        // The stamina condition is only added when the owner has more stamina than the cost. Equal
-        // stamina does not count as enough.
-        if (hasToHaveEnoughStamina && weaponOwner != null && weaponOwner.staminaSystem != null && weaponOwner.staminaSystem.CurrentStamina > StaminaCost) conditionsToUse.Add(true);
+        // The stamina condition requires the owner to have at least the cost in stamina, as
+        // HasPlayerEnoughStaminaToPerformAction does.
+        if (hasToHaveEnoughStamina && weaponOwner != null && weaponOwner.staminaSystem != null) conditionsToUse.Add(weaponOwner.staminaSystem.CurrentStamina >= StaminaCost);
 
         // Check if any condition is not met
         if (conditionsToUse.Contains(false))
@@ -729,13 +729,10 @@ public class Weapon : Item
     /// </summary>
     private IEnumerator StartCoolDownRoutine()
     {
-        // Without an owner the routine ends at once, and cooldownReached stays false until a later
-        // cooldown completes.
-        if (weaponOwner == null) yield break;
-
+        // Without an owner the cooldown still counts down, but no HUD slider is updated.
         float currentCooldown = cooldown;
 
-        if (weaponOwner.CompareTag("Player"))
+        if (weaponOwner != null && weaponOwner.CompareTag("Player"))
         {
             Singleton<HUDController>.Instance.UpdateItemCooldownSlider(itemType, 1);
         }
@@ -799,7 +796,7 @@ public class Weapon : Item
     {
         // The homing component is read from the projectile instance, so each projectile tracks its
         // own target state.
-        homingEffect = projectile.GetComponent<Weapon>().homingEffect;
+        HomingEffect homingEffect = projectile.GetComponent<Weapon>().homingEffect;
 
         if (!hasHomingEffect || homingEffect == null) yield break;
 
