@@ -105,14 +105,17 @@ public class DashAction : ActionTask
     }
 
     /// <summary>
-    /// The old MoveX and MoveY are copied into LastMove before being overwritten, so this order
-    /// must stay.
+    /// The old non-zero MoveX and MoveY are copied into LastMove before being overwritten, so this
+    /// order must stay.
     /// </summary>
     void UpdateAnimator(Vector3 velocity)
     {
         velocity = Vector3.Normalize(velocity);
-        character.value.animationSystem.SetFloat("LastMoveX", character.value.animationSystem.myAnimator.GetFloat("MoveX"));
-        character.value.animationSystem.SetFloat("LastMoveY", character.value.animationSystem.myAnimator.GetFloat("MoveY"));
+        if (character.value.animationSystem.myAnimator.GetFloat("MoveX") != 0f || character.value.animationSystem.myAnimator.GetFloat("MoveY") != 0f)
+        {
+            character.value.animationSystem.SetFloat("LastMoveX", character.value.animationSystem.myAnimator.GetFloat("MoveX"));
+            character.value.animationSystem.SetFloat("LastMoveY", character.value.animationSystem.myAnimator.GetFloat("MoveY"));
+        }
         character.value.animationSystem.SetFloat("MoveX", velocity.x);
         character.value.animationSystem.SetFloat("MoveY", velocity.y);
     }
