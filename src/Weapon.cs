@@ -858,9 +858,7 @@ public class Weapon : Item
     // - A user adds a rune to the grid
     public void AddRune(GameObject weaponRuneGO, bool addingRuneThroughParentWeapon = true)
     {
-        // The check uses <=, so a list already holding weaponRunesLimit runes still accepts one
-        // more. The hard cap is limit + 1.
-        if (weaponRunesSlots.Count <= weaponRunesLimit)
+        if (weaponRunesSlots.Count < weaponRunesLimit)
         {
             if (weaponRuneGO.GetComponent<WeaponRune>() == null) return;
 
