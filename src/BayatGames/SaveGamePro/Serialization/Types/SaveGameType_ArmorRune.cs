@@ -51,9 +51,9 @@ namespace BayatGames.SaveGamePro.Serialization.Types
             writer.WriteProperty("runeEffectPower", conv.runeEffectPower);
             writer.WriteProperty("runeEffectDuration", conv.runeEffectDuration);
             writer.WriteProperty("slotId", conv.slotId);
-            // Only the sprite's string form is saved, not a reference. This throws if the renderer
-            // or its sprite is null.
-            writer.WriteProperty("sprite", conv.mySpriteRenderer.sprite.ToString());
+            // Only the sprite's string form is saved, not a reference; without a renderer or sprite
+            // the sprite field is saved as is.
+            writer.WriteProperty("sprite", conv.mySpriteRenderer != null && conv.mySpriteRenderer.sprite != null ? conv.mySpriteRenderer.sprite.ToString() : conv.sprite);
             writer.WriteProperty("itemType", conv.itemType);
             writer.WriteProperty("isSetItem", conv.isSetItem);
             writer.WriteProperty("itemQuality", conv.itemQuality);
