@@ -415,11 +415,11 @@ public class RoomCell : MonoBehaviour
 
             }
 
-            // A pickedFragment that is still null from an empty pick is skipped, and the location
-            // is not recorded as placed. pickedFragment is not reset between passes, so a null
-            // pick only happens before the first successful placement.
+            // A pickedFragment that is null from an empty pick is skipped, and the location is not
+            // recorded as placed; the table is cleared, so the next location picks from its own pools.
             if (pickedFragment == null)
             {
+                lootDropTableGameObject.lootDropItems.Clear();
                 continue;
             }
 
