@@ -88,6 +88,7 @@ public class GoldController : Singleton<GoldController>
     public void ResetGold()
     {
         this.currentGold = 0;
+        Singleton<PlayerProfileController>.Instance.currentPlayerProfile.currentGold = this.currentGold;
     }
 
     void LoadGold()
