@@ -59,7 +59,7 @@ static partial class Scenes
         CameraParent().AddComponent<DungeonCameraController>();
         LevelInfo(canvas);
         Make("MinimapController").AddComponent<MinimapController>().minimapCamera = Make("MinimapCamera");
-        // Developer tools (J42): the DebugController as set in the inspector and a GIF recorder on the camera.
+        // Developer tools: the DebugController as set in the inspector and a GIF recorder on the camera.
         if (DebugSeconds.HasValue)
         {
             GameObject panel = At(canvas, "DebugPanel");
