@@ -14,7 +14,7 @@ public class BlackHoleTrap : MonoBehaviour
     /// The setter stores the raw value and the getter scales it by 50, so setting 40 reads back as
     /// 2000; never assign the getter's result back through the setter.
     /// </summary>
-    public float KnockbackPower { get => m_knockbackPower * 50; set => m_knockbackPower = value; }
+    public float KnockbackPower { get => m_knockbackPower * Weapon.KNOCKBACK_MULTIPLIER; set => m_knockbackPower = value; }
 
     /// <summary>
     /// Direction is fixed once here, so a random trap keeps the same direction for its whole

@@ -11,7 +11,7 @@ public class BumperTrap : MonoBehaviour
     /// </summary>
     private float m_knockbackPower = 40; // Normally should be times 50
 
-    public float KnockbackPower { get => m_knockbackPower * 50; set => m_knockbackPower = value; }
+    public float KnockbackPower { get => m_knockbackPower * Weapon.KNOCKBACK_MULTIPLIER; set => m_knockbackPower = value; }
 
     /// <summary>
     /// Without a PerceptionSensor the bumper never subscribes, so it only knocks back targets

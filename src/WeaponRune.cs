@@ -142,7 +142,7 @@ public class WeaponRune : Rune
     /// </summary>
     private void Knockback(Character targetCharacter, float knockbackPower)
     {
-        float knockback = knockbackPower * 50;
+        float knockback = knockbackPower * Weapon.KNOCKBACK_MULTIPLIER;
 
         if (parentWeapon != null
             && parentWeapon.weaponOwner != null
