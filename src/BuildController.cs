@@ -322,7 +322,7 @@ public class BuildController : Singleton<BuildController>
                 slotId++;
                 if (buildingShopSlots.Where(slot => slot.shopItem.id == shopItemsDB.shopItems[slotItemId].id).FirstOrDefault() == null)
                 {
-                    GameObject buildingShopSlot = GameObject.Instantiate(buildingShopSlotPrefab) as GameObject;
+                    GameObject buildingShopSlot = GameObject.Instantiate(buildingShopSlotPrefab);
                     // worldPositionStays false keeps the prefab's layout values under the scroll
                     // content.
                     buildingShopSlot.transform.SetParent(scrollRectBuildingsParent.transform, false);

@@ -436,7 +436,7 @@ public class InventorySystem : MonoBehaviour
     {
         // A copy is equipped, not the picked item. Every failure path below destroys the copy so
         // it does not linger under the inventory.
-        GameObject newArmorItem = Instantiate(item.gameObject) as GameObject;
+        GameObject newArmorItem = Instantiate(item.gameObject);
         newArmorItem.transform.SetParent(transform);
 
         Armor armorComponent = newArmorItem.GetComponent<Armor>();
@@ -498,7 +498,7 @@ public class InventorySystem : MonoBehaviour
     /// </summary>
     private bool HandleWeaponPickup(Item item, int slotID = -1)
     {
-        GameObject newWeaponItem = Instantiate(item.gameObject) as GameObject;
+        GameObject newWeaponItem = Instantiate(item.gameObject);
 
         Weapon weaponComponent = newWeaponItem.GetComponent<Weapon>();
         if (weaponComponent == null) {
@@ -626,7 +626,7 @@ public class InventorySystem : MonoBehaviour
     /// </summary>
     private bool HandleConsumablePickup(Item item, int slotID = -1)
     {
-        GameObject newConsumableItem = Instantiate(item.gameObject) as GameObject;
+        GameObject newConsumableItem = Instantiate(item.gameObject);
         newConsumableItem.transform.SetParent(transform);
         Consumable cosumableComponent = newConsumableItem.GetComponent<Consumable>();
         if (cosumableComponent == null) {
@@ -684,7 +684,7 @@ public class InventorySystem : MonoBehaviour
         }
 
 
-        GameObject newConsumableItem = Instantiate(item.gameObject) as GameObject;
+        GameObject newConsumableItem = Instantiate(item.gameObject);
         newConsumableItem.transform.SetParent(transform);
         Usable usableComponent = newConsumableItem.GetComponent<Usable>();
         if (usableComponent == null) {
@@ -718,7 +718,7 @@ public class InventorySystem : MonoBehaviour
     /// </summary>
     private bool HandleRunePickup(Item item, ParentEquipmentType parentEquipmentType = ParentEquipmentType.None, int slotID = -1)
     {
-        GameObject newRuneItem = Instantiate(item.gameObject) as GameObject;
+        GameObject newRuneItem = Instantiate(item.gameObject);
 
         Rune runeComponent = newRuneItem.GetComponent<Rune>();
 
@@ -750,7 +750,7 @@ public class InventorySystem : MonoBehaviour
     }
 
     private bool HandleRelicPickup(Item item, int slotID = -1) {
-        GameObject relicItem = Instantiate(item.gameObject) as GameObject;
+        GameObject relicItem = Instantiate(item.gameObject);
         relicItem.transform.SetParent(transform);
 
         Relic relicComponent = relicItem.GetComponent<Relic>();

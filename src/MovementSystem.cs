@@ -131,7 +131,7 @@ public class MovementSystem : MonoBehaviour
 
     public void FlipBasedOnVelocity()
     {
-        Vector2 rigidBodyVelocity = (Vector2)myRigidbody2D.velocity;
+        Vector2 rigidBodyVelocity = myRigidbody2D.velocity;
 
         // The ±0.5 dead zone stops near-zero speed from flipping back and forth. Nothing flips
         // unless isMovingByItsWill is set.

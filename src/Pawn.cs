@@ -28,7 +28,7 @@ using Sirenix.OdinInspector;
 
             // Float Random.Range includes both ends, and the cast truncates, so a 3..7 range gives
             // 3 to 7 gold.
-            itemPrice = (int)UnityEngine.Random.Range((float)priceRange.x, (float)priceRangeByItemQuality[item.chestsItem.itemQuality].y);
+            itemPrice = (int)UnityEngine.Random.Range(priceRange.x, priceRangeByItemQuality[item.chestsItem.itemQuality].y);
             Singleton<GoldController>.Instance.AddGold(itemPrice, true);
             Singleton<PlayerProfileController>.Instance.AddPointToAchivement("I'm gonna be rich!", 1);
 
