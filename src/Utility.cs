@@ -166,18 +166,18 @@ public static class Utility
 	/// </summary>
 	public static GameObject GetFurthestItem(float searcherPositionX, List<GameObject> items)
 	{
-		GameObject nearestItem = null;
-		float nearestDistance = 0;
+		GameObject furthestItem = null;
+		float furthestDistance = 0;
 		foreach (GameObject item in items)
 		{
 			float distance = Mathf.Abs(searcherPositionX - item.transform.position.x);
-			if (distance >= nearestDistance)
+			if (distance >= furthestDistance)
 			{
-				nearestItem = item;
-				nearestDistance = distance;
+				furthestItem = item;
+				furthestDistance = distance;
 			}
 		}
-		return nearestItem;
+		return furthestItem;
 	}
 
 	/// <summary>
@@ -206,18 +206,18 @@ public static class Utility
 	/// </summary>
 	public static GameObject GetFurthestItemOnRight(float searcherPositionX, List<GameObject> items)
 	{
-		GameObject nearestItem = null;
-		float nearestDistance = 0;
+		GameObject furthestItem = null;
+		float furthestDistance = 0;
 		foreach (GameObject item in items)
 		{
 			float distance = searcherPositionX - item.transform.position.x;
-			if (distance <= nearestDistance)
+			if (distance <= furthestDistance)
 			{
-				nearestItem = item;
-				nearestDistance = distance;
+				furthestItem = item;
+				furthestDistance = distance;
 			}
 		}
-		return nearestItem;
+		return furthestItem;
 	}
 
 	/// <summary>
