@@ -452,13 +452,13 @@ public class SaveLoadController : Singleton<SaveLoadController>
 
     private void SaveSpecialWeapon()
     {
-        string rangedWeaponName = string.Empty;
+        string specialWeaponName = string.Empty;
         if (Singleton<InventoryController>.Instance.currentInventorySystem.EquippedSpecialWeapon != null)
         {
-            rangedWeaponName = Singleton<InventoryController>.Instance.currentInventorySystem.EquippedSpecialWeapon.name;
+            specialWeaponName = Singleton<InventoryController>.Instance.currentInventorySystem.EquippedSpecialWeapon.name;
         }
 
-        SaveGame.Save(selectedPlayerProfile + "savedSpecialWeapon", rangedWeaponName);
+        SaveGame.Save(selectedPlayerProfile + "savedSpecialWeapon", specialWeaponName);
     }
 
     private void LoadSpecialWeapon()
