@@ -684,18 +684,18 @@ public class InventorySystem : MonoBehaviour
         }
 
 
-        GameObject newConsumableItem = Instantiate(item.gameObject);
-        newConsumableItem.transform.SetParent(transform);
-        Usable usableComponent = newConsumableItem.GetComponent<Usable>();
+        GameObject newUsableItem = Instantiate(item.gameObject);
+        newUsableItem.transform.SetParent(transform);
+        Usable usableComponent = newUsableItem.GetComponent<Usable>();
         if (usableComponent == null) {
-            Destroy(newConsumableItem);
+            Destroy(newUsableItem);
             return false;
         }
 
-        newConsumableItem.name = Regex.Replace(newConsumableItem.name.ToString(), @"\(Clone\)", string.Empty);
+        newUsableItem.name = Regex.Replace(newUsableItem.name.ToString(), @"\(Clone\)", string.Empty);
 
-        newConsumableItem.transform.SetParent(transform);
-        newConsumableItem.SetActive(false);
+        newUsableItem.transform.SetParent(transform);
+        newUsableItem.SetActive(false);
         ItemSlot itemSlot = null;
         if (slotID != -1) {
             itemSlot = inventorySlots.Where(slot => slot.slotId == slotID).FirstOrDefault();
