@@ -757,13 +757,14 @@ public class HealthSystem : SerializedMonoBehaviour {
 
     private IEnumerator FlashColorRoutine() {
         // The text shader draws the whole sprite in a solid damageColor for 0.05 seconds.
-        GetFlashRenderer().material.shader = Shader.Find("GUI/Text Shader");
-        GetFlashRenderer().material.color = damageColor;
+        SpriteRenderer flashRenderer = GetFlashRenderer();
+        flashRenderer.material.shader = Shader.Find("GUI/Text Shader");
+        flashRenderer.material.color = damageColor;
 
         yield return new WaitForSeconds(0.05f);
 
-        GetFlashRenderer().material.shader = originalShader;
-        GetFlashRenderer().material.color = originalColor;
+        flashRenderer.material.shader = originalShader;
+        flashRenderer.material.color = originalColor;
     }
 
     private SpriteRenderer GetFlashRenderer() {
