@@ -111,10 +111,12 @@ public class DashAction : ActionTask
     void UpdateAnimator(Vector3 velocity)
     {
         velocity = Vector3.Normalize(velocity);
-        if (character.value.animationSystem.myAnimator.GetFloat("MoveX") != 0f || character.value.animationSystem.myAnimator.GetFloat("MoveY") != 0f)
+        float prevMoveX = character.value.animationSystem.myAnimator.GetFloat("MoveX");
+        float prevMoveY = character.value.animationSystem.myAnimator.GetFloat("MoveY");
+        if (prevMoveX != 0f || prevMoveY != 0f)
         {
-            character.value.animationSystem.SetFloat("LastMoveX", character.value.animationSystem.myAnimator.GetFloat("MoveX"));
-            character.value.animationSystem.SetFloat("LastMoveY", character.value.animationSystem.myAnimator.GetFloat("MoveY"));
+            character.value.animationSystem.SetFloat("LastMoveX", prevMoveX);
+            character.value.animationSystem.SetFloat("LastMoveY", prevMoveY);
         }
         character.value.animationSystem.SetFloat("MoveX", velocity.x);
         character.value.animationSystem.SetFloat("MoveY", velocity.y);
