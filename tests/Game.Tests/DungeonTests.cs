@@ -156,17 +156,18 @@ public class DungeonTests
     }
 
     // Enters floors seed after seed, from the first given, until one fits (what a floor places may lie behind a locked door or the
-    // boss's); the first seed is one known to fit, so that a test builds one floor while the data stays as it is.
-    internal static GameRun InDungeonWhere(int firstSeed, System.Func<bool> fits)
+    // boss's); the first seed is one known to fit, so that a test builds one floor while the data stays as it is. A seed step of 0
+    // makes the first seed's floor again, for what an unseeded draw decides.
+    internal static GameRun InDungeonWhere(int firstSeed, System.Func<bool> fits, int seedStep = 1)
     {
-        for (int seed = firstSeed; seed < firstSeed + 40; seed++)
+        for (int tries = 0; tries < 40; tries++)
         {
-            GameRun run = InDungeon(seed);
+            GameRun run = InDungeon(firstSeed + tries * seedStep);
             run.Run("wait 10");
             if (fits()) return run;
             run.Dispose();
         }
-        throw new Xunit.Sdk.XunitException("No floor of seeds " + firstSeed + " to " + (firstSeed + 39) + " fits");
+        throw new Xunit.Sdk.XunitException("No floor of seeds " + firstSeed + " to " + (firstSeed + 39 * seedStep) + " fits");
     }
 
     // Puts the hero two units beside a place in its room, on the side of its cell's middle, and holds the stick towards the

@@ -9,7 +9,9 @@ public class ItemSecretTests
     [Fact]
     public void OnAFloorSteppingOnEveryPressurePlateSummonsZoeWhoseCompanionGiftJoinsTheHero()
     {
-        using GameRun run = FloorWithACompanionPlate();
+        // The plates' kinds are drawn by an unseeded shuffle (Utility.Shuffle), so the floor of seed 22, whose plates the hero
+        // reaches, is made again until one of them is the companion's.
+        using GameRun run = DungeonTests.InDungeonWhere(22, () => Object.FindObjectsOfType<PressurePlate>().Any(plate => plate.pressurePlateType == PressurePlateType.Companion), 0);
         PressurePlate[] plates = Object.FindObjectsOfType<PressurePlate>();
         foreach (PressurePlate plate in plates)
         {
@@ -36,20 +38,6 @@ public class ItemSecretTests
         Assert.False(CutsceneController.Instance.IsPlayingCutscene);
         Assert.False(zoe.Interactable);
         Assert.Empty(Engine.Exceptions);
-
-        // The plates' kinds are drawn by an unseeded shuffle (Utility.Shuffle), so the floor of seed 22, whose plates the hero
-        // reaches, is made again until one of them is the companion's.
-        static GameRun FloorWithACompanionPlate()
-        {
-            for (int tries = 0; tries < 40; tries++)
-            {
-                GameRun floor = DungeonTests.InDungeon(22);
-                floor.Run("wait 10");
-                if (Object.FindObjectsOfType<PressurePlate>().Any(plate => plate.pressurePlateType == PressurePlateType.Companion)) return floor;
-                floor.Dispose();
-            }
-            throw new Xunit.Sdk.XunitException("No floor of seed 22 has the companion's plate");
-        }
     }
 
     [Fact]
