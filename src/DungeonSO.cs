@@ -255,10 +255,8 @@ public class DungeonSO : SerializedScriptableObject
 		    case BiomeType.Castle:
 			    return castleRoomSO;
 		    
-		    // Cave rooms use the grass blueprint, so caveRoomSO is not reached through this
-		    // switch.
 		    case BiomeType.Cave:
-			    return grassRoomSO;
+			    return caveRoomSO;
 		    
 		    case BiomeType.Desert:
 			    return desertRoomSO;
