@@ -140,13 +140,12 @@ public class PerceptionSensor : MonoBehaviour
             currentValidTargets.Remove(target.gameObject);
         }
 
-        // EndedCollidingWithValidTargetUE is invoked only when the C# event has a subscriber. Both
-        // fire even for objects never listed, such as ones without health.
+        // Both events fire even for objects never listed, such as ones without health.
         if (endedCollidingWithValidTargetEvent != null)
         {
             endedCollidingWithValidTargetEvent(target.gameObject);
-            EndedCollidingWithValidTargetUE.Invoke();
         }
+        EndedCollidingWithValidTargetUE.Invoke();
     }
 
     private GameObject GetNearestTarget(List<GameObject> targets)
