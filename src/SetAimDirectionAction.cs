@@ -29,7 +29,10 @@ public class SetAimDirectionAction : ActionTask{
         float distance = 0;
         Vector3 normalizedDirection = Vector3.zero;
 
-        // LastMovementDirection has no branch here, so it leaves the direction at zero.
+        if (projectileDirection.value == ProjectileDirection.LastMovementDirection){
+            normalizedDirection = new Vector3(myAnimator.value.GetFloat("LastMoveX"), myAnimator.value.GetFloat("LastMoveY"));
+        }
+
         if (projectileDirection.value == ProjectileDirection.LastTargetPosition){
             lookDirection = targetObject.value.transform.position - agent.transform.position;
             distance = lookDirection.magnitude;
