@@ -305,9 +305,8 @@ public class PlayerProfileController : Singleton<PlayerProfileController>
             achivementWillBeUnlocked = true;
         }
 
-        // Extra conditions block unlocking only when this call passes a condition, so a call with
-        // none can unlock on points alone.
-        if (!string.IsNullOrEmpty(conditionToUnlock) && achivement.otherConditionsToUnlock != null && achivement.otherConditionsToUnlock.Count >= 1)
+        // Every listed condition must be fulfilled, whether or not this call passes one.
+        if (achivement.otherConditionsToUnlock != null && achivement.otherConditionsToUnlock.Count >= 1)
         {
             // A condition that is not listed for this achievement is ignored, and duplicates are
             // not added.
@@ -391,7 +390,7 @@ public class PlayerProfileController : Singleton<PlayerProfileController>
             unlockableWillBeUnlocked = true;
         }
 
-        if (!string.IsNullOrEmpty(conditionToUnlock) && unlockable.otherConditionsToUnlock != null && unlockable.otherConditionsToUnlock.Count >= 1)
+        if (unlockable.otherConditionsToUnlock != null && unlockable.otherConditionsToUnlock.Count >= 1)
         {
             if (!unlockable.fulfilledOtherConditions.Contains(conditionToUnlock) && unlockable.otherConditionsToUnlock.Contains(conditionToUnlock))
             {

@@ -43,6 +43,9 @@ public class AchievementTests
         Assert.True(Achievement("Pest control!").unlocked);
 
         Unlockable maximus = Achievement("Maximus");
+        // A call with points alone does not pass the listed conditions.
+        Add("Maximus", 0);
+        Assert.False(maximus.unlocked);
         // An unlisted condition is ignored, a repeated one counted once.
         foreach (string boss in maximus.otherConditionsToUnlock.Skip(1).Append("Goblin").Append(maximus.otherConditionsToUnlock[1]))
         {
