@@ -352,9 +352,10 @@ public static class Utility
 		Vector3 baseForce = dir.normalized * (wearoff <= 0f ? 0f : explosionForce) * wearoff;
 		body.AddForce(baseForce);
 
-		// Uplift scales by 1 - upliftModifier / radius and does not depend on the body's distance.
+		// Within the radius, uplift scales by 1 - upliftModifier / radius whatever the body's
+		// distance; outside it, as with the base force, there is none.
 		float upliftWearoff = 1 - upliftModifier / explosionRadius;
-		Vector3 upliftForce = Vector2.up * explosionForce * upliftWearoff;
+		Vector3 upliftForce = Vector2.up * (wearoff <= 0f ? 0f : explosionForce) * upliftWearoff;
 		body.AddForce(upliftForce);
 	}
 
