@@ -10,6 +10,8 @@ public class InvasionWaveState : State
 
     bool checkForEnd;
 
+    int spawningSubwaves;
+
     Wave previousWave;
 
     Notification notification;
@@ -105,6 +107,7 @@ public class InvasionWaveState : State
 
     IEnumerator SubwaveRoutine(Subwave waveEnemy, bool lastSubwave = false)
     {
+        spawningSubwaves++;
         GameObject selectedSpawnPoint = waveEnemy.spawnPoint;
 
         if (selectedSpawnPoint == null)
@@ -132,9 +135,13 @@ public class InvasionWaveState : State
             selectedSpawnPoint.GetComponent<Animator>().SetBool("Spawning", false);
         }
 
+        spawningSubwaves--;
+
         if (lastSubwave)
         {
-            // If an earlier subwave is still spawning, the end check may begin before it finishes.
+            // An earlier subwave may still be spawning; the end check begins once it finishes.
+            while (spawningSubwaves > 0)
+                yield return null;
             checkForEnd = true;
         }
     }
