@@ -473,12 +473,14 @@ public class InventorySystem : MonoBehaviour
             if (runesLimit > i) {
                 itemSlot.childRuneItemSlots[i].button.interactable = true;
             }
-            // Each pass moves the first stored rune into the inventory and removes it from the
-            // armor, so index 0 always holds the next rune while the list shrinks as i grows.
-            // Non-removable runes at the front stop further transfers.
+            // Each pass takes the first stored rune off the armor before moving it into the
+            // inventory, whose rune slot sockets its copy back at the end of the list, so index 0
+            // always holds the next rune and the count stays. Non-removable runes at the front
+            // stop further transfers.
             if (runesLimit > i && armorComponent.armorRunesSlots.Count > i && armorComponent.armorRunesSlots[0] != null && armorComponent.armorRunesSlots[0].removable) {
-                HandleRunePickup(armorComponent.armorRunesSlots[0], ParentEquipmentType.Armor);
-                armorComponent.armorRunesSlots.Remove(armorComponent.armorRunesSlots[0]);
+                ArmorRune armorRune = armorComponent.armorRunesSlots[0];
+                armorComponent.armorRunesSlots.Remove(armorRune);
+                HandleRunePickup(armorRune, ParentEquipmentType.Armor);
             }
         }
         

@@ -61,4 +61,17 @@ public class ItemRuneTests
         Assert.NotNull(ItemInventoryTests.Slot(2).currentItem);
         Assert.Empty(Engine.Exceptions);
     }
+
+    [Fact]
+    public void ArmorPickedUpWithRunesHandsEachToItsRuneSlotAndKeepsItSocketed()
+    {
+        using GameRun run = HubTests.InHub();
+        Armor carried = Object.Instantiate(Resources.Load<Armor>("Items/Armors/ChainMail"));
+        carried.armorRunesSlots.AddRange(new[] { Object.Instantiate(Resources.Load<ArmorRune>("ItemTemplates/ArmorRuneTemplate")), Object.Instantiate(Resources.Load<ArmorRune>("ItemTemplates/ArmorRuneTemplate")) });
+        ItemInventoryTests.Drop("Items/Armors/ChainMail").chestsItem = carried;
+        run.Run("wait 2", "press Interact", "wait 1");
+
+        Assert.Equal(new Item[] { ItemInventoryTests.Slot(23).currentItem, ItemInventoryTests.Slot(24).currentItem }, Inventory.EquippedArmor.armorRunesSlots);
+        Assert.Empty(Engine.Exceptions);
+    }
 }
