@@ -534,8 +534,9 @@ public class InventorySystem : MonoBehaviour
                         meleeWeaponItemSlot.childRuneItemSlots[i].button.interactable = true;
                     }
                     if (meleeRunesLimit > i && weaponComponent.weaponRunesSlots.Count > i && weaponComponent.weaponRunesSlots[0] != null && weaponComponent.weaponRunesSlots[0].removable) {
-                        HandleRunePickup(weaponComponent.weaponRunesSlots[0], ParentEquipmentType.MeleeWeapon);
-                        weaponComponent.weaponRunesSlots.Remove(weaponComponent.weaponRunesSlots[0]);
+                        WeaponRune weaponRune = weaponComponent.weaponRunesSlots[0];
+                        weaponComponent.weaponRunesSlots.Remove(weaponRune);
+                        HandleRunePickup(weaponRune, ParentEquipmentType.MeleeWeapon);
                     }
                 }
 
@@ -569,8 +570,9 @@ public class InventorySystem : MonoBehaviour
                         rangedWeaponItemSlot.childRuneItemSlots[i].button.interactable = true;
                     }
                     if (rangedRunesLimit > i && weaponComponent.weaponRunesSlots.Count > i && weaponComponent.weaponRunesSlots[0] != null && weaponComponent.weaponRunesSlots[0].removable) {
-                        HandleRunePickup(weaponComponent.weaponRunesSlots[0], ParentEquipmentType.RangedWeapon);
-                        weaponComponent.weaponRunesSlots.Remove(weaponComponent.weaponRunesSlots[0]);
+                        WeaponRune weaponRune = weaponComponent.weaponRunesSlots[0];
+                        weaponComponent.weaponRunesSlots.Remove(weaponRune);
+                        HandleRunePickup(weaponRune, ParentEquipmentType.RangedWeapon);
                     }
                 }
 
@@ -600,8 +602,9 @@ public class InventorySystem : MonoBehaviour
                         specialWeaponItemSlot.childRuneItemSlots[i].button.interactable = true;
                     }
                     if (specialRunesLimit > i && weaponComponent.weaponRunesSlots.Count > i && weaponComponent.weaponRunesSlots[0] != null && weaponComponent.weaponRunesSlots[0].removable) {
-                        HandleRunePickup(weaponComponent.weaponRunesSlots[0], ParentEquipmentType.SpecialWeapon);
-                        weaponComponent.weaponRunesSlots.Remove(weaponComponent.weaponRunesSlots[0]);
+                        WeaponRune weaponRune = weaponComponent.weaponRunesSlots[0];
+                        weaponComponent.weaponRunesSlots.Remove(weaponRune);
+                        HandleRunePickup(weaponRune, ParentEquipmentType.SpecialWeapon);
                     }
                 }
 

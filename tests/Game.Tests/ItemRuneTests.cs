@@ -63,15 +63,20 @@ public class ItemRuneTests
     }
 
     [Fact]
-    public void ArmorPickedUpWithRunesHandsEachToItsRuneSlotAndKeepsItSocketed()
+    public void ArmorAndWeaponsPickedUpWithRunesHandEachToItsRuneSlotAndKeepItSocketed()
     {
         using GameRun run = HubTests.InHub();
         Armor carried = Object.Instantiate(Resources.Load<Armor>("Items/Armors/ChainMail"));
         carried.armorRunesSlots.AddRange(new[] { Object.Instantiate(Resources.Load<ArmorRune>("ItemTemplates/ArmorRuneTemplate")), Object.Instantiate(Resources.Load<ArmorRune>("ItemTemplates/ArmorRuneTemplate")) });
         ItemInventoryTests.Drop("Items/Armors/ChainMail").chestsItem = carried;
         run.Run("wait 2", "press Interact", "wait 1");
+        Weapon sword = Object.Instantiate(Resources.Load<Weapon>("Items/Weapons/Sword"));
+        sword.weaponRunesSlots.Add(Object.Instantiate(Resources.Load<WeaponRune>("ItemTemplates/WeaponRuneTemplate")));
+        ItemInventoryTests.Drop("Items/Weapons/Sword").chestsItem = sword;
+        run.Run("wait 2", "press Interact", "wait 1");
 
         Assert.Equal(new Item[] { ItemInventoryTests.Slot(23).currentItem, ItemInventoryTests.Slot(24).currentItem }, Inventory.EquippedArmor.armorRunesSlots);
+        Assert.Equal(new Item[] { ItemInventoryTests.Slot(11).currentItem }, Inventory.EquippedMeleeWeapon.weaponRunesSlots);
         Assert.Empty(Engine.Exceptions);
     }
 }
