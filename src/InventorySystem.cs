@@ -627,7 +627,7 @@ public class InventorySystem : MonoBehaviour
 
     /// <summary>
     /// The copy is hidden and parented first. An explicit slotID overrides the search for the first
-    /// empty slot that accepts Usable items.
+    /// empty slot that accepts Consumable items.
     /// </summary>
     private bool HandleConsumablePickup(Item item, int slotID = -1)
     {
@@ -648,7 +648,7 @@ public class InventorySystem : MonoBehaviour
         if (slotID != -1) {
             itemSlot = inventorySlots.Where(slot => slot.slotId == slotID).FirstOrDefault();
         } else {
-            itemSlot = inventorySlots.Where(slot => slot.allowedItemTypes.Contains(ItemType.Usable) && slot.currentItem == null).FirstOrDefault();
+            itemSlot = inventorySlots.Where(slot => slot.allowedItemTypes.Contains(ItemType.Consumable) && slot.currentItem == null).FirstOrDefault();
         }
         
 
