@@ -331,12 +331,12 @@ public class WeaponRune : Rune
             case RuneEffect.GoldSteal:
                 // Gold theft uses the unscaled rune power: a non-player owner hitting the player
                 // removes gold, and a player owner gains gold on any target.
-                if (parentWeapon.weaponOwner != null && !parentWeapon.weaponOwner.CompareTag("Player") && targetCharacter != null && targetCharacter.CompareTag("Player"))
+                if (parentWeapon != null && parentWeapon.weaponOwner != null && !parentWeapon.weaponOwner.CompareTag("Player") && targetCharacter != null && targetCharacter.CompareTag("Player"))
                 {
                     GoldController.Instance.RemoveGold((int)runeEffectPower);
                 }
 
-                if (parentWeapon.weaponOwner != null && parentWeapon.weaponOwner.CompareTag("Player"))
+                if (parentWeapon != null && parentWeapon.weaponOwner != null && parentWeapon.weaponOwner.CompareTag("Player"))
                 {
                     GoldController.Instance.AddGold((int)runeEffectPower, true);
                 }

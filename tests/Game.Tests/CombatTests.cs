@@ -244,6 +244,11 @@ public class CombatTests
         (claw.chanceToDealDamage, claw.chanceToDealCriticalDamage, claw.criticalKoeficient) = (100, 100, 3);
         claw.Attack(Hero);
         Assert.Equal(7f, Hero.healthSystem.CurrentHealth);
+
+        // A gold-stealing rune with no weapon steals nothing and still hits.
+        (claw.chanceToDealCriticalDamage, claw.effectType, claw.parentWeapon) = (0, RuneEffect.GoldSteal, null);
+        claw.Attack(Hero);
+        Assert.Equal(6f, Hero.healthSystem.CurrentHealth);
     }
 
     [Fact]
