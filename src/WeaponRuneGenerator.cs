@@ -134,26 +134,28 @@ class WeaponRuneGenerator : ItemGenerator
         }
 
         weaponRune.runeEffectPower = (float)Math.Round((decimal)Random.Range(minRuneEffectPower, maxRuneEffectPower), 2);
+        float minEffectPower = minRuneEffectPower;
+        float maxEffectPower = maxRuneEffectPower;
 
         // Healthy and Toxic Runes
         if(weaponRune.effectType == RuneEffect.DamageOverTime || weaponRune.effectType == RuneEffect.HealOverTime)
         {
             // Buff and debuff runes get a whole-number duration clamped to between 1 and 5.
             weaponRune.runeEffectDuration = Mathf.RoundToInt(Mathf.Clamp(Random.Range((int)minRuneEffectDuration, (int)maxRuneEffectDuration + 1), 1f, 5f));
-            if(minRuneEffectPower < 1)
+            if(minEffectPower < 1)
             {
                 // Fractional power settings are scaled up to whole numbers, so 0.5 becomes 5.
-                // These fields are changed in place, so repeated generations can keep scaling
-                // them.
-                minRuneEffectPower = minRuneEffectPower * 10;
+                // The scaling works on copies, so the configured fields keep their values for
+                // the next generation.
+                minEffectPower = minEffectPower * 10;
             }
 
-            if (maxRuneEffectPower < 5)
+            if (maxEffectPower < 5)
             {
-                maxRuneEffectPower = maxRuneEffectPower * 10;
+                maxEffectPower = maxEffectPower * 10;
             }
 
-            weaponRune.runeEffectPower = Mathf.RoundToInt(Random.Range((int)minRuneEffectPower, (int)maxRuneEffectPower + 1));
+            weaponRune.runeEffectPower = Mathf.RoundToInt(Random.Range((int)minEffectPower, (int)maxEffectPower + 1));
         }
         else
         {

@@ -42,6 +42,23 @@ public class ItemRuneTests
     }
 
     [Fact]
+    public void AWeaponRuneGeneratorKeepsItsConfiguredEffectPowerFromRuneToRune()
+    {
+        using GameRun run = HubTests.InHub();
+        ItemGenerator generator = Object.Instantiate(Resources.Load<GameObject>("ItemTemplates/WeaponRuneGenerator_Common")).GetComponent<ItemGenerator>();
+        var damageTypes = (LootDropTableDamageType)generator.GetType().GetField("damageTypeLDT").GetValue(generator);
+
+        // Fire's damage over time scales the configured 0.5 to 0.8 up to whole numbers; Ice's slow after it keeps them.
+        foreach (DamageType scaled in new[] { DamageType.Fire })
+        {
+            damageTypes.lootDropItems.ForEach(item => item.item = scaled);
+            Assert.InRange(((WeaponRune)generator.GenerateItem()).runeEffectPower, 5f, 8f);
+            damageTypes.lootDropItems.ForEach(item => item.item = DamageType.Ice);
+            Assert.InRange(((WeaponRune)generator.GenerateItem()).runeEffectPower, 0.5f, 0.8f);
+        }
+    }
+
+    [Fact]
     public void AnArmorTakesNoMoreRunesThanItsRuneSlots()
     {
         using GameRun run = HubTests.InHub();
