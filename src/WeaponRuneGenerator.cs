@@ -165,17 +165,17 @@ class WeaponRuneGenerator : ItemGenerator
         // Necrotic Rune Property
         if (weaponRune.damageType == DamageType.Necrotic)
         {
-            if (minRuneEffectPower < 1)
+            if (minEffectPower < 1)
             {
-                minRuneEffectPower = minRuneEffectPower * 10;
+                minEffectPower = minEffectPower * 10;
             }
 
-            if (maxRuneEffectPower < 5)
+            if (maxEffectPower < 5)
             {
-                maxRuneEffectPower = maxRuneEffectPower * 5;
+                maxEffectPower = maxEffectPower * 5;
             }
 
-            weaponRune.runeEffectPower = Mathf.RoundToInt(Random.Range((int)minRuneEffectPower, (int)maxRuneEffectPower + 1));
+            weaponRune.runeEffectPower = Mathf.RoundToInt(Random.Range((int)minEffectPower, (int)maxEffectPower + 1));
         }
 
         weaponRune.chanceToDealCriticalDamage = (float)Math.Round((decimal)Random.Range(minChanceToCrit, maxChanceToCrit), 2);

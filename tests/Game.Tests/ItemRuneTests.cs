@@ -48,8 +48,8 @@ public class ItemRuneTests
         ItemGenerator generator = Object.Instantiate(Resources.Load<GameObject>("ItemTemplates/WeaponRuneGenerator_Common")).GetComponent<ItemGenerator>();
         var damageTypes = (LootDropTableDamageType)generator.GetType().GetField("damageTypeLDT").GetValue(generator);
 
-        // Fire's damage over time scales the configured 0.5 to 0.8 up to whole numbers; Ice's slow after it keeps them.
-        foreach (DamageType scaled in new[] { DamageType.Fire })
+        // Fire's damage over time and Necrotic's life steal scale the configured 0.5 to 0.8 up to whole numbers; Ice's slow after them keeps them.
+        foreach (DamageType scaled in new[] { DamageType.Fire, DamageType.Necrotic })
         {
             damageTypes.lootDropItems.ForEach(item => item.item = scaled);
             Assert.InRange(((WeaponRune)generator.GenerateItem()).runeEffectPower, 5f, 8f);
